@@ -1,0 +1,33 @@
+using System;
+using System.IO;
+using UnityEngine;
+ 
+/// <summary>
+/// Bulb burst record with a 16-bit count.
+/// </summary>
+public class BulbBurstV0 : ActionV0
+{
+    public ushort count;
+
+    public BulbBurstV0 ()
+    {
+    }
+
+    public override void Write (BinaryWriter writer)
+    {		
+        base.Write (writer);
+        // A 2-byte ushort, which Read takes back with ReadUInt16.
+        writer.Write (count);
+    }
+    
+    public override void Read (BinaryReader reader)
+    {		
+        base.Read (reader);
+        count = reader.ReadUInt16 ();
+    }
+
+    public override void Dump ()
+    {
+        Debug.Log ("Bulbburst , Time = " + DateTime.FromOADate (Time) + " count = " + count);
+    }
+}

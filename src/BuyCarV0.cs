@@ -1,0 +1,28 @@
+using System.IO;
+
+/// <summary>
+/// Record carrying the name of a bought car after the base fields.
+/// </summary>
+public class BuyCarV0 : ActionV0
+{
+
+    public BuyCarV0()
+    {
+
+    }
+
+    string car;
+
+    public override void Write(BinaryWriter writer)
+    {
+        base.Write(writer);
+        // The car name follows the base fields; Read must take them back in the same order.
+        writer.Write(car);
+    }
+
+    public override void Read(BinaryReader reader)
+    { 
+        base.Read(reader);
+        car = reader.ReadString();
+    }
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class DDSocial 
+{
+	public static bool authenticated{
+		get
+		{
+			return authenticated;
+		}
+	}
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+
+// "marker" script, when paint-through texture is needed
+public class DontPaintThrough : MonoBehaviour {
+}

@@ -1,0 +1,11 @@
+using UnityEngine;
+
+/// <summary>
+/// Command subclass with only a constructor; its behaviour comes from Command.
+/// </summary>
+public class SendMessageCommand : Command {
+	public SendMessageCommand ()
+	{
+
+	}
+}

@@ -1,0 +1,12 @@
+using UnityEngine;
+
+/// <summary>
+/// Command subclass with only a constructor; its behaviour comes from Command.
+/// </summary>
+public class ShowOKMessageCommand : Command
+{
+	public ShowOKMessageCommand()
+	{
+
+	}
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Behaviour comes entirely from ProgressButton.
+/// </summary>
+public class SlowMoButton : ProgressButton
+{
+
+}

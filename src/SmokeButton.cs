@@ -1,0 +1,4 @@
+using System; using System.Collections.Generic; public class SmokeButton : ProgressButton
+{
+
+}

@@ -1,0 +1,32 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public class Tips : MonoBehaviour
+{
+	public List<UILabel> tips;
+
+	private void OnEnable()
+	{
+		// The default of -1 makes the first tip index 0. The index is saved, so each enable shows
+		// the next tip and wraps to the start.
+		int num = PlayerPrefs.GetInt("currentTip", -1);
+		num++;
+		if (num >= tips.Count)
+		{
+			num = 0;
+		}
+		PlayerPrefs.SetInt("currentTip", num);
+		for (int i = 0; i < tips.Count; i++)
+		{
+			if (i == num)
+			{
+				tips[i].enabled = true;
+			}
+			else
+			{
+				tips[i].enabled = false;
+			}
+		}
+	}
+}

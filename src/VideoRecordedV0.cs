@@ -1,0 +1,35 @@
+using System;
+using System.IO;
+using UnityEngine;
+ 
+/// <summary>
+/// Video recorded record with no payload beyond the base data.
+/// </summary>
+public class VideoRecordedV0 : ActionV0
+{
+    public VideoRecordedV0()
+    {
+    }
+
+    public override void Write(BinaryWriter writer)
+    {		
+        // Base fields only, in step with Read.
+        base.Write (writer);
+    }
+    
+    public override void Read(BinaryReader reader)
+    {		
+        base.Read (reader);
+    }
+
+    public override int GetBytesSize()
+    {
+        int ret = base.GetBytesSize();
+        return ret;
+    }
+
+    public override void Dump()
+    {
+        Debug.Log("VideoRecorded , Time = " + DateTime.FromOADate(Time) + " ");
+    }
+}
