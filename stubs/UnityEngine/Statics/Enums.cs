@@ -1,0 +1,15 @@
+// Stand-ins for the engine's small enums that src names: Space, SystemLanguage, DeviceOrientation, TextAnchor.
+namespace UnityEngine
+{
+    public enum Space { World, Self }
+
+    public enum SystemLanguage
+    {
+        Arabic, Chinese, Danish, English, French, German, Indonesian, Italian, Japanese, Korean,
+        Polish, Russian, Spanish, Turkish, Vietnamese, Unknown
+    }
+
+    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+}
