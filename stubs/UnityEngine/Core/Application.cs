@@ -1,0 +1,95 @@
+// Stand-in for the engine's Application: scene loading by name (the host builds what a scene holds), platform, paths and quit.
+using System;
+using System.Collections.Generic;
+using System.IO;
+
+namespace UnityEngine
+{
+	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+
+	public static class Application
+	{
+		static readonly List<string> levels = new List<string>();
+		static string dataPath;
+
+		public static string loadedLevelName { get; private set; } = "";
+		public static int loadedLevel { get { return levels.IndexOf(loadedLevelName); } }
+		public static bool isLoadingLevel { get; private set; }
+		public static bool isPlaying { get { return true; } }
+		public static bool isEditor { get { return false; } }
+		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
+		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
+		public static string version { get; set; } = "1.0";
+		public static int targetFrameRate { get; set; } = -1;
+		public static bool runInBackground { get; set; }
+		public static bool quitRequested { get; private set; }
+		public static string lastOpenedURL { get; private set; }
+
+		// Where the game keeps its files: the setting GAME_DATA_PATH, else a folder under the temp directory.
+		public static string persistentDataPath
+		{
+			get
+			{
+				if (dataPath == null)
+				{
+					dataPath = Environment.GetEnvironmentVariable("GAME_DATA_PATH");
+					if (string.IsNullOrEmpty(dataPath)) dataPath = Path.Combine(Path.GetTempPath(), "game-data");
+					Directory.CreateDirectory(dataPath);
+				}
+				return dataPath;
+			}
+			set { dataPath = value; Directory.CreateDirectory(value); }
+		}
+		public static string temporaryCachePath { get { return persistentDataPath; } }
+
+		public static void LoadLevel(string name) { LoadLevelAsync(name); isLoadingLevel = true; }
+		public static void LoadLevel(int index) { LoadLevel(levels[index]); }
+		public static AsyncOperation LoadLevelAsync(string name)
+		{
+			var op = new AsyncOperation();
+			Host.Post(() => { Load(name); op.Complete(); });
+			return op;
+		}
+		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(levels[index]); }
+		public static float GetStreamProgressForLevel(string name) { return 1f; }
+		public static float GetStreamProgressForLevel(int index) { return 1f; }
+		public static bool CanStreamedLevelBeLoaded(string name) { return true; }
+
+		static void Load(string name)
+		{
+			Host.DestroySceneObjects();
+			if (!levels.Contains(name)) levels.Add(name);
+			loadedLevelName = name;
+			isLoadingLevel = false;
+			Time.LevelLoaded();
+			Host.RaiseSceneLoading(name);
+			int index = levels.IndexOf(name);
+			foreach (GameObject go in Host.AllObjects())
+				if (go.transform.parent == null) go.BroadcastMessage("OnLevelWasLoaded", index, SendMessageOptions.DontRequireReceiver);
+		}
+
+		public static void OpenURL(string url) { lastOpenedURL = url; Debug.Log("OpenURL: " + url); }
+		public static void Quit()
+		{
+			quitRequested = true;
+			foreach (GameObject go in Host.AllObjects()) go.SendMessage("OnApplicationQuit", SendMessageOptions.DontRequireReceiver);
+		}
+	}
+
+	public class AsyncOperation : YieldInstruction
+	{
+		public bool isDone { get; private set; }
+		public float progress { get { return isDone ? 1f : 0f; } }
+		public bool allowSceneActivation { get; set; } = true;
+		public int priority { get; set; }
+		internal void Complete() { isDone = true; }
+	}
+}
+
+namespace UnityEngine.SceneManagement
+{
+	public static class SceneManager
+	{
+		public static void LoadScene(string sceneName) { Application.LoadLevel(sceneName); }
+	}
+}
