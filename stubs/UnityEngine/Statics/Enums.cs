@@ -1,8 +1,6 @@
-// Stand-ins for the engine's small enums that src names: Space, SystemLanguage, DeviceOrientation, TextAnchor.
+// Stand-ins for the engine's small enums that src names: SystemLanguage, DeviceOrientation, TextAnchor.
 namespace UnityEngine
 {
-    public enum Space { World, Self }
-
     public enum SystemLanguage
     {
         Arabic, Chinese, Danish, English, French, German, Indonesian, Italian, Japanese, Korean,

@@ -7,7 +7,6 @@ namespace UnityEngine
     {
         public Vector2 anchoredPosition;
         public Vector2 sizeDelta;
-        public RectTransform() { }
     }
 
     public static class RectTransformUtility
