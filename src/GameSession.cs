@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using System;
 using System.IO;
-using DecalSystem;
-using PowerUp;
 
 
 public class GameSession : MonoBehaviour {

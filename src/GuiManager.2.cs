@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Ext;
 using System.Collections.Generic;
 
 

@@ -1,9 +1,6 @@
 using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
-using gametracking;
-using SessionV0;
-using SelleTix;
 
 public class InitializeFreeMode : MonoBehaviour
 {   

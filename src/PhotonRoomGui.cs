@@ -1,5 +1,4 @@
 using UnityEngine;
-using DataProviders;
 
 /// <summary>
 /// List entry for one lobby room. It holds either a Photon RoomInfo or a WebRoomInfo, and

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections;
-using DataProviders;
 using System;
 using System.Collections.Generic;
 

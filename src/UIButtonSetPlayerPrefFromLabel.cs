@@ -2,7 +2,6 @@ using UnityEngine;
 
 
 
-using UnionAssets.FLE;
 
 public class UIButtonSetPlayerPrefFromLabel : MonoBehaviour
 {
