@@ -8,6 +8,7 @@ namespace UnityEngine
 		readonly Dictionary<string, object> props;
 		public Shader shader;
 
+		Material() : this((Shader)null) { }
 		public Material(Shader shader)
 		{
 			this.shader = shader;

@@ -113,7 +113,7 @@ namespace UnityEngine
 		// Pixels per world unit at distance 1 (perspective) or at any distance (orthographic).
 		float Scale
 		{
-			get { return pixelHeight * 0.5f / (orthographic ? orthographicSize : Mathf.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad)); }
+			get { return pixelHeight * 0.5f / (orthographic ? orthographicSize : (float)System.Math.Tan(fieldOfView * 0.5f * Mathf.Deg2Rad)); }
 		}
 
 		public Vector3 WorldToScreenPoint(Vector3 position)

@@ -24,6 +24,7 @@ namespace UnityEngine
 
 		public TextureFormat format { get; private set; }
 
+		Texture2D() : this(2, 2) { }
 		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) { }
 		public Texture2D(int width, int height, TextureFormat format, bool mipmap)
 		{
