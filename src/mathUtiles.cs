@@ -1,11 +1,13 @@
 // Small vector and number helpers used by cameras, decals and labels.
+using System;
 using UnityEngine;
 
 public static class mathUtiles
 {
+	// Nearest whole number, so a measured ratio such as 2.9999 lines counts as 3.
 	public static int ToInt(float value)
 	{
-		return (int)value;
+		return (int)Math.Round(value, MidpointRounding.AwayFromZero);
 	}
 
 	public static Vector3 Clamp(Vector3 v, Vector3 a, Vector3 b)

@@ -1,9 +1,16 @@
+using System.IO;
 using UnityEngine;
 using Xunit;
 
 [Collection("engine")]
 public class PrefsTests
 {
+	public PrefsTests()
+	{
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests");
+		PlayerPrefs.DeleteAll();
+	}
+
 	[Fact]
 	public void WrapperKeepsEachType()
 	{
@@ -33,7 +40,10 @@ public class PrefsTests
 		EncryptedPlayerPrefs.SetInt("e.a", 5);
 		string raw = PlayerPrefs.GetString("e.a");
 		PlayerPrefs.SetString("e.b", raw);
-		PlayerPrefs.SetString("e.a", (raw[0] == 'A' ? 'B' : 'A') + raw.Substring(1));
+		string[] part = raw.Split(':');
+		byte[] data = System.Convert.FromBase64String(part[0]);
+		data[1] ^= '5' ^ '9';
+		PlayerPrefs.SetString("e.a", System.Convert.ToBase64String(data) + ":" + part[1]);
 		PlayerPrefs.SetInt("e.c", 9);
 		PlayerPrefs.SetString("e.d", "9");
 		Assert.Equal((-1, -1, -1, -1), (EncryptedPlayerPrefs.GetInt("e.a", -1), EncryptedPlayerPrefs.GetInt("e.b", -1),

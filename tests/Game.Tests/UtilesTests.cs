@@ -29,5 +29,6 @@ public class UtilesTests
 		Assert.Equal("1077", utiles.GetFirstPartId("1077_#$_com.norvotor.turboleague"));
 		Assert.Equal("1077", utiles.GetFirstPartId("1077"));
 		Assert.Equal(new Vector3(-1, 2, 3), mathUtiles.MirrorPos(new Vector3(1, 2, 3), Vector3.right));
+		Assert.Equal(3, mathUtiles.ToInt(2.9999f));
 	}
 }
