@@ -80,6 +80,7 @@ namespace ExitGames.Client.Photon.Chat
             online.Add(this);
             SetState(ChatState.ConnectedToFrontEnd);
             listener.OnConnected();
+            TellFriends(2);
             return true;
         }
 
@@ -94,6 +95,13 @@ namespace ExitGames.Client.Photon.Chat
             PublicChannels.Clear();
             SetState(ChatState.Disconnected);
             listener.OnDisconnected();
+            TellFriends(0);
+        }
+
+        void TellFriends(int status)
+        {
+            foreach (var c in online.Where(c => c != this && c.friends.Contains(UserId)).ToArray())
+                c.listener.OnStatusUpdate(UserId, status, false, null);
         }
 
         public bool Subscribe(string[] channels, int messagesFromHistory = 0)

@@ -55,7 +55,7 @@ public static class PhotonNetwork
     public static PhotonPlayer[] otherPlayers { get { return playerList.Where(p => p != player).ToArray(); } }
     public static int countOfRooms { get { return rooms.Count; } }
     public static int countOfPlayers { get { return rooms.Sum(r => r.playerCount) + (connected && room == null ? 1 : 0); } }
-    public static double time { get { return Time.realtimeSinceStartup; } }
+    public static double time { get { return Time.time; } }
     public static int TimeInMilliSeconds { get { return (int)(time * 1000); } }
 
     public static string playerName
@@ -127,6 +127,18 @@ public static class PhotonNetwork
         connectionStateDetailed = ClientState.Disconnected;
         _offlineMode = false;
         SendToAll("OnDisconnectedFromPhoton", null);
+    }
+
+    public static void Reset()
+    {
+        Disconnect();
+        rooms.Clear();
+        views.Clear();
+        mutedSend.Clear();
+        mutedReceive.Clear();
+        player.customProperties.Clear();
+        player.name = "";
+        levelPrefix = lastSubId = 0;
     }
 
     public static RoomInfo[] GetRoomList()

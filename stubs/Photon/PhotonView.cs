@@ -175,10 +175,12 @@ public class PhotonView : Photon.MonoBehaviour
                 }
                 else if (ps.Length != args.Length) continue;
                 if (!Fits(ps, callArgs)) continue;
-                object r;
-                try { r = m.Invoke(mb, callArgs); }
-                catch (TargetInvocationException e) { System.Runtime.ExceptionServices.ExceptionDispatchInfo.Capture(e.InnerException).Throw(); throw; }
-                if (r is IEnumerator) mb.StartCoroutine((IEnumerator)r);
+                try
+                {
+                    object r = m.Invoke(mb, callArgs);
+                    if (r is IEnumerator && mb.gameObject.activeInHierarchy) mb.StartCoroutine((IEnumerator)r);
+                }
+                catch (TargetInvocationException e) { Debug.LogException(e.InnerException); }
                 return true;
             }
         }
