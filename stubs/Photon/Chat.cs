@@ -148,11 +148,6 @@ namespace ExitGames.Client.Photon.Chat
             return true;
         }
 
-        public bool TryGetChannel(string channelName, out ChatChannel channel)
-        {
-            return PublicChannels.TryGetValue(channelName, out channel) || PrivateChannels.TryGetValue(channelName, out channel);
-        }
-
         public bool AddFriends(string[] friends)
         {
             if (!CanChat || friends == null) return false;

@@ -27,11 +27,6 @@ public class RoomInfo
     public bool open { get; set; } = true;
     public bool visible { get; set; } = true;
     public int playerCount { get { return players.Count; } }
-
-    public override string ToString()
-    {
-        return string.Format("Room: '{0}' {1}/{2} players", name, playerCount, maxPlayers);
-    }
 }
 
 public class Room : RoomInfo
