@@ -19,11 +19,4 @@ namespace UnityEngine
 
         public static LightProbes lightProbes { get; set; }
     }
-
-    public class LightmapData
-    {
-        public Texture2D lightmapFar;
-    }
-
-    public class LightProbes : Object { }
 }
