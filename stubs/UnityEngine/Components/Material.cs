@@ -5,7 +5,7 @@ namespace UnityEngine
 {
 	public class Material : Object
 	{
-		readonly Dictionary<string, object> props;
+		Dictionary<string, object> props;
 		public Shader shader;
 
 		Material() : this((Shader)null) { }
@@ -20,6 +20,8 @@ namespace UnityEngine
 			name = source.name;
 			props = new Dictionary<string, object>(source.props);
 		}
+
+		internal override void AfterClone() { props = new Dictionary<string, object>(props); }
 
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
 		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }

@@ -35,7 +35,7 @@ namespace UnityEngine
 		{
 			foreach (var asm in AppDomain.CurrentDomain.GetAssemblies())
 			{
-				Type t = asm.GetType(name);
+				Type t = asm.GetType(name) ?? asm.GetType("UnityEngine." + name);
 				if (t != null) return t;
 			}
 			return null;

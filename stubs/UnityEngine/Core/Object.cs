@@ -73,6 +73,7 @@ namespace UnityEngine
 				Object copy = (Object)original.MemberwiseClone();
 				copy.GiveNewId();
 				copy.name = original.name + "(Clone)";
+				copy.AfterClone();
 				return copy;
 			}
 			GameObject cloneGo = GameObject.CloneHierarchy(go, parent);
@@ -83,6 +84,9 @@ namespace UnityEngine
 			}
 			return cloneGo;
 		}
+
+		// An asset whose contents are not values copies them here, so a clone does not share them with its original.
+		internal virtual void AfterClone() { }
 
 		internal void GiveNewId() { typeof(Object).GetField("instanceId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, ++nextId); }
 

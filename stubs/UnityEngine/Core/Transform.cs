@@ -138,6 +138,8 @@ namespace UnityEngine
 			rotation = q * rotation;
 		}
 
+		public void RotateAround(Vector3 axis, float angle) { RotateAround(position, axis, angle); }
+
 		public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
 		public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, Vector3.up); }
