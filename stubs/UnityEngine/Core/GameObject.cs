@@ -67,7 +67,15 @@ namespace UnityEngine
 		public T AddComponent<T>() where T : Component { return (T)AddComponent(typeof(T)); }
 		public Component AddComponent(Type type)
 		{
-			if (type == typeof(Transform) || type.IsSubclassOf(typeof(Transform))) return transform;
+			if (type == typeof(Transform) || type.IsInstanceOfType(transform)) return transform;
+			if (type.IsSubclassOf(typeof(Transform)))
+			{
+				var replacement = (Transform)Activator.CreateInstance(type, true);
+				replacement.Attach(this);
+				transform.MoveTo(replacement);
+				components[0] = replacement;
+				return replacement;
+			}
 			Component c = (Component)Activator.CreateInstance(type, true);
 			c.Attach(this);
 			components.Add(c);

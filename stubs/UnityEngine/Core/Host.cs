@@ -63,6 +63,7 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Running(live).Where(b => b.started)) b.Message("Update");
 			foreach (MonoBehaviour b in Active(live)) { b.RunInvokes(); b.StepCoroutines(Phase.Update); }
 			foreach (MonoBehaviour b in Running(live).Where(b => b.started)) b.Message("LateUpdate");
+			foreach (MonoBehaviour b in Running(live).Where(b => b.started)) b.Message("OnGUI");
 			foreach (MonoBehaviour b in Active(live)) b.StepCoroutines(Phase.EndOfFrame);
 
 			foreach (var d in pendingDestroy.Where(d => d.at <= Time.time).ToArray())
@@ -70,6 +71,7 @@ namespace UnityEngine
 				pendingDestroy.Remove(d);
 				d.obj.DestroyNow();
 			}
+			Input.EndFrame();
 			FrameEnded?.Invoke();
 		}
 

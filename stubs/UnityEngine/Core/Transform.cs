@@ -22,6 +22,15 @@ namespace UnityEngine
 			t.Attach(go);
 			return t;
 		}
+		// The engine swaps an object's Transform for a subclass (RectTransform) in place: the new one takes over its place and children.
+		internal void MoveTo(Transform t)
+		{
+			t.localPosition = localPosition; t.localRotation = localRotation; t.localScale = localScale;
+			t.parentValue = parentValue;
+			if (parentValue != null) parentValue.children[parentValue.children.IndexOf(this)] = t;
+			foreach (Transform c in children) { c.parentValue = t; t.children.Add(c); }
+			children.Clear();
+		}
 		internal IEnumerable<Transform> Children() { return children.ToArray(); }
 
 		public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
