@@ -1,0 +1,28 @@
+// Stand-in for the engine's Unity Ads (UnityEngine.Advertisements): not supported here, never ready; Show reports Failed.
+using System;
+
+namespace UnityEngine.Advertisements
+{
+	public enum ShowResult { Failed, Skipped, Finished }
+
+	public class ShowOptions
+	{
+		public string gamerSid { get; set; }
+		public Action<ShowResult> resultCallback { get; set; }
+	}
+
+	public static class Advertisement
+	{
+		public static bool allowPrecache { get; set; }
+		public static bool isSupported { get { return false; } }
+		public static bool isShowing { get { return false; } }
+
+		public static void Initialize(string appId) { }
+		public static bool isReady(string zoneId) { return false; }
+
+		public static void Show(string zoneId, ShowOptions options)
+		{
+			if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Failed);
+		}
+	}
+}

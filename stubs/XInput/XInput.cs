@@ -1,0 +1,22 @@
+// Stand-in for the XInput game-controller binding helper: no controller is connected, so every action maps to no key
+// unless a test binds one with ConnectForTest.
+using System.Collections.Generic;
+using UnityEngine;
+
+public class XInput
+{
+	static XInput _instance;
+	readonly Dictionary<string, KeyCode> bindings = new Dictionary<string, KeyCode>();
+
+	public static XInput instance { get { return _instance ?? (_instance = new XInput()); } }
+
+	public static void ConnectForTest(string action, KeyCode key) { instance.bindings[action] = key; }
+
+	public static void DisconnectForTest() { instance.bindings.Clear(); }
+
+	public KeyCode GetKeyFor(string action)
+	{
+		KeyCode key;
+		return bindings.TryGetValue(action, out key) ? key : default(KeyCode);
+	}
+}
