@@ -97,7 +97,7 @@ public class SupportChatIcon : MonoBehaviour
 		return " not sure ";
 	}
 
-	public void setSupportMessage(SupportChatView.SupportMessage Supportmessage, int index, bool newMessage)
+	public void setSupportMessage(SupportChatView.SupportMessage Supportmessage, int index, bool newMessage = false)
 	{
 		// If not started .. Start first
 		if (!inited) Awake();

@@ -1,0 +1,14 @@
+using UnityEngine;
+
+/// One player found by the inbox server's name search.
+public class IMUserSearch
+{
+    public string id;
+    public string name;
+    public string country;
+    public string imageUrl;
+
+    public Texture2D image;
+    public bool imageDownloaded;
+    public bool imageDownloading;
+}
