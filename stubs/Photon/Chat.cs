@@ -98,10 +98,17 @@ namespace ExitGames.Client.Photon.Chat
             TellFriends(0);
         }
 
-        void TellFriends(int status)
+        void TellFriends(int status, bool gotMessage = false, object message = null)
         {
             foreach (var c in online.Where(c => c != this && c.friends.Contains(UserId)).ToArray())
-                c.listener.OnStatusUpdate(UserId, status, false, null);
+                c.listener.OnStatusUpdate(UserId, status, gotMessage, message);
+        }
+
+        public bool SetOnlineStatus(int status, object message)
+        {
+            if (!CanChat) return false;
+            TellFriends(status, true, message);
+            return true;
         }
 
         public bool Subscribe(string[] channels, int messagesFromHistory = 0)
