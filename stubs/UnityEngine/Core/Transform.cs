@@ -22,6 +22,15 @@ namespace UnityEngine
 			t.Attach(go);
 			return t;
 		}
+		// The engine swaps an object's Transform for a subclass (RectTransform) in place: the new one takes over its place and children.
+		internal void MoveTo(Transform t)
+		{
+			t.localPosition = localPosition; t.localRotation = localRotation; t.localScale = localScale;
+			t.parentValue = parentValue;
+			if (parentValue != null) parentValue.children[parentValue.children.IndexOf(this)] = t;
+			foreach (Transform c in children) { c.parentValue = t; t.children.Add(c); }
+			children.Clear();
+		}
 		internal IEnumerable<Transform> Children() { return children.ToArray(); }
 
 		public Transform parent { get { return parentValue; } set { SetParent(value, true); } }
@@ -137,6 +146,8 @@ namespace UnityEngine
 			position = point + q * (position - point);
 			rotation = q * rotation;
 		}
+
+		public void RotateAround(Vector3 axis, float angle) { RotateAround(position, axis, angle); }
 
 		public void LookAt(Transform target) { if (target != null) LookAt(target.position, Vector3.up); }
 		public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
