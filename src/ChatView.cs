@@ -66,7 +66,7 @@ public class ChatView : MonoBehaviour
 	void Refresh()
 	{
 		if (chatLabel == null) return;
-		int last = lines.Count - Mathf.FloorToInt(scrolled);
+		int last = lines.Count - (int)scrolled;
 		int first = Mathf.Max(0, last - visibleLines);
 		var text = new System.Text.StringBuilder();
 		for (int i = first; i < last; i++)

@@ -24,7 +24,7 @@ public class ServerCountStart : MonoBehaviour
 	{
 		if (!counting) return;
 		remaining = Mathf.Max(0f, remaining - Time.deltaTime);
-		if (countLabel != null) countLabel.text = Mathf.CeilToInt(remaining).ToString();
+		if (countLabel != null) countLabel.text = ((int)System.Math.Ceiling(remaining)).ToString();
 		if (remaining <= 0f) counting = false;
 	}
 }

@@ -1,0 +1,176 @@
+using System;
+using System.IO;
+using ExitGames.Client.Photon;
+using ExitGames.Client.Photon.Chat;
+using UnityEngine;
+using Xunit;
+
+[Collection("engine")]
+public class MultiplayerTests : IDisposable
+{
+	readonly GameServer.Server server = new GameServer.Server().Start();
+
+	public MultiplayerTests()
+	{
+		Host.Reset();
+		PhotonNetwork.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests");
+		PlayerPrefs.DeleteAll();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		PlayerPrefsWrapper.SetString("playerName", "Me");
+		// The scene's loading shutter, already closed, so the loading overlay goes straight on.
+		new GameObject("Shutter").AddComponent<ShutterClass>().animFinished = true;
+		var overlay = new GameObject("progress");
+		overlay.AddComponent<ProgressLoadingMultiLevel>();
+		Resources.Provide("prefs/progressBarMeshedMulti", overlay);
+		Assert.True(Host.RunUntil(() => NetworkLobby.Instance != null && NetworkLobby.version == server.MultiVersion && !NetworkLobby.FindingBestRegion));
+	}
+
+	public void Dispose()
+	{
+		PhotonNetwork.Reset();
+		Resources.ClearProvided();
+		server.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+	}
+
+	static RoomOptions Race(double version, bool playing, int seats = 6)
+	{
+		var p = new Hashtable();
+		p["version"] = version;
+		p["gameIsPlaying"] = playing;
+		p["RoomType"] = string.Empty;
+		p["gameTrack"] = "Track1";
+		p["playerName"] = "host";
+		p["sessionIsBlocked"] = false;
+		return new RoomOptions { maxPlayers = seats, customRoomProperties = p };
+	}
+
+	[Fact]
+	public void QuickPlayJoinsARunningRoomWithTheToken()
+	{
+		PhotonNetwork.AddRoom("old", Race(0.5, true), "a");
+		PhotonNetwork.AddRoom("race", Race(NetworkLobby.version, true), "host");
+		var quick = new GameObject("quick").AddComponent<MultiplayerQuickPlay>();
+		quick.TakeTheToken(new TokenReply { Tokens = "tok-1" });
+		Assert.True(Host.RunUntil(() => PhotonNetwork.inRoom));
+		Assert.Equal("race", PhotonNetwork.room.name);
+		Assert.Equal("tok-1", PhotonNetwork.player.customProperties["SessionToken"]);
+		Assert.Equal(NetworkLobby.version, PhotonNetwork.player.customProperties["version"]);
+	}
+
+	[Fact]
+	public void SoccerPlayWithNoRoomHostsASoccerRoomOthersCanFind()
+	{
+		PhotonNetwork.AddRoom("race", Race(NetworkLobby.version, true), "host");
+		var soccer = new GameObject("soccer").AddComponent<MultiplayerSoccerPlay>();
+		soccer.TakeTheToken(new TokenReply { Tokens = "tok-2" });
+		Assert.True(Host.RunUntil(() => PhotonNetwork.inRoom, 20f, 0.1f));
+		Assert.True(PhotonNetwork.isMasterClient);
+		Assert.Equal("Soccer", PhotonNetwork.room.customProperties["RoomType"]);
+		Assert.Equal("SoccerDrift", PhotonNetwork.room.customProperties["gameTrack"]);
+		Assert.Equal((object)NetworkLobby.version, PhotonNetwork.room.customProperties["version"]);
+		Assert.Equal(false, PhotonNetwork.room.customProperties["Full"]);
+	}
+
+	[Fact]
+	public void AChosenRoomIsJoinedOnlyWithTheSameVersionAndAFreeSeat()
+	{
+		RoomInfo old = PhotonNetwork.AddRoom("old", Race(NetworkLobby.version - 1, false), "a");
+		RoomInfo full = PhotonNetwork.AddRoom("full", Race(NetworkLobby.version, false, 2), "a", "b");
+		RoomInfo open = PhotonNetwork.AddRoom("open", Race(NetworkLobby.version, false), "a");
+		Assert.False(RoomJoiner.RoomIsJoinable(old));
+		Assert.False(RoomJoiner.RoomIsJoinable(full));
+		RoomJoiner.Join(old, null);
+		RoomJoiner.Join(open, null);
+		Assert.True(Host.RunUntil(() => PhotonNetwork.inRoom));
+		Assert.Equal("open", PhotonNetwork.room.name);
+	}
+
+	[Fact]
+	public void MasterStartsTheMatchForTheRoomAfterTheCountdown()
+	{
+		NetworkLobby.Connect();
+		PhotonNetwork.CreateRoom("mine", Race(NetworkLobby.version, false), null);
+		PlayerPrefsWrapper.SetString("gameTrack", "Track2");
+		var start = new GameObject("start");
+		start.AddComponent<BoxCollider>();
+		new GameObject("t").AddComponent<UITextureDynamic>().transform.parent = start.transform;
+		new GameObject("l").AddComponent<UILabel>().transform.parent = start.transform;
+		start.AddComponent<PhotonStart>();
+		Host.Frame();
+		start.SendMessage("OnPress", true);
+		Assert.Equal(true, PhotonNetwork.player.customProperties["gameStarted"]);
+		Assert.Equal("Track2", PhotonNetwork.room.customProperties["gameTrack"]);
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Track2", 20f, 0.1f));
+	}
+
+	[Fact]
+	public void TeamSelectionKeepsTeamsToThreePlayers()
+	{
+		NetworkLobby.Connect();
+		PhotonNetwork.CreateRoom("soccer", Race(NetworkLobby.version, true), null);
+		foreach (string n in new[] { "b1", "b2", "b3" })
+		{
+			var h = new Hashtable();
+			h["FootballTeam"] = (int)FootballTeam.Blue;
+			PhotonNetwork.AddRemotePlayer(n).SetCustomProperties(h);
+		}
+		new GameObject("MinObj");
+		new GameObject("MaxObj");
+		var go = new GameObject("session");
+		go.AddComponent<PhotonView>().viewID = 5;
+		var session = go.AddComponent<GameSession>();
+		session.mode = GameSession.Mode.Multiplayer;
+		session.SetMyTeam(FootballTeam.Blue);
+		Assert.False(PhotonNetwork.player.customProperties.ContainsKey("FootballTeam"));
+		session.SetMyTeam(FootballTeam.Red);
+		Assert.Equal(FootballTeam.Red, (FootballTeam)(int)PhotonNetwork.player.customProperties["FootballTeam"]);
+	}
+
+	class Friend : IChatClientListener
+	{
+		public ChatClient client;
+		public object last;
+		public void OnConnected() { }
+		public void OnDisconnected() { }
+		public void OnChatStateChange(ChatState state) { }
+		public void OnGetMessages(string channelName, string[] senders, object[] messages) { last = messages[messages.Length - 1]; }
+		public void OnPrivateMessage(string sender, object message, string channelName) { }
+		public void OnSubscribed(string[] channels, bool[] results) { }
+		public void OnUnsubscribed(string[] channels) { }
+		public void OnStatusUpdate(string user, int status, bool gotMessage, object message) { }
+	}
+
+	[Fact]
+	public void RoomChatCarriesMessagesBothWays()
+	{
+		NetworkLobby.Connect();
+		PhotonNetwork.CreateRoom("match", Race(NetworkLobby.version, true), null);
+		var friend = new Friend();
+		friend.client = new ChatClient(friend);
+		friend.client.Connect("app", "1", new AuthenticationValues("friend"));
+		friend.client.Subscribe(new[] { "match" });
+		new GameObject("chat").AddComponent<ChatManager>();
+		var panel = new GameObject("panel");
+		panel.SetActive(false);
+		var room = panel.AddComponent<ChatRoom>();
+		room.roomType = ChatRoom.RoomType.Game;
+		room.userInput = new GameObject("input").AddComponent<UIInput>();
+		room.userInput.maxChars = 100;
+		room.sendButton = new GameObject("send").AddComponent<UIButtonMessageParam>();
+		room.sendButton.gameObject.AddComponent<BoxCollider>();
+		new GameObject("texture").AddComponent<UITextureDynamic>().transform.parent = room.sendButton.transform;
+		room.chatView = new GameObject("view").AddComponent<ChatView>();
+		Host.Frame();
+		panel.SetActive(true);
+		Assert.True(Host.RunUntil(() => ChatManager.Instance.JoinedChannels.Contains("match")));
+		Assert.Equal("[00FF00]has joined the room!", ((ChatMessage)friend.last).Message);
+		room.userInput.text = "  hello\nthere ";
+		panel.SendMessage("DoSend");
+		Assert.Equal("hello there", ((ChatMessage)friend.last).Message);
+		Assert.Equal("Me", ((ChatMessage)friend.last).SenderName);
+		friend.client.PublishMessage("match", new ChatMessage("friend", "Pal", "gg"));
+		Assert.Equal("gg", room.chatView.lines[room.chatView.lines.Count - 1].Message);
+	}
+}
