@@ -65,6 +65,9 @@ namespace GameServer
 
 		void Handle(HttpListenerContext ctx)
 		{
+			bool handled = false;
+			Raw(ctx, ctx.Request.Url.AbsolutePath.TrimEnd('/').Split('/').Last(), ref handled);
+			if (handled) return;
 			string answer; int status = 200;
 			try
 			{
@@ -140,6 +143,8 @@ namespace GameServer
 			return -1;
 		}
 
+		// An endpoint that answers the request itself (a WebSocket, binary data) sets handled.
+		partial void Raw(HttpListenerContext ctx, string endpoint, ref bool handled);
 		// Each area's file adds its endpoints here.
 		partial void RegisterBoot();
 		partial void RegisterGarage();
