@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// Base of the inbox pages that list players: keeps the page's players (each page's OnReceiveIMFriend picks its own
-/// from the inbox's list) and fills the BetterList's InboxItem rows from them, refilling once a frame after a change.
+/// from the inbox's list) and fills the BetterList's InboxItem rows from them when shown and in the frame after a change.
 public class InboxHandler : MonoBehaviour
 {
     public BetterList betterList;
@@ -15,6 +15,7 @@ public class InboxHandler : MonoBehaviour
         {
             OnReceiveIMFriend(InboxManager.instance.GetAllFriends());
         }
+        Fill();
     }
 
     protected void OnEnable()
@@ -24,7 +25,7 @@ public class InboxHandler : MonoBehaviour
         {
             OnReceiveIMFriend(InboxManager.instance.GetAllFriends());
         }
-        update = true;
+        Fill();
     }
 
     protected void OnDisable()
@@ -40,11 +41,16 @@ public class InboxHandler : MonoBehaviour
     {
         if (update)
         {
-            update = false;
-            if (betterList != null)
-            {
-                betterList.DoFilling(friends.Count);
-            }
+            Fill();
+        }
+    }
+
+    void Fill()
+    {
+        update = false;
+        if (betterList != null)
+        {
+            betterList.DoFilling(friends.Count);
         }
     }
 

@@ -80,7 +80,7 @@ public class InboxManager : MonoBehaviour
         if (socket == null) return;
         WebSocket ws = socket;
         socket = null;
-        ws.CloseAsync();
+        System.Threading.Tasks.Task.Run(() => ws.Close());
     }
 
     void Update()
@@ -108,7 +108,8 @@ public class InboxManager : MonoBehaviour
         ws.OnMessage += (s, e) => { if (ws == socket && e.IsText) received.Enqueue(e.Data); };
         ws.OnClose += (s, e) => { if (ws == socket) received.Enqueue(CLOSED); };
         socket = ws;
-        ws.ConnectAsync();
+        // The package's own async calls use delegate BeginInvoke, which .NET lacks.
+        System.Threading.Tasks.Task.Run(() => ws.Connect());
     }
 
     void Handle(string text)
