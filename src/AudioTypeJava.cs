@@ -1,0 +1,6 @@
+// Which volume setting a ControlAudioVolumeJava follows.
+public enum AudioTypeJava
+{
+	Music,
+	SFX,
+}
