@@ -29,7 +29,8 @@ public enum LanguageCode {
 	WO,
 	XH,
 	YI, YO,
-	ZA, ZH, ZH_TW, ZH_HK, ZH_CN, ZH_SG, ZU
+	ZA, ZH, ZH_TW, ZH_HK, ZH_CN, ZH_SG, ZU,
+	ENGLISH
 }
 
 public static class Translations
