@@ -145,12 +145,14 @@ namespace GameServer
 		partial void RegisterGarage();
 		partial void RegisterSocial();
 		partial void RegisterMultiplayer();
+		partial void RegisterMenus();
 		void Routes()
 		{
 			RegisterBoot();
 			RegisterGarage();
 			RegisterSocial();
 			RegisterMultiplayer();
+			RegisterMenus();
 		}
 
 		public static void Main(string[] args)
