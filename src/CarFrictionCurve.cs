@@ -1,0 +1,5 @@
+[System.Serializable]
+public class CarFrictionCurve
+{
+	public float grip = 1f;
+}

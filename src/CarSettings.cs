@@ -1,0 +1,7 @@
+using UnityEngine;
+
+public class CarSettings : MonoBehaviour
+{
+	public bool tc = true;
+	public int tractionAxle = 1;
+}

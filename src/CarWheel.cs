@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class CarWheel : MonoBehaviour
+{
+	public float steerAngle;
+	public bool isGrounded = true;
+
+	public CarWheel getWheelCollider()
+	{
+		return this;
+	}
+}

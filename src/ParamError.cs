@@ -1,0 +1,5 @@
+public enum ParamError
+{
+	Ignore,
+	DebugError
+}
