@@ -20,6 +20,6 @@ public class WHCameraShake : MonoBehaviour
 		if (timeLeft <= 0)
 			return;
 		timeLeft -= Time.deltaTime;
-		transform.localPosition = timeLeft > 0 ? restPosition + Random.insideUnitSphere * amount * (timeLeft / duration) : restPosition;
+		transform.localPosition = timeLeft > 0 ? restPosition + new Vector3(Random.Range(-1f, 1f), Random.Range(-1f, 1f), Random.Range(-1f, 1f)) * amount * (timeLeft / duration) : restPosition;
 	}
 }
