@@ -47,7 +47,8 @@ public class FollowCone : MonoBehaviour
 		list.Add(new AIPlayerInfo { name = playerName, score = playerScore });
 		foreach (FollowCone ai in FindObjectsOfType<FollowCone>())
 			list.Add(new AIPlayerInfo { name = ai.aiName, score = ai.Score });
-		list.Sort((a, b) => b.score.CompareTo(a.score));
+		// Lowest first: RankBoard fills its rows from the end of the list.
+		list.Sort((a, b) => a.score.CompareTo(b.score));
 		return list.ToArray();
 	}
 }

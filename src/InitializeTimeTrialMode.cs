@@ -804,7 +804,7 @@ public class InitializeTimeTrialMode : MonoBehaviour
         {
             if (!rankObject.gameObject.activeSelf)
                 rankObject.gameObject.SetActive(true);
-            rankObject.GetComponent<RankBoard>().RefreshBoardWith(string.Empty, scoreList);
+            rankObject.GetComponent<RankBoard>().RefreshBoardWith(string.Empty, scoreList, false);
         }
 
     }

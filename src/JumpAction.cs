@@ -26,14 +26,14 @@ public class JumpAction : GameAction
         // Grounded only when all four wheels touch, so a car with any wheel in the air cannot
         // start a jump.
         bool onGround = car.carControl.wheelFlOnGround && car.carControl.wheelFrOnGround && car.carControl.wheelRlOnGround && car.carControl.wheelRrOnGround;
-        float elapsedJumpTime = Time.time - car.lastJumpTime;
+        float elapsedJumpTime = UnityEngine.Time.time - car.lastJumpTime;
 
         // With this always false, a jump starts only from the ground.
         bool allowSecondJump = false;
         if (onGround || allowSecondJump)
         {
             ++car.jumpCount;
-            car.lastJumpTime = Time.time;
+            car.lastJumpTime = UnityEngine.Time.time;
 
             car.GetComponent<Rigidbody>().AddRelativeForce(JumpVector, ForceMode.Impulse);
             car.GetComponent<Rigidbody>().AddRelativeTorque(TorqueVector, ForceMode.Impulse);
