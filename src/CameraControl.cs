@@ -18,15 +18,17 @@ public class CameraControl : MonoBehaviour
 	private CamSmoothLookAtFromPos lookAt;
 	private CamFixTo fixTo;
 
-	void Awake()
+	void Start()
 	{
-		lookAt = GetComponentInChildren<CamSmoothLookAtFromPos>(true);
-		fixTo = GetComponentInChildren<CamFixTo>(true);
 		ApplyCamera();
 	}
 
 	public void UpdateTarget()
 	{
+		if (lookAt == null)
+			lookAt = GetComponentInChildren<CamSmoothLookAtFromPos>(true);
+		if (fixTo == null)
+			fixTo = GetComponentInChildren<CamFixTo>(true);
 		if (lookAt != null)
 			lookAt.pos = Target;
 		if (fixTo != null && Target != null)
