@@ -1,0 +1,350 @@
+using System;
+using System.IO;
+using UnityEngine;
+using Xunit;
+
+[Collection("engine")]
+public class MenusTests : IDisposable
+{
+	public class Sender : MonoBehaviour
+	{
+		public string got = "";
+		public GameObject picked;
+		void OnSelectItem(GameObject node) { picked = node; }
+		void OnMessageSave() { got += "save;"; }
+		void OnMessageDiscard() { got += "discard;"; }
+	}
+
+	public MenusTests()
+	{
+		Host.Reset();
+		Resources.ClearProvided();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests");
+		PlayerPrefs.DeleteAll();
+		GuiManager.gui_stack.Clear();
+	}
+
+	public void Dispose()
+	{
+		Resources.ClearProvided();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+	}
+
+	static GameObject Prefab(string path, params Type[] parts)
+	{
+		var go = new GameObject(Path.GetFileName(path), parts);
+		Resources.Provide(path, go);
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name, params Type[] parts)
+	{
+		var go = new GameObject(name, parts);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	static GameObject Find(string root, string child)
+	{
+		return utiles.findChildByName(GameObject.Find(root), child);
+	}
+
+	// GuiManager keeps its notice label three levels under the UI camera.
+	static void GuiManagerInScene()
+	{
+		GameObject cam = new GameObject("UI Camera", typeof(Camera));
+		GameObject label = Child(Child(Child(cam, "anchor"), "panel"), "message", typeof(UILabelDynamic));
+		new GameObject("GuiManager").AddComponent<GuiManager>().message = label.GetComponent<UILabelDynamic>();
+	}
+
+	[Fact]
+	public void CommandButtonPushesAScreenAndBackUndoesIt()
+	{
+		GuiManagerInScene();
+		Manager manager = new GameObject("Manager").AddComponent<Manager>();
+		GameObject play = Child(Prefab("main_menu"), "play", typeof(UIButtonMessage));
+		play.GetComponent<UIButtonMessage>().functionName = "Do";
+		Command push = play.AddComponent<Command>();
+		push.gui = "options";
+		push.prefKey = "gameType";
+		push.prefValue = "single player";
+		Child(Prefab("options"), "back", typeof(PopLastCommand));
+		GuiManager.SetGui("main_menu");
+
+		UICamera.Click(Find("main_menu", "play"));
+		Assert.True(GameObject.Find("options") != null && GameObject.Find("main_menu") == null);
+		Assert.Equal((2, 1, "single player"), (GuiManager.ElementsCount, manager.GetStackCommandsCount(), PlayerPrefsWrapper.GetString("gameType")));
+
+		UICamera.Click(Find("options", "back"));
+		Assert.True(GameObject.Find("main_menu") != null && GameObject.Find("options") == null);
+		Assert.Equal((1, 0, "", 1), (GuiManager.ElementsCount, manager.GetStackCommandsCount(), PlayerPrefsWrapper.GetString("gameType"), manager.history.Count));
+
+		Prefab("Messages/Connecting", typeof(Message));
+		manager.ShowLoading("ping master server");
+		manager.ShowLoading("Testing MasterServer");
+		manager.HideLoading("ping master server");
+		Host.Frame();
+		Assert.NotNull(GameObject.Find("Progress"));
+		manager.HideLoading("Testing MasterServer");
+		Host.Frame();
+		Assert.Null(GameObject.Find("Progress"));
+	}
+
+	static GameObject Dialog(string path, int captions, bool input, int buttons)
+	{
+		GameObject d = Prefab(path, typeof(Message));
+		for (int i = 0; i < captions; i++) Child(d, "caption" + i, typeof(UILabel), typeof(MessageCaption));
+		if (input) Child(d, "input", typeof(UIInput), typeof(MessageInput));
+		for (int i = 0; i < buttons; i++) Child(d, "button" + i, typeof(MessageButton));
+		return d;
+	}
+
+	[Fact]
+	public void DialogAnswersReachTheSender()
+	{
+		Dialog("Messages/Captcha", 2, true, 2);
+		Dialog("Messages/SaveConfirmation", 1, false, 2);
+		Captcha captcha = new GameObject("captcha").AddComponent<Captcha>();
+		bool? passed = null;
+		captcha.Show(ok => passed = ok);
+		Message msg = UnityEngine.Object.FindObjectOfType<Message>();
+		string shown = msg.Captions[1].GetComponent<UILabel>().text;
+		Assert.Equal(5, shown.Length);
+
+		msg.Inputs[0].GetComponent<UIInput>().text = "wrong";
+		UICamera.Click(msg.Buttons[0].gameObject);
+		Host.Run(1.1f);
+		Assert.Null(passed);
+		msg = UnityEngine.Object.FindObjectOfType<Message>();
+		msg.Inputs[0].GetComponent<UIInput>().text = shown;
+		UICamera.Click(msg.Buttons[0].gameObject);
+		Assert.True(passed);
+
+		Sender sender = new GameObject("sender").AddComponent<Sender>();
+		GameObject save = GuiManager.ShowSaveConfirmation(sender.gameObject);
+		UICamera.Click(save.GetComponent<Message>().Buttons[1].gameObject);
+		Host.Frame();
+		Assert.Equal("discard;", sender.got);
+		Assert.True(save == null);
+	}
+
+	static LanguageButton Language(SelectLanguageGui picker, LanguageCode code)
+	{
+		LanguageButton b = Child(picker.gameObject, code.ToString(), typeof(LanguageButton)).GetComponent<LanguageButton>();
+		b.language = code;
+		b.selected = Child(b.gameObject, "selected");
+		picker.buttons.Add(b);
+		return b;
+	}
+
+	[Fact]
+	public void ChosenLanguageTranslatesLabelsAndTextures()
+	{
+		Resources.Provide("Translations", new TextAsset("Play_,_Play_,_Yalla_,_Jugar_n_Back_,_Back_,_Rujoo_,_Atras"));
+		Translations.Initialize();
+		Application.systemLanguage = SystemLanguage.English;
+		SelectLanguageGui picker = new GameObject("picker").AddComponent<SelectLanguageGui>();
+		LanguageButton en = Language(picker, LanguageCode.EN), ar = Language(picker, LanguageCode.AR);
+		UILabelDynamic label = new GameObject("label").AddComponent<UILabelDynamic>();
+		label.TextKey = "Play";
+		TextureLocalizeContainer logo = new GameObject("logo", typeof(UITextureDynamic)).AddComponent<TextureLocalizeContainer>();
+		logo.containers = new System.Collections.Generic.List<TextureContainer>
+		{
+			new TextureContainer { languageCode = LanguageCode.EN, file = "logo_en", scale = Vector3.one, color = Color.white },
+			new TextureContainer { languageCode = LanguageCode.AR, file = "logo_ar", scale = Vector3.one, color = Color.white },
+		};
+		Host.Frame();
+		Assert.Equal(("Play", "logo_en"), (label.text, logo.GetComponent<UITextureDynamic>().File));
+
+		UICamera.Click(ar.gameObject);
+		Host.Frame();
+		Assert.Equal(("Yalla", "logo_ar", "Rujoo"), (label.text, logo.GetComponent<UITextureDynamic>().File, Translations.Get("Back")));
+		Assert.Equal((int)LanguageCode.AR, PlayerPrefs.GetInt("Language"));
+		Assert.True(ar.selected.activeSelf && !en.selected.activeSelf);
+		Assert.False(LanguageManager.isEnglish);
+
+		picker.SendMessage("OnContinueClicked");
+		Host.Frame();
+		Assert.Equal(("SplashScene", 1), (Application.loadedLevelName, PlayerPrefs.GetInt("LanguageSelected" + GameConfig.bundleVersion)));
+	}
+
+	static T Control<T>(GameObject screen, string fn) where T : Component
+	{
+		T c = Child(screen, fn, typeof(T)).GetComponent<T>();
+		if (c is UISlider s) { s.eventReceiver = screen; s.functionName = fn; }
+		if (c is UICheckboxDynamic b) { b.target = screen; b.functionName = fn; b.checkKey = fn; }
+		return c;
+	}
+
+	[Fact]
+	public void SettingsFollowTheDeviceAndTheOptionsScreen()
+	{
+		var server = new GameServer.Server().Start();
+		server.DeviceRatings[SystemInfo.deviceModel] = 120;
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		new GameObject("QualityManager").AddComponent<QualityManager>();
+		Assert.True(Host.RunUntil(() => EncryptedPlayerPrefs.GetInt("DeviceQuality") == 120));
+		server.Stop();
+		Assert.True(MobileSettings.isMotionBlur);
+		SetQuality2 quality = new GameObject("quality").AddComponent<SetQuality2>();
+		quality.Ranges = new System.Collections.Generic.List<QualityRange>();
+		foreach (int q in new[] { 0, 50, 100 }) quality.Ranges.Add(new QualityRange { Quality = q, Objects = new[] { new GameObject("q" + q) } });
+		Host.Frame();
+		Assert.Equal((false, true), (quality.Ranges[1].Objects[0].activeSelf, quality.Ranges[2].Objects[0].activeSelf));
+
+		GameObject music = new GameObject("music", typeof(AudioSource));
+		music.AddComponent<ControlAudioVolume>().audioType = ControlAudioVolume.AudioType.Music;
+		GameObject cam = new GameObject("camera") { tag = "MainCamera" };
+		CamSmoothFollow follow = cam.AddComponent<CamSmoothFollow>();
+		GameObject screen = new GameObject("options");
+		screen.SetActive(false);
+		var options = screen.AddComponent<telvabex_controllerDetector>();
+		options.autoAccelerate = Control<UICheckboxDynamic>(screen, "OnAutoAccelerate");
+		options.autoVibration = Control<UICheckboxDynamic>(screen, "OnVibration");
+		options.flipControl = Control<UICheckboxDynamic>(screen, "OnFlipControl");
+		options.stableControl = Control<UICheckboxDynamic>(screen, "ToggleStability");
+		options.steeringSensitivity = Control<UISlider>(screen, "OnSteeringSensitivityChange");
+		options.tiltSensitivity = Control<UISlider>(screen, "OnTiltSensitivityChange");
+		options.joypadSensitivity = Control<UISlider>(screen, "OnJoypadSensitivityChange");
+		options.stableSlider = Control<UISlider>(screen, "OnStabilityChange");
+		options.musicVolume = Control<UISlider>(screen, "OnMusicVolumeChange");
+		options.sfxVolume = Control<UISlider>(screen, "OnSFXVolumeChange");
+		options.voiceVolume = Control<UISlider>(screen, "OnVoiceVolumeChange");
+		options.camHeightSlider = Control<UISlider>(screen, "OnCameraHeightChange");
+		options.camDistanceSlider = Control<UISlider>(screen, "OnCameraDistanceChange");
+		screen.SetActive(true);
+		Host.Frame();
+
+		options.musicVolume.sliderValue = 0.2f;
+		Assert.Equal(0.2f, music.GetComponent<AudioSource>().volume);
+		options.camHeightSlider.sliderValue = 1f;
+		UICamera.Click(options.flipControl.gameObject);
+		screen.SetActive(false);
+		telvabex_controllerDetector._OnMusicVolumeChange(0.9f);
+		screen.SetActive(true);
+		Assert.Equal((0.2f, 0.2f), (options.musicVolume.sliderValue, Settings.MusicVolume));
+		Assert.Equal((follow.maxHeight, "true", true), (follow.height, PlayerPrefsWrapper.GetString("ControlFlip"), options.flipControl.isChecked));
+
+		Tips tips = new GameObject("tips").AddComponent<Tips>();
+		tips.enabled = false;
+		tips.tips = new System.Collections.Generic.List<UILabel> { new GameObject("a").AddComponent<UILabel>(), new GameObject("b").AddComponent<UILabel>() };
+		tips.enabled = true;
+		tips.enabled = false;
+		tips.enabled = true;
+		Assert.Equal((false, true), (tips.tips[0].enabled, tips.tips[1].enabled));
+	}
+
+	static GameObject Load(string scene)
+	{
+		Application.LoadLevel(scene);
+		Host.Frame();
+		GuiManagerInScene();
+		return new GameObject("back", typeof(PopLastCommand));
+	}
+
+	static GameObject CommandButton(string gui)
+	{
+		GameObject b = new GameObject(gui + " button", typeof(UIButtonMessage));
+		b.GetComponent<UIButtonMessage>().functionName = "Do";
+		b.AddComponent<Command>().gui = gui;
+		return b;
+	}
+
+	[Fact]
+	public void BackWithNothingToUndoLeavesTheTrackThenAsksToQuit()
+	{
+		new GameObject("Manager").AddComponent<Manager>();
+		Dialog("Messages/ApplicationQuitConfirmation", 0, false, 2);
+		Prefab("single_player_gui");
+		Prefab("select_mode_gui");
+		UICamera.Click(Load("Track1"));
+		Host.Frame();
+		Assert.Equal(NetworkChecker.sceneToLoad, Application.loadedLevelName);
+
+		GameObject back = Load(NetworkChecker.sceneToLoad);
+		GuiManager.SetGui("single_player_gui");
+		GuiManager.PushGui("select_mode_gui", "single_player_gui");
+		Input.SetKey(KeyCode.Escape, true);
+		Host.Frame();
+		Input.SetKey(KeyCode.Escape, false);
+		Assert.Equal(0, GuiManager.ElementsCount);
+		UICamera.Click(back);
+		UICamera.Click(UnityEngine.Object.FindObjectOfType<Message>().Buttons[0].gameObject);
+		Assert.True(Application.quitRequested);
+	}
+
+	[Fact]
+	public void CommandsOfALeftSceneCanBeDroppedAndCloseNothingOfTheNewScene()
+	{
+		Manager manager = new GameObject("Manager").AddComponent<Manager>();
+		Prefab("a");
+		Prefab("b");
+		Load("MainMenuBurjAlArab");
+		UICamera.Click(CommandButton("a"));
+		GameObject back = Load("Track1");
+		UICamera.Click(CommandButton("b"));
+		UICamera.Click(CommandButton("a"));
+		manager.RemoveAllCommandsAfterScene("Track1");
+		Assert.Equal(1, manager.GetStackCommandsCount());
+		GuiManager.SetGui("b");
+		UICamera.Click(back);
+		Assert.Equal((0, 1), (manager.GetStackCommandsCount(), GuiManager.ElementsCount));
+		Assert.NotNull(GameObject.Find("b"));
+	}
+
+	[Fact]
+	public void LoadingScreenLoadsTheLevelBehindTheShutter()
+	{
+		GameObject closing = Prefab("prefs/UI Root (2D) (Shutter2)", typeof(Animation));
+		closing.GetComponent<Animation>().clip = new AnimationClip("close", 1f);
+		closing.AddComponent<ShutterClass>();
+		Prefab("prefs/progressBarMeshed", typeof(ProgressLoadingLevel));
+		ProgressLoadingLevel.loadLevel("Track2", false);
+		ShutterClass shutter = UnityEngine.Object.FindObjectOfType<ShutterClass>();
+		Host.Run(0.5f);
+		Assert.NotEqual("Track2", Application.loadedLevelName);
+		shutter.position = 1f;
+		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Track2"));
+		Host.Frame();
+		Assert.True(shutter.animFinished == false && !shutter.back_Anim);
+		shutter.position = 0f;
+		Host.Frame();
+		Host.Frame();
+		Assert.True(shutter == null);
+	}
+
+	[Fact]
+	public void GridSelectionTellsTheNodesTheReceiversAndThePageTabs()
+	{
+		GameObject tab = Prefab("tab", typeof(PaggingButtonClick));
+		Child(tab, "icon");
+		Child(tab, "icon_d");
+		GameObject camera = new GameObject("camera");
+		camera.SetActive(false);
+		UIGridSelected grid = camera.AddComponent<UIGridSelected>();
+		Sender listener = new GameObject("listener").AddComponent<Sender>();
+		grid.receivers = new[] { listener.gameObject };
+		for (int i = 0; i < 3; i++)
+		{
+			GameObject node = Child(camera, "node" + i, typeof(UISprite), typeof(RotateOnSelect));
+			node.transform.localPosition = new Vector3(2 - i, 0, 0);
+			node.GetComponent<RotateOnSelect>().grid = grid;
+		}
+		UIGridPaging paging = new GameObject("paging").AddComponent<UIGridPaging>();
+		paging.grid = grid;
+		paging.tabPrefab = tab;
+		paging.itemsPerPage = 2;
+		camera.SetActive(true);
+		Host.Frame();
+		GameObject first = camera.transform.GetChild(2).gameObject, last = camera.transform.GetChild(0).gameObject;
+		Assert.Equal((first, first), (grid.Selected, listener.picked));
+
+		UICamera.Click(last);
+		Host.Frame();
+		Assert.Equal((last, last), (grid.Selected, listener.picked));
+		Assert.Equal((0.2f, 1f), (first.GetComponent<UISprite>().color.a, last.GetComponent<UISprite>().color.a));
+		Transform tabs = paging.transform;
+		Assert.Equal((2, true, false), (tabs.childCount, utiles.findChildByName(tabs.GetChild(1).gameObject, "icon_d").activeSelf,
+			utiles.findChildByName(tabs.GetChild(0).gameObject, "icon_d").activeSelf));
+	}
+}
