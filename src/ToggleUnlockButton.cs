@@ -4,7 +4,9 @@ using System.Collections;
 using System.Collections.Generic;
 using System.Reflection;			// For Reflection
 
+#if UNITY_ANDROID
 using Prime31;
+#endif
 
 public class ToggleUnlockButton : MonoBehaviour
 {
