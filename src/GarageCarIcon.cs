@@ -103,7 +103,7 @@ public class GarageCarIcon : MonoBehaviour
             // start one load only.
             if (NetworkChecker.sceneToLoad != this.level) {
                 NetworkChecker.sceneToLoad = this.level;
-                ProgressLoadingLevel.loadLevel(this.level);
+                ProgressLoadingLevel.loadLevel(this.level, false);
             }
 
 		}

@@ -1,5 +1,5 @@
 // The garage's endpoints: the order of ad networks, store receipts checked and kept per player (products, consumables,
-// subscription, session tokens), daily, weekly and monthly login rewards and their claims, and avatar upload.
+// subscription, session tokens), daily, weekly and monthly login rewards, and avatar upload.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -19,7 +19,7 @@ namespace GameServer
 		public int ID;
 		public string Type;
 		public List<string> Rewards = new List<string>();
-		public bool Claimed;
+		public bool Reported;
 	}
 
 	public class GarageAccount
@@ -100,20 +100,29 @@ namespace GameServer
 			return n;
 		}
 
-		// Every 7th day of an unbroken login streak wins smoke (Weekly), every 28th the next monthly car (Daily).
+		// Every 7th day of an unbroken login streak wins smoke (Weekly), every 28th the next monthly car (Daily); what is won
+		// is the player's at once (a car as a gift receipt, status 3, for the game to claim).
 		void RewardStreak(GarageAccount a, DateTime today, int streak)
 		{
 			if (streak == 0 || streak % 7 != 0 || !a.RewardedDays.Add(today)) return;
-			a.Rewards.Add(new GarageReward { ID = ++rewardIds, Type = "Weekly", Rewards = { "smoke_" + WeeklySmoke } });
+			Win(a, "Weekly", "smoke_" + WeeklySmoke);
 			if (streak % 28 != 0) return;
-			string car = DailyRewardCars.FirstOrDefault(c => !a.Products.Any(p => p.Status != 2 && Bare(p.ProductID) == Bare(c))
-				&& !a.Rewards.Any(w => w.Type == "Daily" && w.Rewards.Contains(c)));
-			if (car != null) a.Rewards.Add(new GarageReward { ID = ++rewardIds, Type = "Daily", Rewards = { car } });
+			string car = DailyRewardCars.FirstOrDefault(c => !a.Products.Any(p => p.Status != 2 && Bare(p.ProductID) == Bare(c)));
+			if (car != null) Win(a, "Daily", car);
 		}
 
-		object Pending(GarageAccount a)
+		void Win(GarageAccount a, string type, string product)
 		{
-			return a.Rewards.Where(w => !w.Claimed).Select(w => new { w.Type, w.Rewards, w.ID, Name = w.Type + " reward", Message = "" }).ToList();
+			a.Rewards.Add(new GarageReward { ID = ++rewardIds, Type = type, Rewards = { product } });
+			Give(a, product);
+		}
+
+		// The wins not yet reported to the game, each reported once.
+		object Unreported(GarageAccount a)
+		{
+			var wins = a.Rewards.Where(w => !w.Reported).ToList();
+			wins.ForEach(w => w.Reported = true);
+			return wins.Select(w => new { w.Type, w.Rewards, w.ID, Name = w.Type + " reward", Message = "" }).ToList();
 		}
 
 		// A won product: NOS, smoke or effect amounts ("smoke_10") add up; anything else is a car given to claim.
@@ -196,21 +205,7 @@ namespace GameServer
 				return JsonMapper.ToJson(new { RewardDays = streak == 0 ? 0 : (streak - 1) % 7 + 1, ConsecutiveDays = streak, Error = (string)null });
 			});
 
-			Route("get_rewards.jsp", q => JsonMapper.ToJson(new { WinRewards = Pending(AccountOf(q.Field("userID"))), Error = (string)null }));
-
-			// ids: the claimed rewards' IDs, comma separated; what they hold goes to the player.
-			Route("claim_rewards.jsp", q =>
-			{
-				GarageAccount a = AccountOf(q.Field("userID"));
-				foreach (string s in q.Field("ids").Split(',', StringSplitOptions.RemoveEmptyEntries))
-				{
-					GarageReward w = a.Rewards.Find(x => x.ID.ToString() == s.Trim());
-					if (w == null || w.Claimed) return JsonMapper.ToJson(new { Error = "No such reward: " + s });
-					w.Claimed = true;
-					foreach (string product in w.Rewards) Give(a, product);
-				}
-				return JsonMapper.ToJson(new { WinRewards = Pending(a), Error = (string)null });
-			});
+			Route("get_rewards.jsp", q => JsonMapper.ToJson(new { WinRewards = Unreported(AccountOf(q.Field("userID"))), Error = (string)null }));
 
 			Route("get_daily_rewards.jsp", q => JsonMapper.ToJson(new { Rewards = DailyRewardCars.ToList(), Error = (string)null }));
 
