@@ -1,0 +1,330 @@
+using System;
+using System.IO;
+using Prime31;
+using UnityEngine;
+using Xunit;
+
+[Collection("engine")]
+public class GarageTests : IDisposable
+{
+	readonly GameServer.Server server = new GameServer.Server().Start();
+	GameObject root, lockBg, gift;
+	UIGridSelected grid;
+	ToggleUnlockButton unlock;
+	CameraRotate cam;
+
+	public GarageTests()
+	{
+		Host.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "game-tests");
+		PlayerPrefs.DeleteAll();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		GoogleIAB.ResetForTest();
+		Social.SignInForTest("Me", "p1");
+		ConfigFile.UserId = "p1";
+		foreach (string d in new[] { "OKMessage", "ConnectingToServer", "FetchingData", "PreparingToPurchase", "PurchaseSuccessful",
+			"AntiOfflineHackPurchase", "NoAdAvailable", "CongratulationsYouOwn", "CongratulationsYouUnlocked", "YouGotNosFromVideoAd" })
+			Resources.Provide("Messages/" + d, Dialog(d));
+		Application.LoadLevel("MainmenuGarage");
+		Host.Frame();
+	}
+
+	public void Dispose()
+	{
+		Resources.ClearProvided();
+		Social.SignOutForTest();
+		server.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+	}
+
+	static GameObject Dialog(string name)
+	{
+		var go = new GameObject(name);
+		for (int i = 0; i < 2; i++)
+		{
+			Child(go, "caption" + i).AddComponent<UILabel>().gameObject.AddComponent<MessageCaption>();
+			Child(go, "button" + i).AddComponent<MessageButton>();
+		}
+		go.AddComponent<Message>();
+		return go;
+	}
+
+	static GameObject Child(GameObject parent, string name)
+	{
+		var go = new GameObject(name);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
+	// The garage scene: the car list (InstantiateCars' prefab), its grid, the camera and the unlock hub.
+	void Garage()
+	{
+		root = new GameObject("_Inst_GarageScene");
+		root.SetActive(false);
+		var prefab = new GameObject("Cars");
+		prefab.SetActive(false);
+		string[] ids = { "gt1", "gt2", "free" };
+		for (int i = 0; i < ids.Length; i++)
+		{
+			var c = Child(prefab, ids[i]).AddComponent<CarInformations>();
+			c.transform.localPosition = new Vector3(i, 0, 0);
+			c.carID = ids[i];
+			c.carName = ids[i].ToUpper() + " car";
+			c.carModelHIAsset = c.carModelLOWAsset = ids[i] + "_model";
+			c.handling = 60;
+			c.allBodyTexturesNames = new string[0];
+			c.unlockAtStart = ids[i] == "free";
+		}
+		Resources.Provide("CarsPrefab", prefab);
+
+		var view = Child(root, "carView");
+		grid = Child(view, "camera").AddComponent<UIGridSelected>();
+		cam = Child(root, "CameraPivot").AddComponent<CameraRotate>();
+		cam.focuserObject = Child(cam.gameObject, "focus").AddComponent<DrawFocuseArea>();
+		unlock = Child(root, "unlock").AddComponent<ToggleUnlockButton>();
+		lockBg = unlock.unlockBackground = Child(root, "lock");
+		gift = unlock.GiftButton = Child(root, "gift");
+		unlock.watchCarAds = Child(root, "ads");
+		unlock.rewardButton = Child(root, "reward");
+		unlock.garageButton = Child(root, "garage");
+		unlock.airplaneButton = Child(root, "airplane");
+		unlock.soccerButton = Child(root, "soccer");
+		unlock.messageLabel = Child(root, "message").AddComponent<UILabel>();
+		unlock.cameraRotate = cam;
+		var next = Child(root, "next").AddComponent<scrollerNextButton>();
+		next.grid = grid;
+		unlock.scrollNextCarButton = next.gameObject;
+		var inst = Child(root, "InstantiateCars").AddComponent<InstantiateCars>();
+		inst.Prefab = prefab;
+		inst.camera = grid;
+		inst.unlockButton = unlock;
+		inst.HideGuiObjects = new GameObject[0];
+		grid.receivers = new[] { unlock.gameObject };
+		Child(root, "iap").AddComponent<GoogleInAppManager>();
+		root.SetActive(true);
+		Host.Frame();
+		inst.transform.GetChild(0).gameObject.SetActive(true);
+		Assert.True(Host.RunUntil(() => CarInformations.all.Count == 3 && GoogleInAppManager.Instance._products != null));
+	}
+
+	static bool Unlocked(string id) { return PlayerPrefsWrapper.GetString(id.ToUpper() + " car_locked_status", "true") == "false"; }
+
+	void Select(string id)
+	{
+		var button = Child(root, "pick " + id).AddComponent<CarButton>();
+		button.grid = grid;
+		button.CarId = id;
+		UICamera.Click(button.gameObject);
+		Host.Run(0.3f);
+	}
+
+	[Fact]
+	public void CarsShowTheirLockAndAnUnpaidCarStaysLocked()
+	{
+		Garage();
+		var info = Child(root, "info").AddComponent<CarInformationSetter>();
+		info.name = Child(root, "name").AddComponent<UILabel>();
+		info.handling = Child(root, "h").AddComponent<progressBarGUI>();
+		info.topSpeed = Child(root, "t").AddComponent<progressBarGUI>();
+		info.acceleration = Child(root, "a").AddComponent<progressBarGUI>();
+		grid.receivers = new[] { unlock.gameObject, info.gameObject };
+
+		Select("free");
+		Assert.False(lockBg.activeSelf);
+		Assert.Equal("FREE car", info.name.text);
+		Select("gt1");
+		Assert.Equal("GT1 car", info.name.text);
+		Assert.Equal(60, info.handling.progress);
+		Assert.True(lockBg.activeSelf);
+		Assert.False(cam.focuserObject.focusEnabled);
+
+		unlock.OnBuy();
+		Host.Run(3f);
+		Assert.False(Unlocked("gt1"));
+		Assert.True(lockBg.activeSelf);
+	}
+
+	[Fact]
+	public void OnlyPaidNosAndSubscriptionCountOnceTheServerVerifiedThem()
+	{
+		Garage();
+		unlock.OnNosBuy(InAppProducts.NosInApp25);
+		Host.Run(3f);
+		Assert.Equal(0, PlayerPrefsWrapper.GetInt("NOS"));
+
+		GoogleIAB.MarkPaidForTest(InAppProducts.NosInApp25);
+		unlock.OnNosBuy(InAppProducts.NosInApp25);
+		Assert.True(Host.RunUntil(() => PlayerPrefsWrapper.GetInt("NOS") == 25));
+
+		Assert.False(ToggleUnlockButton.Subscribed);
+		unlock.OnSubscription(InAppProducts.Subscription3Months);
+		Host.Run(3f);
+		Assert.False(ToggleUnlockButton.Subscribed);
+		GoogleIAB.MarkPaidForTest(InAppProducts.Subscription3Months);
+		unlock.OnSubscription(InAppProducts.Subscription3Months);
+		Assert.True(Host.RunUntil(() => ToggleUnlockButton.Subscribed));
+		Assert.Equal("true", PlayerPrefsWrapper.GetString("RemoveAds"));
+	}
+
+	[Fact]
+	public void AReceiptAnotherPlayerUsedIsRefused()
+	{
+		var receipts = InAppRecieptManager.Instance;
+		string json = "{\"orderId\":\"o-1\",\"productId\":\"tls_nos_75\",\"purchaseState\":0}";
+		receipts.SavePurchasedReciepts(new InAppReciepts { Reciepts = { new InAppReciept { ProductID = "tls_nos_75", Reciept = json } } });
+		bool done = false;
+		InAppRecieptManager.setVerficationCompletedDelegate(() => done = true);
+		receipts.StartCoroutine(receipts.VerifyRecieptsToServer());
+		Assert.True(Host.RunUntil(() => done));
+		Assert.Equal(1, receipts.GetPurchasedItemByKey("tls_nos_75").Status);
+
+		ConfigFile.UserId = "p2";
+		PlayerPrefs.DeleteAll();
+		receipts.SavePurchasedReciepts(new InAppReciepts { Reciepts = { new InAppReciept { ProductID = "tls_nos_75", Reciept = json } } });
+		done = false;
+		receipts.StartCoroutine(receipts.VerifyRecieptsToServer());
+		Assert.True(Host.RunUntil(() => done));
+		Assert.Equal(2, receipts.GetPurchasedItemByKey("tls_nos_75").Status);
+		receipts.StartCoroutine(receipts.GetConsumable());
+		Host.Run(1f);
+		Assert.Equal(0, PlayerPrefsWrapper.GetInt("NOS"));
+	}
+
+	[Fact]
+	public void PaintPlatesAndFlagsAreSavedAndShownOnTheCar()
+	{
+		Garage();
+		Select("free");
+		CarInformations car = unlock.currentCar;
+		car.bodyMesh = Child(car.carInstance, "body");
+		car.bodyMesh.AddComponent<MeshRenderer>().material = new Material(Shader.Find("Diffuse"));
+		var shopGo = Child(root, "paint");
+		shopGo.SetActive(false);
+		var shop = shopGo.AddComponent<PaintShop>();
+		var body = Child(shopGo, "primary");
+		var rims = Child(shopGo, "secondary");
+		shop.primaryPaint = body;
+		shop.secondaryPaint = rims;
+		var red = Child(body, "red").AddComponent<PaintButton>();
+		red.colorIndex = PaintPalette.instance.colors.IndexOf(Color.red);
+		var blue = Child(rims, "blue").AddComponent<PaintButton>();
+		blue.colorIndex = PaintPalette.instance.colors.IndexOf(Color.blue);
+		blue.secondary = true;
+		shopGo.SetActive(true);
+		UICamera.Click(shopGo);
+		UICamera.Click(red.gameObject);
+		UICamera.Click(blue.gameObject);
+		Assert.Equal(Color.red, car.bodyMesh.renderer.materials[0].GetColor("_Color"));
+		Assert.Equal(Color.blue, PaintPalette.instance.GetColor(PlayerPrefsWrapper.GetString(car.GetCarName() + "_color_secondary")));
+		Assert.True(red.selected && blue.selected);
+
+		var plates = Child(root, "plates").AddComponent<NumbersPlatesPrefabs>();
+		var plate = new GameObject("plate");
+		Child(plate, "label(code)").AddComponent<UILabel>();
+		Child(plate, "label(number)").AddComponent<UILabel>();
+		plates.NumbersPlates = new[] { new NumbersPlatesPrefabs.NPPrefab { cityName = "Dubai", WideNP = plate, countryCode = "ae" } };
+		Child(car.carInstance, "NumplateFW");
+		var area = Child(Child(car.carInstance, "plateArea"), "focus").AddComponent<FocusAreaClass>();
+		var editor = Child(root, "plateEditor");
+		editor.SetActive(false);
+		var setter = editor.AddComponent<NumberPlateSetter>();
+		setter.codeInput = Child(editor, "code").AddComponent<UIInput>();
+		setter.numberInput = Child(editor, "number").AddComponent<UIInput>();
+		cam.numberPlateGUI = editor;
+		var flag = Child(root, "flag").AddComponent<GarageFlag>();
+		cam.focuserObject.EnableFocus();
+		UICamera.Click(area.gameObject);
+		Assert.True(editor.activeSelf);
+		setter.codeInput.text = "a";
+		setter.numberInput.text = "12345";
+		editor.SendMessage("OnOK");
+		Assert.False(editor.activeSelf);
+		Assert.Equal("12345", NumberPlateSetter.player_number_plate);
+		Assert.Equal("12345", utiles.findChildByName<UILabel>(car.carInstance, "label(number)").text);
+		Assert.Equal("ae", flag.shownFlag);
+	}
+
+	[Fact]
+	public void AdsFollowTheServersOrderAndOnlyAFinishedVideoUnlocksTheCar()
+	{
+		server.AdPriority[GameConfig.bundleIdentifier] = new System.Collections.Generic.List<string> { "AdColony", "UnityAds" };
+		server.ProductAdCounts["gt2"] = 1;
+		Garage();
+		Assert.NotNull(NetworkChecker.Instance);
+		var ads = new GameObject("AdManager").AddComponent<AdManager>();
+		Assert.True(Host.RunUntil(() => ads.adList != null && NetworkChecker.Instance.GetProductConfigById("gt2") != null));
+		Assert.Equal(new[] { "AdColony", "UnityAds" }, ads.adList);
+		Select("gt2");
+
+		AdManager.ShowAdPlaylist("gt2");
+		ads.AdColonyVideoFinished(false);
+		Host.Run(1f);
+		Assert.False(Unlocked("gt2"));
+
+		ads.AdColonyVideoFinished(true);
+		Assert.True(Host.RunUntil(() => Unlocked("gt2")));
+	}
+
+	[Fact]
+	public void ALoginStreakWinsSmokeWeeklyAndTheMonthlyCarToClaim()
+	{
+		server.DailyRewardCars.Add("gt2");
+		DateTime day = new DateTime(2026, 3, 1);
+		server.Clock = () => day;
+		Garage();
+		var checker = Child(root, "rewards").AddComponent<RewardsChecker>();
+		checker.carsGrid = grid;
+		checker.unlockToggleButton = unlock;
+		checker.checkRewardsButton = Child(root, "check");
+		var claim = new GameObject("claim_reward");
+		claim.AddComponent<RewardClaimGui>().CompetitionImage = Child(claim, "image").AddComponent<UITexture>();
+		Resources.Provide("claim_reward", claim);
+		var meter = Child(root, "meter").AddComponent<RewardMeter>();
+		meter.daysLabel = Child(root, "days").AddComponent<UILabel>();
+		for (int i = 0; i < 28; i++)
+		{
+			DateTime today = day.AddDays(i);
+			server.Clock = () => today;
+			checker.StopAllCoroutines();
+			bool done = false;
+			checker.StartCoroutine(Then(checker, checker.getMyRewards(false), () => done = true));
+			Assert.True(Host.RunUntil(() => done));
+		}
+		Assert.Equal("7/7", meter.daysLabel.text);
+		Assert.Equal(28, PlayerPrefsWrapper.GetInt("ConsecutiveDays"));
+		RewardClaimGui shown = UnityEngine.Object.FindObjectOfType<RewardClaimGui>();
+		Assert.NotNull(shown);
+
+		unlock.GetCarsFromServer();
+		Assert.True(Host.RunUntil(() => Unlocked("gt2") && PlayerPrefsWrapper.GetInt("SMOKE") == 40));
+		for (int n = shown.Rewards.Count; n > 0; n--) shown.SendMessage("OnClaim");
+		Assert.Equal(1, PlayerPrefsWrapper.GetInt("gt2_Claim"));
+
+		var monthly = Child(root, "monthly").AddComponent<GetMonthlyReturnCars>();
+		var slot = Child(monthly.gameObject, "slot").AddComponent<CarButton1>();
+		slot.nameLabel = Child(slot.gameObject, "label").AddComponent<UILabel>();
+		monthly.cars.Add(slot);
+		monthly.cars.Add(Child(monthly.gameObject, "slot2").AddComponent<CarButton1>());
+		Assert.True(Host.RunUntil(() => slot.CarId == "gt2"));
+		Assert.Equal("GT2 car", slot.nameLabel.text);
+	}
+
+	static System.Collections.IEnumerator Then(MonoBehaviour owner, System.Collections.IEnumerator work, Action done)
+	{
+		yield return owner.StartCoroutine(work);
+		done();
+	}
+
+	[Fact]
+	public void AnUploadedAvatarBecomesThePlayersAvatar()
+	{
+		var avatars = new GameObject("avatars").AddComponent<AvatarManager>();
+		var tex = new Texture2D(4, 4);
+		AvatarManager.CallBacks result = 0;
+		AvatarManager.UploadImage(tex, r => result = r);
+		Assert.True(Host.RunUntil(() => result != 0));
+		Assert.Equal(AvatarManager.CallBacks.UploadSuccess, result);
+		Assert.Same(tex, AvatarManager.myAvatarLarge);
+		Assert.NotEmpty(server.AccountOf("p1").Avatar);
+	}
+}
