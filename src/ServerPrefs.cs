@@ -29,7 +29,7 @@ public class ServerPrefs : MonoBehaviour
 	static volatile bool uploading = false;
 	public volatile bool Writing = false;
 
-	public string url = "http://store.example/TurboLeagueStore";
+	public string url = ConfigFile.SERVER_URL + "TurboLeagueStore";
 	static ServerPrefs Instance;
 
 	void Awake()
