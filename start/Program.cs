@@ -9,7 +9,7 @@ static class Program
 	// The scripts that set up global state at launch, in the order the first scene holds them.
 	static readonly string[] LaunchScripts =
 	{
-		"CrashLog", "UnityAnalyticsIntegration", "DontDestroyOnLoad", "ThreadTask", "DownloadManager", "ServerPrefs",
+		"CrashLog", "UnityAnalyticsIntegration", "DontDestroyOnLoad", "ThreadTasks", "DownloadManager", "ServerPrefs",
 		"BetaTesterHandler", "ValidateScores", "PlayerHeartbeat", "RamadanManager", "LocalNotificationWrapper", "SpeedHackChecker",
 		"QualityManager", "SoundManager", "ScoreConfig", "AdManager", "SelectLanguageGui", "SceneProgressBar", "ProgressLoadingLevel",
 	};

@@ -145,8 +145,8 @@ namespace GameServer
 				{
 					case 1: case 22: case 80: mode = (int)v[0]; difficulty = (int)v[1]; session.Clear(); break;
 					case 4:
-						string cones = mode == 104 ? "multi_cones" : difficulty == 1 ? "easy_cones" : difficulty == 2 ? "medium_cones" : "hard_cones";
-						p.Counts[cones] = p.Count(cones) + 1;
+						string cones = mode == 104 ? "multi_cones" : difficulty == 1 ? "easy_cones" : difficulty == 2 ? "medium_cones" : difficulty == 3 ? "hard_cones" : null;
+						if (cones != null) p.Counts[cones] = p.Count(cones) + 1;
 						break;
 					case 7: case 48:
 						p.Times["wheelie"] = p.Time("wheelie") + (float)v[0];
