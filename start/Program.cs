@@ -44,6 +44,8 @@ static class Program
 		}
 		Console.WriteLine("start: stopped at frame " + Time.frameCount + ", t=" + Time.time.ToString("F2") + (Application.quitRequested ? " (the game quit)" : ""));
 		server?.Stop();
+		// The game's worker threads (event log, prefs, tasks) are foreground threads that the engine would end.
+		Environment.Exit(0);
 		return 0;
 	}
 }

@@ -241,7 +241,11 @@ namespace GameServer
 				long left = Math.Max(0, (long)(p.BannedUntil - DateTime.Now).TotalMilliseconds);
 				return Json(new { banned = left > 0, message = left > 0 ? p.BanMessage : "", timeRemain = left.ToString() });
 			});
-			Route("heart_beat.jsp", q => { PlayerOf(q.Field("userID")).Beats++; return Json(new { refresh = HeartbeatInterval }); });
+			Route("heart_beat.jsp", q =>
+			{
+				if (q.Field("userID").Length > 0) PlayerOf(q.Field("userID")).Beats++;
+				return Json(new { refresh = HeartbeatInterval });
+			});
 			Route("on_ramadan.jsp", q => Ramadan ? "true" : "false");
 			Route("get_schedule_event.jsp", q =>
 			{

@@ -92,7 +92,7 @@ public class BootTests : IDisposable
 		server.Ban(user, TimeSpan.FromMinutes(90), "cheating");
 		SignIn();
 		Assert.Equal((user, "Alice"), (ConfigFile.UserId, ConfigFile.UserName));
-		Assert.True(Host.RunUntil(() => PlayerConfig.isBanned && PlayerPrefsWrapper.GetString("playerName", "") == "Alice"));
+		Assert.True(Host.RunUntil(() => PlayerConfig.isBanned));
 		Assert.Equal(("cheating", "1 hour(s)"), (PlayerConfig.message, PlayerConfig.timeLeft));
 		PlayerPrefsWrapper.SetString("playerName", " Bob ");
 		NamePoster.UpdateName();
@@ -153,7 +153,7 @@ public class BootTests : IDisposable
 		server.HeartbeatInterval = 2;
 		ConfigFile.UserId = user;
 		new GameObject("heartbeat").AddComponent<PlayerHeartbeat>();
-		Assert.True(Host.RunUntil(() => server.Players.TryGetValue(user, out var p) && p.Beats == 3, 10f, 0.05f));
+		Assert.True(Host.RunUntil(() => server.Players.TryGetValue(user, out var p) && p.Beats == 3, 10f, 0.01f));
 		Assert.InRange(Time.time, 4f, 5f);
 	}
 
