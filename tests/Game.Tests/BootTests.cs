@@ -35,7 +35,7 @@ public partial class BootTests : IDisposable
 	[Fact]
 	public void DownloadsAreCachedAndFailuresRetriedThreeTimes()
 	{
-		new GameObject("downloads").AddComponent<DownloadManager>();
+		if (DownloadManager.instance == null) new GameObject("downloads").AddComponent<DownloadManager>();
 		string good = server.Url + "on_ramadan.jsp?" + user, bad = server.Url + "missing-" + user;
 		int goodCalls = 0, badCalls = 0;
 		DownloadManager.Download(good, null, d => goodCalls++);
