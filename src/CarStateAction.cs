@@ -8,6 +8,9 @@ using UnityEngine;
 /// </summary>
 public class CarStateAction : GameAction
 {
+    // A car that is not driven has no snapshot yet.
+    internal static readonly CarStateAction NonDriving = null;
+
     internal int CarId;
 
     internal Vector3 Position = default(Vector3);

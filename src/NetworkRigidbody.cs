@@ -1189,6 +1189,22 @@ public class NetworkRigidbody : Photon.MonoBehaviour
 		weelyWindow.CloseWindow();
 	}
 	
+	// Seats the driver: the car's racer prefab goes into its racer seat.
+	public void createRacer(int index)
+	{
+		AttachRacer attach = GetComponentInChildren<AttachRacer>();
+		GameObject seat = utiles.findChildByName(gameObject, "RacerSeatPosition", false);
+		if (attach == null || attach.racerPrefab == null || seat == null)
+		{
+			return;
+		}
+		GameObject racer = (GameObject)Instantiate(attach.racerPrefab);
+		racer.name = "Racer" + index;
+		racer.transform.parent = seat.transform;
+		racer.transform.localPosition = Vector3.zero;
+		racer.transform.localRotation = Quaternion.identity;
+	}
+
 	private SlamJam slamJam;
 	
 	[PunRPC]

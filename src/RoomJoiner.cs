@@ -372,7 +372,7 @@ public class RoomJoiner : MonoBehaviour
 			ht["SessionBeast"] = tokenReply.Beast;
 			ht["SessionClubCar"] = tokenReply.ClubCar;
 			
-			int carID = CarInformations.GetSelectedCarID();
+			string carID = CarInformations.GetSelectedCarID();
 			ht["CarID"] = carID;
 			ht["platform"] = NetworkLobby.DevicePlatform;
 			// Entries written directly into customProperties after this call are not part of the
