@@ -145,14 +145,12 @@ namespace GameServer
 		partial void RegisterGarage();
 		partial void RegisterSocial();
 		partial void RegisterMultiplayer();
-		partial void RegisterMenus();
 		void Routes()
 		{
 			RegisterBoot();
 			RegisterGarage();
 			RegisterSocial();
 			RegisterMultiplayer();
-			RegisterMenus();
 		}
 
 		public static void Main(string[] args)

@@ -180,7 +180,7 @@ public class MenusTests : IDisposable
 	public void SettingsFollowTheDeviceAndTheOptionsScreen()
 	{
 		var server = new GameServer.Server().Start();
-		server.DeviceRatings[SystemInfo.deviceModel] = 120;
+		server.DeviceQuality[SystemInfo.deviceModel] = 120;
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 		new GameObject("QualityManager").AddComponent<QualityManager>();
 		Assert.True(Host.RunUntil(() => EncryptedPlayerPrefs.GetInt("DeviceQuality") == 120));

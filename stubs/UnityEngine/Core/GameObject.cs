@@ -12,6 +12,7 @@ namespace UnityEngine
 	{
 		internal readonly List<Component> components = new List<Component>();
 		internal bool keepOnLoad;
+		internal bool isAsset;
 		bool activeSelfValue = true;
 		public string tag = "Untagged";
 		public int layer;
@@ -232,15 +233,35 @@ namespace UnityEngine
 			return go;
 		}
 
+		// Like the engine's copy, a clone gets its own arrays and lists, and references into the copied hierarchy point at the copies.
 		static void RemapFields(Component c, Dictionary<Object, Object> map)
 		{
 			for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
 				{
-					if (!typeof(Object).IsAssignableFrom(f.FieldType)) continue;
-					var v = f.GetValue(c) as Object;
-					if (!ReferenceEquals(v, null) && map.TryGetValue(v, out Object mapped)) f.SetValue(c, mapped);
+					object v = f.GetValue(c);
+					if (v is Object o) { if (map.TryGetValue(o, out Object mapped)) f.SetValue(c, mapped); }
+					else if (v is Array a)
+					{
+						var copy = (Array)a.Clone();
+						for (int i = 0; i < copy.Length; i++)
+							if (copy.GetValue(i) is Object e && map.TryGetValue(e, out Object m)) copy.SetValue(m, i);
+						f.SetValue(c, copy);
+					}
+					else if (v is System.Collections.IList list && v.GetType().IsGenericType && v.GetType().GetGenericTypeDefinition() == typeof(List<>))
+					{
+						var copy = (System.Collections.IList)Activator.CreateInstance(v.GetType());
+						foreach (object e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
+						f.SetValue(c, copy);
+					}
 				}
+		}
+
+		internal void MarkAsset()
+		{
+			isAsset = true;
+			Host.Unregister(this);
+			foreach (Transform child in transform.Children()) child.gameObject.MarkAsset();
 		}
 
 		void StartComponents()

@@ -77,7 +77,7 @@ namespace UnityEngine
 
 		static IEnumerable<MonoBehaviour> Active(Behaviour[] live)
 		{
-			return live.OfType<MonoBehaviour>().Where(b => !b.destroyed && b.gameObject.activeInHierarchy);
+			return live.OfType<MonoBehaviour>().Where(b => !b.destroyed && b.gameObject.activeInHierarchy && !b.gameObject.isAsset);
 		}
 		static IEnumerable<MonoBehaviour> Running(Behaviour[] live)
 		{

@@ -46,7 +46,7 @@ namespace UnityEngine
 		// The host or a test hands in what a prefab or asset at this path holds; a game object given here leaves the scene.
 		public static void Provide(string path, Object asset)
 		{
-			if (asset is GameObject go) Host.Unregister(go);
+			if (asset is GameObject go) go.MarkAsset();
 			provided[path] = asset;
 		}
 		public static void ClearProvided() { provided.Clear(); }
@@ -64,7 +64,7 @@ namespace UnityEngine
 			if (systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object))
 			{
 				var go = new GameObject(Path.GetFileName(path));
-				Host.Unregister(go);
+				go.MarkAsset();
 				placeholder = go;
 			}
 			else if (typeof(ScriptableObject).IsAssignableFrom(systemTypeInstance)) placeholder = ScriptableObject.CreateInstance(systemTypeInstance);
