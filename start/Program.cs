@@ -9,7 +9,7 @@ static class Program
 	// The scripts that set up global state at launch, in the order the first scene holds them.
 	static readonly string[] LaunchScripts =
 	{
-		"CrashLog", "UnityAnalyticsIntegration", "DontDestroyOnLoad", "ThreadTask", "DownloadManager", "ServerPrefs",
+		"CrashLog", "UnityAnalyticsIntegration", "DontDestroyOnLoad", "ThreadTasks", "DownloadManager", "ServerPrefs",
 		"BetaTesterHandler", "ValidateScores", "PlayerHeartbeat", "RamadanManager", "LocalNotificationWrapper", "SpeedHackChecker",
 		"QualityManager", "SoundManager", "ScoreConfig", "AdManager", "SelectLanguageGui", "SceneProgressBar", "ProgressLoadingLevel",
 	};
@@ -44,6 +44,8 @@ static class Program
 		}
 		Console.WriteLine("start: stopped at frame " + Time.frameCount + ", t=" + Time.time.ToString("F2") + (Application.quitRequested ? " (the game quit)" : ""));
 		server?.Stop();
+		// The game's worker threads (event log, prefs, tasks) are foreground threads that the engine would end.
+		Environment.Exit(0);
 		return 0;
 	}
 }
