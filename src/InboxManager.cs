@@ -90,7 +90,7 @@ public class InboxManager : MonoBehaviour
         {
             Handle(text);
         }
-        if (socket == null && authenticated)
+        if ((socket == null || socket.ReadyState == WebSocketState.Closed) && authenticated)
         {
             retryTimer -= Time.unscaledDeltaTime;
             if (retryTimer <= 0f) Connect();
