@@ -240,6 +240,8 @@ namespace GameServer
 			}
 			catch (WebSocketException) { }
 			catch (HttpListenerException) { }
+			// Closed before the player counts as gone, so a caller who waits for that can stop the server cleanly.
+			try { await c.Socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None); } catch (Exception) { }
 			var left = new List<(InboxClient, string)>();
 			lock (Lock)
 			{
@@ -247,7 +249,6 @@ namespace GameServer
 				if (c.User != null && !Online(c.User)) Presence(c.User, false, left);
 			}
 			foreach (var (to, t) in left) await Send(to, t);
-			try { await c.Socket.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None); } catch (Exception) { }
 		}
 
 		static async Task Send(InboxClient c, string text)
@@ -262,7 +263,7 @@ namespace GameServer
 			finally { c.SendLock.Release(); }
 		}
 
-		bool Online(string user) { return inboxClients.Any(c => c.User == user); }
+		public bool Online(string user) { return inboxClients.Any(c => c.User == user); }
 		int Rel(string a, string b) { return relations.TryGetValue((a, b), out int s) ? s : 0; }
 		void Relate(string a, string b, int ab, int ba) { relations[(a, b)] = ab; relations[(b, a)] = ba; }
 		bool Sees(InboxMessage m, string a) { return (m.From == a || m.To == a) && !m.DeletedFor.Contains(a); }

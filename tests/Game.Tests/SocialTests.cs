@@ -45,7 +45,7 @@ public class SocialTests : IDisposable
 		}
 
 		public bool Got(string text) { lock (got) return got.Any(g => g.Contains(text)); }
-		public void Close() { ws.CloseAsync(WebSocketCloseStatus.NormalClosure, "", CancellationToken.None).Wait(); }
+		public void Close() { ws.Dispose(); }
 	}
 
 	public SocialTests()
@@ -69,6 +69,9 @@ public class SocialTests : IDisposable
 	public void Dispose()
 	{
 		Host.Reset();
+		peers.ForEach(p => p.Close());
+		// The game's inbox socket closes on a task: stop the server once it has seen every player leave.
+		Assert.True(SpinWait.SpinUntil(() => Locked(() => !server.Players.Keys.Any(server.Online)), 5000));
 		server.Stop();
 		Social.SignOutForTest();
 		ConfigFile.UserId = "";
@@ -365,17 +368,28 @@ public class SocialTests : IDisposable
 		var logged = new List<string>();
 		Action<string, string> log = (kind, text) => logged.Add(text);
 		Debug.Logged += log;
+		var dialog = new GameObject("YouMustSignIn", typeof(Message));
+		Child(dialog, "ok").AddComponent<MessageButton>();
+		Resources.Provide("Messages/YouMustSignIn", dialog);
 		try
 		{
 			Social.SignOutForTest();
+			ConfigFile.UserId = "";
 			var button = new GameObject("achievements").AddComponent<ShowAchievements>();
 			UICamera.Click(button.gameObject);
 			Assert.DoesNotContain("Showing Achievement", logged);
+			// The player signs in on the platform's prompt, then taps the dialog's button.
 			Social.SignInForTest("Alice", "alice");
+			UICamera.Click(UnityEngine.Object.FindObjectsOfType<MessageButton>().Single(b => b.Receiver != null).gameObject);
+			Assert.Equal("alice", ConfigFile.UserId);
 			UICamera.Click(button.gameObject);
 			Assert.Contains("Showing Achievement", logged);
 		}
-		finally { Debug.Logged -= log; }
+		finally
+		{
+			Debug.Logged -= log;
+			Resources.ClearProvided();
+		}
 	}
 
 	[Fact]
