@@ -134,7 +134,7 @@ public class InboxManager : MonoBehaviour
             socket = null;
             // A server-time question asked on the lost socket gets no answer: the checker may ask again.
             if (SpeedHackChecker.Instance != null) SpeedHackChecker.Instance.waitServerReply = false;
-            foreach (IMResponeFriend f in friends.Values) f.isOnline = false;
+            foreach (IMResponeFriend f in friends.Values) SetOnline(f, false);
             return;
         }
 
@@ -206,9 +206,20 @@ public class InboxManager : MonoBehaviour
         known.status = f.status;
         known.isBlocked = f.isBlocked;
         known.isMute = f.isMute;
-        known.isOnline = f.isOnline;
+        SetOnline(known, f.isOnline);
         known.lastNewMsgTime = f.lastNewMsgTime;
         known.UnReadMessageCount = f.UnReadMessageCount;
+    }
+
+    // A presence change seen here (lost socket, fresh list) is handed on as the server's notice is, so rows show it.
+    void SetOnline(IMResponeFriend f, bool online)
+    {
+        if (f.isOnline == online) return;
+        f.isOnline = online;
+        IMFriendOnline notice = new IMFriendOnline();
+        notice.friendID = f.friendID;
+        notice.isOnline = online;
+        if (OnReceiveIMFriendOnline != null) OnReceiveIMFriendOnline(notice);
     }
 
     void FriendsChanged()

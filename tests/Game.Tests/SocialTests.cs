@@ -92,7 +92,7 @@ public class SocialTests : IDisposable
 	static GameObject Child(GameObject parent, string name)
 	{
 		var go = new GameObject(name);
-		if (parent != null) go.transform.parent = parent.transform;
+		go.transform.parent = parent.transform;
 		return go;
 	}
 
@@ -118,11 +118,10 @@ public class SocialTests : IDisposable
 	static T Ui<T>(GameObject parent, string name) where T : Component
 	{
 		GameObject go = Child(parent, name);
-		bool was = go.activeSelf;
 		go.SetActive(false);
 		T c = go.AddComponent<T>();
 		Fill(c, go);
-		go.SetActive(was);
+		go.SetActive(true);
 		return c;
 	}
 
