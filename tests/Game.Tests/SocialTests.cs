@@ -74,7 +74,7 @@ public class SocialTests : IDisposable
 		Assert.True(SpinWait.SpinUntil(() => Locked(() => !server.Players.Keys.Any(server.Online)), 5000));
 		server.Stop();
 		Social.SignOutForTest();
-		ConfigFile.UserId = "";
+		ConfigFile.UserId = ConfigFile.UserToken = "";
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 	}
 
