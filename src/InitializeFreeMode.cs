@@ -508,6 +508,12 @@ public class InitializeFreeMode : MonoBehaviour
         float currentTime = Time.time;
         float elapsedTime = currentTime - lastTime;
         totalTime = Time.time - startTime;
+        if (elapsedTime >= 1f)
+        {
+            session.TimeLeft--;
+            lastTime = currentTime;
+            timeLeftLabel.text = (session.TimeLeft <= 10 ? "[FF0000]" : "[FFFFFF]") + (int)session.TimeLeft / 60 + ":" + (int)session.TimeLeft % 60;
+        }
         
         
 

@@ -1,9 +1,177 @@
+using System;
+using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
 [Collection("engine")]
-public class DrivingTests
+public class DrivingTests : IDisposable
 {
+	GameServer.Server server;
+	readonly string user = "d" + Guid.NewGuid().ToString("N").Substring(0, 10);
+	GameSession session;
+	RelayGUIInput input;
+	CarMain carMain;
+	GameObject rig;
+
+	public void Dispose()
+	{
+		Time.timeScale = 1;
+		Resources.ClearProvided();
+		PhotonNetwork.Reset();
+		Social.SignOutForTest();
+		if (server != null) server.Stop();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+	}
+
+	static readonly Type[] GameUi = { typeof(ProgressButton), typeof(progressBarGUI), typeof(TimedObject), typeof(UIJoystick), typeof(UISteering) };
+
+	// What the scene gives a script: its HUD labels, buttons and objects, as children named after the fields.
+	static void Fill(Component c, GameObject at)
+	{
+		foreach (FieldInfo f in c.GetType().GetFields(BindingFlags.Public | BindingFlags.Instance))
+		{
+			Type t = f.FieldType;
+			if ((f.GetValue(c) as UnityEngine.Object) != null || t.IsAbstract || t == typeof(UIAnchor)) continue;
+			if (t == typeof(GameObject)) f.SetValue(c, Child(at, f.Name));
+			else if (t == typeof(Transform)) f.SetValue(c, Child(at, f.Name).transform);
+			else if (typeof(Component).IsAssignableFrom(t) && (t.Assembly == typeof(UILabel).Assembly || typeof(UIWidget).IsAssignableFrom(t) || Array.IndexOf(GameUi, t) >= 0))
+			{
+				GameObject go = Child(at, f.Name);
+				Component w = go.AddComponent(t);
+				if (t == typeof(ProgressButton)) go.AddComponent<BoxCollider>();
+				if (Array.IndexOf(GameUi, t) >= 0) Fill(w, go);
+				f.SetValue(c, w);
+			}
+		}
+	}
+
+	// A track scene as the game loads it: MAIN with the session, cars, input, mode scripts and HUD, the camera rig, spawn points.
+	T Track<T>(string gameMode, string track) where T : MonoBehaviour
+	{
+		Host.Reset();
+		PhotonNetwork.Reset();
+		server = new GameServer.Server().Start();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "driving-tests");
+		Directory.CreateDirectory(Application.persistentDataPath);
+		PlayerPrefs.DeleteAll();
+		Social.SignInForTest("Driver", user);
+		ConfigFile.UserId = user;
+		PlayerPrefsWrapper.SetString("gameMode", gameMode);
+		PlayerPrefsWrapper.SetString("car_body_model", "TestCar");
+		Application.LoadLevel(track);
+		Host.Frame();
+		Resources.Provide("GoalSound", new GameObject("GoalSound"));
+		new GameObject("MinObj");
+		new GameObject("MaxObj");
+		new GameObject("carSpawnPoint").transform.position = new Vector3(0, 1, 0);
+		new GameObject("coneSpawnPoint");
+		new GameObject("pitch").AddComponent<FootballGameController>();
+		rig = new GameObject("Main Camera");
+		rig.AddComponent<CameraControl>();
+		GameObject pivot = Child(rig, "pivot");
+		var look = pivot.AddComponent<CamSmoothLookAtFromPos>();
+		pivot.AddComponent<CamFixTo>();
+		GameObject cam = Child(pivot, "MainCamera");
+		cam.AddComponent<Camera>();
+		var main = new GameObject("MAIN");
+		main.SetActive(false);
+		GameObject hud = Child(main, "HUD");
+		hud.AddComponent<Animation>();
+		main.AddComponent<AudioSource>();
+		session = main.AddComponent<GameSession>();
+		carMain = main.AddComponent<CarMain>();
+		input = main.AddComponent<RelayGUIInput>();
+		T mode = main.AddComponent<T>();
+		mode.enabled = false;
+		main.AddComponent<SetGameMode>();
+		foreach (Component c in main.GetComponents<MonoBehaviour>()) Fill(c, hud);
+		session.camLookAt = look;
+		session.mainCamera = cam;
+		main.SetActive(true);
+		var ball = new GameObject("SoccerBall");
+		ball.AddComponent<PhotonView>();
+		ball.AddComponent<Rigidbody>();
+		ball.AddComponent<SphereCollider>();
+		Fill(ball.AddComponent<NetworkBall>(), ball);
+		Resources.Provide("SoccerBall", ball);
+		var car = new GameObject("TestCar");
+		car.AddComponent<Rigidbody>();
+		car.AddComponent<CarControl>();
+		car.AddComponent<CarSettings>();
+		car.AddComponent<CarPhysicsController>();
+		car.AddComponent<NetworkRigidbody>();
+		Child(car, "carcolider").AddComponent<BoxCollider>();
+		GameObject thruster = Child(car, "jumper");
+		var jumper = thruster.AddComponent<Jumper>();
+		jumper.emmitter = thruster.AddComponent<ParticleEmitter>();
+		jumper.heatwave = Child(thruster, "heatwave");
+		Resources.Provide("TestCar", car);
+		return mode;
+	}
+
+	// The intro countdown's part (PlayMakerProxy): the race has started and Go was shown.
+	void Countdown()
+	{
+		foreach (string f in new[] { "started", "goCounterDone" })
+			typeof(GameSession).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(session, true);
+	}
+
+	static void SetWheels(CarControl c, bool fl, bool fr, bool rl, bool rr)
+	{
+		c.wheelFlOnGround = fl;
+		c.wheelFrOnGround = fr;
+		c.wheelRlOnGround = rl;
+		c.wheelRrOnGround = rr;
+	}
+
+	[Fact]
+	public void FreeModeScoresTricksEndsTheSessionAndUploadsIt()
+	{
+		Track<InitializeFreeMode>("free", "Desert");
+		Assert.True(Host.RunUntil(() => session.carIsReady));
+		GameObject car = session.PlayerCar;
+		var control = car.GetComponent<CarControl>();
+		Assert.Equal(GameSession.Mode.SingleFree, session.mode);
+		Assert.Same(control, carMain.getSelectedCar());
+		Assert.Equal("0:30", input.GetComponent<InitializeFreeMode>().timeLeftLabel.text.Substring(8));
+		Countdown();
+
+		input.DriftOn();
+		Assert.Equal(CarPhysicsController.CarPhysicsState.Drift, car.GetComponent<CarPhysicsController>().carPhysicsState);
+		input.DriftOff();
+		Assert.Equal(CarPhysicsController.CarPhysicsState.Normal, car.GetComponent<CarPhysicsController>().carPhysicsState);
+		for (int i = 0; i < 40; i++)
+		{
+			car.transform.Rotate(0, 10, 0);
+			car.rigidbody.velocity = car.transform.right * 5;
+			Host.Frame();
+		}
+		car.rigidbody.velocity = Vector3.zero;
+		SetWheels(control, false, false, true, true);
+		Host.Run(1.2f);
+		SetWheels(control, false, false, false, false);
+		Host.Run(1.5f);
+		SetWheels(control, true, true, true, true);
+		input.CarJump();
+		Host.Run(0.15f);
+		Assert.True(car.GetComponentInChildren<Jumper>().heatwave.activeSelf);
+		SetWheels(control, false, false, false, false);
+		Host.Run(0.5f);
+		SetWheels(control, true, true, true, true);
+		Host.Run(0.5f);
+		Assert.False(car.GetComponentInChildren<Jumper>().heatwave.activeSelf);
+
+		Assert.True(Host.RunUntil(() => input.isGameOver, 20f, 0.1f));
+		Assert.True(carMain.isSlowMo);
+		// Frames at about real pace, so the event log's writer thread keeps up as on a device.
+		Assert.True(Host.RunUntil(() => { System.Threading.Thread.Sleep(10); return server.Players.ContainsKey(user) && server.Players[user].Uploads == 1; }));
+		GameServer.Player p = server.Players[user];
+		Assert.Equal((1, 1, 1), (p.Count("_360_1"), p.Count("wheelie_front"), p.Count("air_time_count")));
+		Assert.Equal(GameData.Current.MYXP, p.XP);
+	}
+
 	static GameObject Child(GameObject parent, string name)
 	{
 		var go = new GameObject(name);
