@@ -876,6 +876,7 @@ public class GameSession : MonoBehaviour {
 		{
 			playerCar = value;
 			rigidPlayer = playerCar.GetComponent<NetworkRigidbody>();
+			rigidPlayer.IsPlayer = true;
 			airTime = playerCar.GetComponent<Airborne>();
 			if(airTime==null)
 				airTime = playerCar.AddComponent<Airborne>();

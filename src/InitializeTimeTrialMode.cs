@@ -448,6 +448,7 @@ public class InitializeTimeTrialMode : MonoBehaviour
         }
 
         ResetTimer();
+        spawnCone();
         GameObject.Find("Main Camera").SendMessage("SwitchToPathLook2", SendMessageOptions.DontRequireReceiver);
 
         if (BFGManager.Instance != null)

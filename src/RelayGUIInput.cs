@@ -350,6 +350,7 @@ public class RelayGUIInput : MonoBehaviour
 
         string ct = GetControllerType();
         SetControlType(ct);
+        InitWheel();
 	}
 
     public static string GetControllerType()
@@ -1341,7 +1342,7 @@ public class RelayGUIInput : MonoBehaviour
         }
         if (mainCamera != null && mogaPro == false)
         {
-		    mainCamera.transform.parent.gameObject.SendMessage("Next", SendMessageOptions.DontRequireReceiver);
+		    mainCamera.transform.parent.parent.gameObject.SendMessage("Next", SendMessageOptions.DontRequireReceiver);
         }
     }
 

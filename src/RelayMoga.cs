@@ -200,11 +200,11 @@ public class RelayMoga : MonoBehaviour
         pressedL1 = Input.GetKey(KeyCode.LeftShift);
         if (pressedR1 != Input.GetKey(KeyCode.RightShift))
         {
-            // Sends "Next" to the main camera's parent, so the camera must have a parent. Nothing
+            // Sends "Next" to the main camera's grandparent, the rig holding CameraControl. Nothing
             // is sent when isPro is set. DontRequireReceiver keeps a missing handler from raising
             // an error.
             if (rInput != null && rInput.mainCamera != null && !isPro && !pressedR1)
-                rInput.mainCamera.transform.parent.gameObject.SendMessage("Next", SendMessageOptions.DontRequireReceiver);
+                rInput.mainCamera.transform.parent.parent.gameObject.SendMessage("Next", SendMessageOptions.DontRequireReceiver);
             pressedR1 = Input.GetKey(KeyCode.RightShift);
         }
         pressedR2 = Input.GetAxis("Android_R2") > 0.5f;
@@ -312,7 +312,7 @@ public class RelayMoga : MonoBehaviour
         if (pressedR1 != Input.GetButton("PC_R1"))
         {
             if (rInput != null && rInput.mainCamera != null && !isPro && !pressedR1)
-                rInput.mainCamera.transform.parent.gameObject.SendMessage("Next", SendMessageOptions.DontRequireReceiver);
+                rInput.mainCamera.transform.parent.parent.gameObject.SendMessage("Next", SendMessageOptions.DontRequireReceiver);
             pressedR1 = Input.GetButton("PC_R1");
         }
         // Arrow-key jumps fire on the release frame. The flag is cleared again on the following

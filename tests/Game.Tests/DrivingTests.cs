@@ -83,6 +83,7 @@ public class DrivingTests : IDisposable
 		session = main.AddComponent<GameSession>();
 		carMain = main.AddComponent<CarMain>();
 		input = main.AddComponent<RelayGUIInput>();
+		main.AddComponent<RelayMoga>();
 		T mode = main.AddComponent<T>();
 		mode.enabled = false;
 		main.AddComponent<SetGameMode>();
@@ -116,6 +117,81 @@ public class DrivingTests : IDisposable
 	{
 		foreach (string f in new[] { "started", "goCounterDone" })
 			typeof(GameSession).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(session, true);
+		input.enableControls = true;
+	}
+
+	[Fact]
+	public void ConeTimeTrialAddsTimeAndScoreUntilTheClockEndsItAndKeepsTheBest()
+	{
+		var trial = Track<InitializeTimeTrialMode>("time", "Desert");
+		PlayerPrefsWrapper.SetString("gameLogicType", "time");
+		var cone = new GameObject("ConeEasy");
+		cone.AddComponent<BoxCollider>().isTrigger = true;
+		cone.AddComponent<pickableObject>().coneValue = 2;
+		Resources.Provide("ConeEasy", cone);
+		trial.conePrefab = new[] { cone };
+		var sound = new GameObject("sound");
+		sound.AddComponent<AudioSource>();
+		SoundManager music = sound.AddComponent<SoundManager>();
+		music.GameStart = music.GameHalfTime = new AudioClip("half", 1f);
+		music.GameEndTime = new AudioClip("end", 1f);
+		Assert.True(Host.RunUntil(() => session.carIsReady));
+		Countdown();
+		GameObject first = trial.nextCone;
+		Assert.NotNull(first);
+		Assert.Equal(30f, session.TimeLeft);
+
+		first.SendMessage("OnTriggerEnter", session.PlayerCar.GetComponentInChildren<BoxCollider>());
+		Assert.Equal(33f, session.TimeLeft);
+		Assert.Equal(1, session.PlayerCar.GetComponent<NetworkRigidbody>().ConeCollected);
+		Assert.Equal(": 1", trial.countLabel.text);
+		Assert.NotSame(first, trial.nextCone);
+		Assert.NotNull(trial.nextCone);
+
+		Assert.True(Host.RunUntil(() => input.isGameOver, 20f, 0.1f));
+		Host.Frame();
+		Assert.True(trial.nextCone == null);
+		Assert.Equal(1, PlayerPrefsWrapper.GetInt("Desert_time_Easy"));
+		Assert.Equal("Highest Score: 1", trial.highScoreLabel.text);
+		Assert.True(trial.highScoreLabel.gameObject.activeSelf);
+	}
+
+	[Fact]
+	public void TouchTiltAndSteeringWheelDriveTheCar()
+	{
+		Track<InitializeFreeMode>("free", "Desert");
+		var wheel = new GameObject("wheel").AddComponent<WheelCtrl>();
+		input.accToTurnFactor = 1;
+		Assert.True(Host.RunUntil(() => session.carIsReady));
+		Countdown();
+		var control = session.PlayerCar.GetComponent<CarControl>();
+		var cams = rig.GetComponent<CameraControl>();
+
+		input.SetControlType("Joystick");
+		UICamera.Drag(input.nguiStick.gameObject, new Vector2(60, 80));
+		Host.Frame();
+		Assert.Equal((1f, 0.6f), (control.motorInput, control.steerInput));
+
+		input.SetControlType("Accelerometer");
+		Input.SetAcceleration(new Vector3(-0.3f, 0, 0));
+		Host.Frame();
+		Assert.Equal((0f, -0.6f), (control.motorInput, control.steerInput), new Approx());
+		Input.SetAcceleration(Vector3.zero);
+
+		wheel.connected = true;
+		wheel.state.accelerator = 0.5f;
+		wheel.state.steering = 0.25f;
+		wheel.state.sp = wheel.state.r3 = true;
+		GameObject.Find("MAIN").SendMessage("UpdateControlSettings");
+		Host.Run(0.05f);
+		Assert.Equal((0.5f, 0.25f, true), (control.motorInput, control.steerInput, control.honkHorn));
+		Assert.Equal(1, cams.m_currCamera);
+	}
+
+	class Approx : System.Collections.Generic.IEqualityComparer<(float, float)>
+	{
+		public bool Equals((float, float) a, (float, float) b) { return Mathf.Abs(a.Item1 - b.Item1) < 1e-4f && Mathf.Abs(a.Item2 - b.Item2) < 1e-4f; }
+		public int GetHashCode((float, float) a) { return 0; }
 	}
 
 	static void SetWheels(CarControl c, bool fl, bool fr, bool rl, bool rr)
