@@ -47,7 +47,7 @@ public class DrivingTests : IDisposable
 	}
 
 	// A track scene as the game loads it: MAIN with the session, cars, input, mode scripts and HUD, the camera rig, spawn points.
-	T Track<T>(string gameMode, string track) where T : MonoBehaviour
+	T Track<T>(string gameMode, string track, Action prefs = null) where T : MonoBehaviour
 	{
 		Host.Reset();
 		PhotonNetwork.Reset();
@@ -60,6 +60,7 @@ public class DrivingTests : IDisposable
 		ConfigFile.UserId = user;
 		PlayerPrefsWrapper.SetString("gameMode", gameMode);
 		PlayerPrefsWrapper.SetString("car_body_model", "TestCar");
+		prefs?.Invoke();
 		Application.LoadLevel(track);
 		Host.Frame();
 		Resources.Provide("GoalSound", new GameObject("GoalSound"));
@@ -120,10 +121,9 @@ public class DrivingTests : IDisposable
 		input.enableControls = true;
 	}
 
-	[Fact]
-	public void ConeTimeTrialAddsTimeAndScoreUntilTheClockEndsItAndKeepsTheBest()
+	InitializeTimeTrialMode TimeTrial(Action prefs = null)
 	{
-		var trial = Track<InitializeTimeTrialMode>("time", "Desert");
+		var trial = Track<InitializeTimeTrialMode>("time", "Desert", prefs);
 		PlayerPrefsWrapper.SetString("gameLogicType", "time");
 		var cone = new GameObject("ConeEasy");
 		cone.AddComponent<BoxCollider>().isTrigger = true;
@@ -133,9 +133,50 @@ public class DrivingTests : IDisposable
 		var sound = new GameObject("sound");
 		sound.AddComponent<AudioSource>();
 		SoundManager music = sound.AddComponent<SoundManager>();
-		music.GameStart = music.GameHalfTime = new AudioClip("half", 1f);
-		music.GameEndTime = new AudioClip("end", 1f);
+		music.GameStart = music.GameHalfTime = music.GameEndTime = new AudioClip("tune", 1f);
 		Assert.True(Host.RunUntil(() => session.carIsReady));
+		return trial;
+	}
+
+	[Fact]
+	public void NosSmokeAndEffectsSpendTheirCountsAndTheRoundSavesThem()
+	{
+		var trial = TimeTrial(() =>
+		{
+			foreach (string k in new[] { "NOS", "SMOKE", "EFFECT" }) PlayerPrefsWrapper.SetInt(k, 2);
+			PlayerPrefsWrapper.SetInt("ConsumedNos", 1);
+		});
+		new GameObject("preloadedEffect");
+		Child(GameObject.Find("preloadedEffect"), "TNT").SetActive(false);
+		Host.Frame();
+		Countdown();
+		var control = session.PlayerCar.GetComponent<CarControl>();
+		Assert.Equal("1", input.nosButton.label.TextKey);
+
+		input.NosOn();
+		Assert.True(control.nosOn);
+		Host.Run(5.2f);
+		Assert.False(control.nosOn);
+		Assert.Equal("0", input.nosButton.label.TextKey);
+		Assert.False(input.nosButton.collider.enabled);
+
+		input.SmokeOn();
+		Assert.True(session.PlayerCar.GetComponent<CarSmoke>().isSmoking);
+		Assert.Equal("1", input.smokeButton.label.TextKey);
+		input.EffectOn();
+		Assert.Equal("TNT", input.effectToUse);
+		Assert.Equal(trial.nextCone.transform.position, GameObject.Find("TNT(Clone)").transform.position);
+		trial.nextCone.SendMessage("OnTriggerEnter", session.PlayerCar.GetComponentInChildren<BoxCollider>());
+		Assert.Equal("", input.effectToUse);
+
+		Assert.True(Host.RunUntil(() => input.isGameOver, 20f, 0.1f));
+		Assert.Equal((2, 1, 1), (PlayerPrefsWrapper.GetInt("ConsumedNos"), PlayerPrefsWrapper.GetInt("ConsumedSmoke"), PlayerPrefsWrapper.GetInt("ConsumedEffect")));
+	}
+
+	[Fact]
+	public void ConeTimeTrialAddsTimeAndScoreUntilTheClockEndsItAndKeepsTheBest()
+	{
+		var trial = TimeTrial();
 		Countdown();
 		GameObject first = trial.nextCone;
 		Assert.NotNull(first);
