@@ -100,6 +100,7 @@ public class DrivingTests : IDisposable
 		Resources.Provide("SoccerBall", ball);
 		var car = new GameObject("TestCar");
 		car.AddComponent<Rigidbody>();
+		car.AddComponent<ConstantForce>();
 		car.AddComponent<CarControl>();
 		car.AddComponent<CarSettings>();
 		car.AddComponent<CarPhysicsController>();
@@ -119,6 +120,44 @@ public class DrivingTests : IDisposable
 		foreach (string f in new[] { "started", "goCounterDone" })
 			typeof(GameSession).GetField(f, BindingFlags.NonPublic | BindingFlags.Instance).SetValue(session, true);
 		input.enableControls = true;
+	}
+
+	[Fact]
+	public void GravityPullHoldsTheCarOnAWallAndTheRunIsLogged()
+	{
+		Track<InitializeFreeMode>("free", "Desert");
+		Assert.True(Host.RunUntil(() => session.carIsReady));
+		Countdown();
+		GameObject car = session.PlayerCar;
+		var pull = car.GetComponent<GravityPull>();
+		car.transform.localEulerAngles = new Vector3(0, 0, 90);
+		car.rigidbody.velocity = car.transform.forward * 10;
+		Host.Run(1.5f);
+		Assert.True(car.GetComponent<CarControl>().wallWalk);
+		Assert.Equal((0f, session.rocketForce.y), (pull.gravity, car.constantForce.relativeForce.y));
+		float before = GameData.Current.WallWalkPeriod;
+		car.transform.localEulerAngles = Vector3.zero;
+		Host.Run(0.05f);
+		Assert.Equal(1.5f, GameData.Current.WallWalkPeriod - before, 1);
+		Assert.Equal(Vector3.zero, car.constantForce.relativeForce);
+
+		SetWheels(car.GetComponent<CarControl>(), false, false, false, false);
+		Host.Run(0.05f);
+		Assert.Equal(session.airGravity, pull.gravity);
+		SetWheels(car.GetComponent<CarControl>(), true, true, true, true);
+		car.transform.localEulerAngles = new Vector3(0, 30, 180);
+		car.rigidbody.velocity = Vector3.zero;
+		Vector3 at = car.transform.position;
+		Host.Frame();
+		input.doAccelerate(true);
+		Assert.Equal(new Vector3(0, 30, 0), car.transform.localEulerAngles, new Near());
+		Assert.Equal(at + Vector3.up, car.transform.position);
+	}
+
+	class Near : System.Collections.Generic.IEqualityComparer<Vector3>
+	{
+		public bool Equals(Vector3 a, Vector3 b) { return (a - b).magnitude < 1e-3f; }
+		public int GetHashCode(Vector3 a) { return 0; }
 	}
 
 	InitializeTimeTrialMode TimeTrial(Action prefs = null)
