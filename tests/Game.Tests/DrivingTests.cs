@@ -213,6 +213,39 @@ public class DrivingTests : IDisposable
 	}
 
 	[Fact]
+	public void AiCarsSpawnForTheDifficultyAndDriveAtTheCone()
+	{
+		var trial = TimeTrial(() => PlayerPrefsWrapper.SetString("gameDifficulty", "Medium"));
+		var ai = new GameObject("Rival");
+		ai.AddComponent<Rigidbody>();
+		ai.AddComponent<CarControl>();
+		ai.AddComponent<NetworkRigidbody>();
+		ai.AddComponent<FollowCone>().aiName = "Rival";
+		Child(ai, "body").AddComponent<BoxCollider>();
+		Resources.Provide("AICars/Rival", ai);
+		var spawner = new GameObject("ai");
+		spawner.SetActive(false);
+		spawner.AddComponent<InstantiateAI>().Levels = new[] { new InstantiateAI.CarsInluded { carNames = new[] { "Slow" } }, new InstantiateAI.CarsInluded { carNames = new[] { "Rival" } } };
+		Child(spawner, "grid").transform.position = new Vector3(0, 0, -10);
+		spawner.SetActive(true);
+		Countdown();
+		Host.Frame();
+		FollowCone rival = UnityEngine.Object.FindObjectOfType<FollowCone>();
+		Assert.True(rival.GetComponent<NetworkRigidbody>().IsAI);
+		Assert.Equal(new Vector3(0, 0, -10), rival.transform.position);
+		trial.nextCone.transform.position = new Vector3(20, 0, 10);
+		Host.Frame();
+		var control = rival.GetComponent<CarControl>();
+		Assert.True(control.motorInput > 0.4f && control.steerInput > 0.5f);
+
+		GameObject cone = trial.nextCone;
+		cone.SendMessage("OnTriggerEnter", rival.GetComponentInChildren<BoxCollider>());
+		Assert.Equal((1, 30f), (rival.Score, session.TimeLeft));
+		Assert.NotSame(cone, trial.nextCone);
+		Assert.Equal(new[] { "Driver", "Rival" }, Array.ConvertAll(FollowCone.GetRanking("Driver", 0), r => r.name));
+	}
+
+	[Fact]
 	public void ConeTimeTrialAddsTimeAndScoreUntilTheClockEndsItAndKeepsTheBest()
 	{
 		var trial = TimeTrial();
