@@ -160,6 +160,32 @@ public class DrivingTests : IDisposable
 		public int GetHashCode(Vector3 a) { return 0; }
 	}
 
+	[Fact]
+	public void ScreenshotHidesTheGuiFlashesAndSavesTheImage()
+	{
+		Host.Reset();
+		Application.persistentDataPath = Path.Combine(Path.GetTempPath(), "driving-tests");
+		string file = Path.Combine(Application.persistentDataPath, "screenshot.jpg");
+		File.Delete(file);
+		var rotate = new GameObject("camera").AddComponent<CameraRotate>();
+		var shot = new GameObject("shot").AddComponent<ScreenShot>();
+		GameObject hud = Child(shot.gameObject, "hud"), frame = Child(shot.gameObject, "frame");
+		frame.SetActive(false);
+		shot.hideGui = new[] { hud };
+		shot.showGui = new[] { frame };
+		shot.screenShotAnimation = Child(shot.gameObject, "flash");
+		shot.screenShotAnimation.SetActive(false);
+		Host.Frame();
+		shot.SendMessage("PrepareScreenShot");
+		Assert.False(rotate.inputEnabled);
+		Host.Run(0.6f);
+		Assert.True(!hud.activeSelf && frame.activeSelf && shot.screenShotAnimation.activeSelf);
+		Assert.True(Host.RunUntil(() => File.Exists(file)));
+		Assert.False(shot.screenShotAnimation.activeSelf);
+		shot.SendMessage("CloseScreenShot");
+		Assert.True(hud.activeSelf && !frame.activeSelf && rotate.inputEnabled);
+	}
+
 	InitializeTimeTrialMode TimeTrial(Action prefs = null)
 	{
 		var trial = Track<InitializeTimeTrialMode>("time", "Desert", prefs);
