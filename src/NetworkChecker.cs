@@ -37,7 +37,7 @@ public class NetworkChecker : MonoBehaviour
 
 	IEnumerator Start()
 	{
-		if (Social.localUser.authenticated) SignIn();
+		if (Social.localUser.authenticated && ConfigFile.UserId != Social.localUser.id) SignIn();
 		WWWForm form = new WWWForm();
 		form.AddField("bundle", GameConfig.bundleIdentifier);
 		WWW www = new WWW(ConfigFile.SERVER_URL + "get_config.jsp", form);

@@ -92,6 +92,7 @@ public class PlayerConfig : MonoBehaviour
 
     IEnumerator _GetPlayerConfig(string playerId)
     {
+        bool banChecked = false;
         var form = new WWWForm();
         form.AddField("userID",playerId);
         form.AddField("bundle",GameConfig.bundleIdentifier);
@@ -113,9 +114,7 @@ public class PlayerConfig : MonoBehaviour
                 timeRemaining = Int64.Parse(pf.timeRemain);
                 startTime = DateTime.Now;
                 Debug.Log("timeRemaining : " + timeLeft);
-                // Destroy takes effect at the end of the frame, so the name lookup below still
-                // runs.
-                Destroy(gameObject);
+                banChecked = true;
             }else
             {
                 yield return new WaitForSeconds(3f);
@@ -174,6 +173,8 @@ public class PlayerConfig : MonoBehaviour
             }
             Debug.LogError(www.error);
         }
-        
+        // Destroyed only after the name lookup: a destroyed object's coroutine would never see the reply.
+        if (banChecked)
+            Destroy(gameObject);
     }
 }

@@ -2,6 +2,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using Prime31;
 using UnityEngine;
 using Xunit;
 
@@ -15,19 +16,34 @@ public partial class BootTests
 
 	string LogFile { get { return Application.persistentDataPath + "/" + user + ".data"; } }
 
+	static GameObject Part(GameObject parent, string name, params Type[] parts)
+	{
+		var go = new GameObject(name, parts);
+		go.transform.parent = parent.transform;
+		return go;
+	}
+
 	[Fact]
 	public void LaunchScriptsDoTheirWorkAgainstTheServer()
 	{
 		server.Ramadan = true;
 		server.Events.Add(new GameServer.ScheduledEvent { Name = "Halloween", Start = DateTime.Now.AddHours(-1), Duration = TimeSpan.FromDays(1) });
 		ConfigFile.UserId = user;
+		var notifications = ScriptableObject.CreateInstance<LocalNotifications>();
+		var message = new NotificationMessage { language = SystemLanguage.English, text = "Your car misses you" };
+		notifications.AllLocalNotifications = new List<LocalNotificationData> { new LocalNotificationData { Week = "week_1", Days = new List<NotificationDay> {
+			new NotificationDay { Day = DateTime.Now.AddDays(1).DayOfWeek, Time = "12:00", Messages = new List<NotificationMessages> { new NotificationMessages { LocalizedMsg = new List<NotificationMessage> { message } } } } } } };
+		Resources.Provide("notifications", notifications);
+		EtceteraAndroid.scheduledNotifications.Clear();
 		foreach (string name in new[] { "CrashLog", "UnityAnalyticsIntegration", "DontDestroyOnLoad", "ThreadTasks", "DownloadManager",
 			"ValidateScores", "PlayerHeartbeat", "RamadanManager", "LocalNotificationWrapper", "SpeedHackChecker" })
 			new GameObject(name).AddComponent(typeof(GameData).Assembly.GetType(name));
-		Assert.True(Host.RunUntil(() => RamadanManager.HasEvent("Halloween") && GameData.Current.TotalActionsWritten == 1));
+		Assert.True(Host.RunUntil(() => RamadanManager.HasEvent("Halloween") && GameData.Current.TotalActionsWritten == 1
+			&& EtceteraAndroid.scheduledNotifications.Count == 12));
 		Assert.Equal(1, PlayerPrefs.GetInt("Ramadan"));
 		Assert.Equal(1, server.Players[user].Beats);
-		Assert.Equal(1, PlayerPrefs.GetInt("scheduledNotifications_initialized"));
+		Assert.All(EtceteraAndroid.scheduledNotifications, n => Assert.Equal("Your car misses you", n.subtitle));
+		Assert.True(UnityEngine.CrashLog.CrashReporting.initialized && UnityEngine.Cloud.Analytics.UnityAnalytics.started);
 	}
 
 	[Fact]
@@ -69,13 +85,18 @@ public partial class BootTests
 	}
 
 	[Fact]
-	public void SignInFetchesBanAndNameAndPostsTheNewName()
+	public void SignInFetchesProfileAndBanAndPostsTheNewName()
 	{
 		PlayerConfig.isBanned = false;
 		server.Ban(user, TimeSpan.FromMinutes(90), "cheating");
+		server.PlayerOf(user).Name = "Carol";
 		SignIn();
-		Assert.Equal((user, "Alice"), (ConfigFile.UserId, ConfigFile.UserName));
-		Assert.True(Host.RunUntil(() => PlayerConfig.isBanned));
+		var id = new GameObject("id").AddComponent<ShowPlayerID>();
+		id.PlayerID = new GameObject("label").AddComponent<UILabel>();
+		Host.Frame();
+		Assert.StartsWith("Id : " + user + "\nName : Alice\n", id.PlayerID.text);
+		Assert.True(Host.RunUntil(() => PlayerPrefsWrapper.GetString("playerName") == "Carol"));
+		Assert.True(PlayerConfig.isBanned);
 		Assert.Equal(("cheating", "1 hour(s)"), (PlayerConfig.message, PlayerConfig.timeLeft));
 		PlayerPrefsWrapper.SetString("playerName", " Bob ");
 		NamePoster.UpdateName();
@@ -87,12 +108,22 @@ public partial class BootTests
 	{
 		ConfigFile.BetaTesters = true;
 		BetaTesterHandler.authorized = false;
+		var dialog = new GameObject("BetaTesterMessage", typeof(Message));
+		Part(dialog, "caption0", typeof(UILabel), typeof(MessageCaption));
+		Part(dialog, "caption1", typeof(UILabel), typeof(MessageCaption));
+		Part(Part(dialog, "button0", typeof(MessageButton)), "label", typeof(UILabel));
+		Resources.Provide("Messages/BetaTesterMessage", dialog);
 		new GameObject("beta").AddComponent<BetaTesterHandler>();
-		SignIn();
-		Assert.False(Host.RunUntil(() => BetaTesterHandler.authorized, 2f));
 		server.AddTester(user);
 		SignIn();
 		Assert.True(Host.RunUntil(() => BetaTesterHandler.authorized));
+		Social.SignInForTest("Eve", "not-" + user);
+		NetworkChecker.Instance.SignIn();
+		Message refused = null;
+		Assert.True(Host.RunUntil(() => (refused = UnityEngine.Object.FindObjectOfType<Message>()) != null));
+		Assert.Equal((false, "Player Not Authorized!"), (BetaTesterHandler.authorized, refused.Captions[0].Text));
+		UICamera.Click(refused.Buttons[0].gameObject);
+		Assert.True(Application.quitRequested);
 	}
 
 	[Fact]
@@ -108,11 +139,16 @@ public partial class BootTests
 	}
 
 	[Fact]
-	public void SpeedHackCheckSkipsWithoutSocketAndFreezesOnceDetected()
+	public void SpeedHackCheckAsksTheServerEvery30sAndFreezesOnceDetected()
 	{
+		SignIn();
+		new GameObject("inbox").AddComponent<InboxManager>();
 		var checker = new GameObject("speed").AddComponent<SpeedHackChecker>();
-		Host.Run(31f, 0.5f);
-		Assert.False(checker.waitServerReply);
+		Assert.True(Host.RunUntil(() => { lock (server.Lock) return server.PlayerOf(user).Name == "Alice"; }));
+		Assert.True(Host.RunUntil(() => checker.waitServerReply, 10f, 0.5f));
+		Assert.InRange(Time.time, 30f, 31f);
+		Assert.True(Host.RunUntil(() => !checker.waitServerReply));
+		Assert.False(SpeedHackChecker.speedHackDetected);
 		SpeedHackChecker.speedHackDetected = true;
 		Host.Frame();
 		SpeedHackChecker.speedHackDetected = false;

@@ -21,7 +21,7 @@ public partial class BootTests : IDisposable
 		ConfigFile.BetaTesters = false;
 	}
 
-	public void Dispose() { server.Stop(); }
+	public void Dispose() { server.Stop(); Resources.ClearProvided(); }
 
 	[Fact]
 	public void SaveLoadKeepsSaveDataAndFlagsAMissingFile()

@@ -84,4 +84,11 @@ public class RecordTests
 		var v = RoundTrip(new VideoAdWatchedV2 { car = null, nosReward = true, adNetwork = "AdMob" });
 		Assert.Equal(("", true, "AdMob"), (v.car, v.nosReward, v.adNetwork));
 	}
+
+	[Fact]
+	public void SessionStart()
+	{
+		var s = RoundTrip(new SessionStartedV3 { mode = GameSession.Mode.Multiplayer, difficulty = SessionV0.GameDifficulty.Hard, car = "c1", track = "t2" });
+		Assert.Equal((GameSession.Mode.Multiplayer, SessionV0.GameDifficulty.Hard, "c1", "t2"), (s.mode, s.difficulty, s.car, s.track));
+	}
 }

@@ -22,7 +22,7 @@ namespace UnityEngine
 		public static string version { get; set; } = "1.0";
 		public static int targetFrameRate { get; set; } = -1;
 		public static bool runInBackground { get; set; }
-		public static bool quitRequested { get; private set; }
+		public static bool quitRequested { get; internal set; }
 		public static string lastOpenedURL { get; private set; }
 
 		// Where the game keeps its files: the setting GAME_DATA_PATH, else a folder under the temp directory.
@@ -42,10 +42,11 @@ namespace UnityEngine
 		}
 		public static string temporaryCachePath { get { return persistentDataPath; } }
 
-		public static void LoadLevel(string name) { LoadLevelAsync(name); isLoadingLevel = true; }
+		public static void LoadLevel(string name) { if (LoadLevelAsync(name) != null) isLoadingLevel = true; }
 		public static void LoadLevel(int index) { LoadLevel(levels[index]); }
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
+			if (string.IsNullOrEmpty(name)) { Debug.LogError("Level '' couldn't be loaded: a scene needs a name"); return null; }
 			var op = new AsyncOperation();
 			Host.Post(() => { Load(name); op.Complete(); });
 			return op;

@@ -113,6 +113,7 @@ namespace UnityEngine
 			pendingDestroy.Clear();
 			lock (mainThreadQueue) mainThreadQueue.Clear();
 			Time.Reset();
+			Application.quitRequested = false;
 		}
 
 		internal static void DestroySceneObjects()
