@@ -73,7 +73,7 @@ public class GuiManager : MonoBehaviour
 	public UILabelDynamic message;
 	float messageTime;
 	
-	void Awak()
+	void Awake()
 	{
 		_instance = this;
 		if(message!=null)

@@ -24,8 +24,14 @@ public class MenusTests : IDisposable
 		GuiManager.gui_stack.Clear();
 	}
 
+	GameServer.Server server;
+
 	public void Dispose()
 	{
+		Host.Reset();
+		server?.Stop();
+		Social.SignOutForTest();
+		ConfigFile.UserId = "";
 		Resources.ClearProvided();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 	}
@@ -49,18 +55,23 @@ public class MenusTests : IDisposable
 		return utiles.findChildByName(GameObject.Find(root), child);
 	}
 
-	// GuiManager keeps its notice label three levels under the UI camera.
-	static void GuiManagerInScene()
+	// GuiManager keeps its notice label three levels under the UI camera; the scene sets it before Awake.
+	static GuiManager GuiManagerInScene()
 	{
 		GameObject cam = new GameObject("UI Camera", typeof(Camera));
 		GameObject label = Child(Child(Child(cam, "anchor"), "panel"), "message", typeof(UILabelDynamic));
-		new GameObject("GuiManager").AddComponent<GuiManager>().message = label.GetComponent<UILabelDynamic>();
+		GameObject go = new GameObject("GuiManager");
+		go.SetActive(false);
+		GuiManager gm = go.AddComponent<GuiManager>();
+		gm.message = label.GetComponent<UILabelDynamic>();
+		go.SetActive(true);
+		return gm;
 	}
 
 	[Fact]
 	public void CommandButtonPushesAScreenAndBackUndoesIt()
 	{
-		GuiManagerInScene();
+		GuiManager gm = GuiManagerInScene();
 		Manager manager = new GameObject("Manager").AddComponent<Manager>();
 		GameObject play = Child(Prefab("main_menu"), "play", typeof(UIButtonMessage));
 		play.GetComponent<UIButtonMessage>().functionName = "Do";
@@ -68,6 +79,8 @@ public class MenusTests : IDisposable
 		push.gui = "options";
 		push.prefKey = "gameType";
 		push.prefValue = "single player";
+		Sender sender = new GameObject("sender").AddComponent<Sender>();
+		(push.target, push.functionName, push.undoFunctionName) = (sender.gameObject, "OnMessageSave", "OnMessageDiscard");
 		Child(Prefab("options"), "back", typeof(PopLastCommand));
 		GuiManager.SetGui("main_menu");
 
@@ -77,7 +90,7 @@ public class MenusTests : IDisposable
 
 		UICamera.Click(Find("options", "back"));
 		Assert.True(GameObject.Find("main_menu") != null && GameObject.Find("options") == null);
-		Assert.Equal((1, 0, "", 1), (GuiManager.ElementsCount, manager.GetStackCommandsCount(), PlayerPrefsWrapper.GetString("gameType"), manager.history.Count));
+		Assert.Equal((1, 0, "", 1, "save;discard;"), (GuiManager.ElementsCount, manager.GetStackCommandsCount(), PlayerPrefsWrapper.GetString("gameType"), manager.history.Count, sender.got));
 
 		Prefab("Messages/Connecting", typeof(Message));
 		manager.ShowLoading("ping master server");
@@ -88,6 +101,8 @@ public class MenusTests : IDisposable
 		manager.HideLoading("Testing MasterServer");
 		Host.Frame();
 		Assert.Null(GameObject.Find("Progress"));
+		// The notice label starts hidden, so the camera of the label messages beside it stays on.
+		Assert.True(!gm.message.enabled && gm.message.transform.root.camera.enabled);
 	}
 
 	static GameObject Dialog(string path, int captions, bool input, int buttons)
@@ -179,12 +194,11 @@ public class MenusTests : IDisposable
 	[Fact]
 	public void SettingsFollowTheDeviceAndTheOptionsScreen()
 	{
-		var server = new GameServer.Server().Start();
+		server = new GameServer.Server().Start();
 		server.DeviceQuality[SystemInfo.deviceModel] = 120;
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 		new GameObject("QualityManager").AddComponent<QualityManager>();
 		Assert.True(Host.RunUntil(() => EncryptedPlayerPrefs.GetInt("DeviceQuality") == 120));
-		server.Stop();
 		Assert.True(MobileSettings.isMotionBlur);
 		SetQuality2 quality = new GameObject("quality").AddComponent<SetQuality2>();
 		quality.Ranges = new System.Collections.Generic.List<QualityRange>();
@@ -346,5 +360,137 @@ public class MenusTests : IDisposable
 		Transform tabs = paging.transform;
 		Assert.Equal((2, true, false), (tabs.childCount, utiles.findChildByName(tabs.GetChild(1).gameObject, "icon_d").activeSelf,
 			utiles.findChildByName(tabs.GetChild(0).gameObject, "icon_d").activeSelf));
+	}
+
+	static GameObject[] PushOptions()
+	{
+		GameObject screen = new GameObject("push");
+		screen.SetActive(false);
+		PushNotificationSettings push = screen.AddComponent<PushNotificationSettings>();
+		GameObject table = Child(screen, "table", typeof(UITable));
+		push.offset = table.GetComponent<UITable>();
+		push.gridCamera = table.AddComponent<UIGridSelected>();
+		push.gridCamera.receivers = new[] { screen };
+		GameObject[] options = new GameObject[3];
+		for (int i = 0; i < 3; i++)
+		{
+			options[i] = Child(table, "option" + i, typeof(PushState), typeof(RotateOnSelect));
+			options[i].GetComponent<PushState>().state = (PushNotificationState)i;
+			options[i].GetComponent<RotateOnSelect>().grid = push.gridCamera;
+			options[i].transform.localPosition = new Vector3(i, 0, 0);
+		}
+		screen.SetActive(true);
+		return options;
+	}
+
+	[Fact]
+	public void PushChoiceIsKeptByTheInboxServerAndShownOnTheNextLogin()
+	{
+		server = new GameServer.Server().Start();
+		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
+		Social.SignInForTest("Alice", "alice");
+		ConfigFile.UserId = "alice";
+		GameObject inbox = new GameObject("InboxManager", typeof(InboxManager));
+		// Logged in: the server knows the player.
+		Assert.True(Host.RunUntil(() => { lock (server.Lock) return server.Players.ContainsKey("alice"); }));
+		GameObject[] options = PushOptions();
+		Host.Run(0.2f);
+		Assert.Equal(options[0], options[0].transform.parent.GetComponent<UIGridSelected>().Selected);
+		UICamera.Click(options[2]);
+		Host.Run(0.2f);
+		UnityEngine.Object.Destroy(inbox);
+		Host.Frame();
+
+		new GameObject("InboxManager", typeof(InboxManager));
+		Assert.True(Host.RunUntil(() => InboxManager.instance.pushState == (int)PushNotificationState.None));
+		options = PushOptions();
+		Host.Run(0.2f);
+		Assert.Equal(options[2], options[2].transform.parent.GetComponent<UIGridSelected>().Selected);
+	}
+
+	static ShowTutorial Tutorial()
+	{
+		GameObject go = new GameObject("tutorial");
+		go.SetActive(false);
+		ShowTutorial t = go.AddComponent<ShowTutorial>();
+		t.delay = 0;
+		t.tutorialPanel = Child(go, "panel");
+		t.grid = t.tutorialPanel.AddComponent<UIGridSelected>();
+		t.Pages = new EventListener[3];
+		for (int i = 0; i < 3; i++)
+		{
+			t.Pages[i] = Child(t.tutorialPanel, "page" + i, typeof(EventListener)).GetComponent<EventListener>();
+			t.Pages[i].transform.localPosition = new Vector3(i, 0, 0);
+			if (i > 0) (t.Pages[i].left, t.Pages[i - 1].right) = (t.Pages[i - 1], t.Pages[i]);
+		}
+		t.continueButton = Child(t.tutorialPanel, "continue", typeof(EventListener)).GetComponent<EventListener>();
+		t.continueButton.gameObject.SetActive(false);
+		go.SetActive(true);
+		Host.Run(0.1f);
+		return t;
+	}
+
+	static void Key(KeyCode key)
+	{
+		Input.SetKey(key, true);
+		Host.Frame();
+		Input.SetKey(key, false);
+		Host.Frame();
+	}
+
+	[Fact]
+	public void TutorialStaysUntilEveryPageIsSeenAndThenNotAgainInThisVersion()
+	{
+		ShowTutorial t = Tutorial();
+		Assert.True(ShowTutorial.IsVisible && t.tutorialPanel.activeSelf);
+		Key(KeyCode.D);
+		Assert.False(t.continueButton.gameObject.activeSelf);
+		Key(KeyCode.D);
+		Assert.True(t.continueButton.gameObject.activeSelf);
+		UICamera.Click(t.continueButton.gameObject);
+		Host.Frame();
+		Assert.True(t == null && !ShowTutorial.IsVisible);
+
+		t = Tutorial();
+		Assert.True(t == null && !ShowTutorial.IsVisible);
+	}
+
+	[Fact]
+	public void PauseHidesTheHudAndResumeBringsBackWhatWasShown()
+	{
+		GameObject session = new GameObject("session");
+		session.SetActive(false);
+		GameSession.Instance = session.AddComponent<GameSession>();
+		new GameObject("MAIN");
+		GuiManagerInScene();
+		GameObject hud = new GameObject("hud"), speedometer = Child(hud, "Speedometer"), pause = Child(Child(hud, "top"), "pause");
+		GameObject[] controls = { Child(hud, "Anchor - Bottom Left - CarControls"), Child(hud, "Anchor - Bottom Right - CarControls") };
+		speedometer.SetActive(false);
+		GameObject go = new GameObject("GUIManager");
+		go.SetActive(false);
+		GUIManager gm = go.AddComponent<GUIManager>();
+		gm.restoreObjects = new[] { controls[0], controls[1], speedometer, pause };
+		gm.teamButton = Child(go, "team");
+		Child(gm.teamButton, "Label", typeof(UILabel));
+		(gm.hangoutChat, gm.spectatorChat, gm.raceTimerButton) = (Child(go, "hangout"), Child(go, "spectator"), Child(go, "timer"));
+		go.SetActive(true);
+		Host.Frame();
+
+		GUIManager.instance.ShowHidePauseMenu(true);
+		Assert.DoesNotContain(gm.restoreObjects, o => o.activeSelf);
+		GameObject pauseMenu = new GameObject("Anchor - Pause Menu");
+		Prefab("Settings_ingame", typeof(SettingsInGame));
+		gm.ShowSettings();
+		Host.Frame();
+		Assert.False(pauseMenu.activeSelf);
+		Key(KeyCode.Escape);
+		Assert.True(pauseMenu.activeSelf && GameObject.Find("Settings_ingame") == null);
+
+		gm.ShowHidePauseMenu(false);
+		Assert.Equal((true, true, false), (controls[0].activeSelf, controls[1].activeSelf, speedometer.activeSelf));
+		gm.OnReplayStarted();
+		Assert.False(controls[0].activeSelf || controls[1].activeSelf || pause.transform.parent.gameObject.activeSelf);
+		gm.OnReplayEnded();
+		Assert.True(controls[0].activeSelf && controls[1].activeSelf && pause.transform.parent.gameObject.activeSelf);
 	}
 }
