@@ -7,11 +7,12 @@ using UnityEngine;
 static class Program
 {
 	// The scripts that set up global state at launch, in the order the first scene holds them.
-	static readonly string[] LaunchScripts =
+	static readonly Type[] LaunchScripts =
 	{
-		"CrashLog", "UnityAnalyticsIntegration", "DontDestroyOnLoad", "ThreadTasks", "DownloadManager", "ServerPrefs",
-		"BetaTesterHandler", "ValidateScores", "PlayerHeartbeat", "RamadanManager", "LocalNotificationWrapper", "SpeedHackChecker",
-		"QualityManager", "SoundManager", "ScoreConfig", "AdManager", "SelectLanguageGui", "SceneProgressBar", "ProgressLoadingLevel",
+		typeof(CrashLog), typeof(UnityAnalyticsIntegration), typeof(DontDestroyOnLoad), typeof(ThreadTasks), typeof(DownloadManager),
+		typeof(ServerPrefs), typeof(BetaTesterHandler), typeof(ValidateScores), typeof(PlayerHeartbeat), typeof(RamadanManager),
+		typeof(LocalNotificationWrapper), typeof(SpeedHackChecker), typeof(QualityManager), typeof(SoundManager), typeof(ScoreConfig),
+		typeof(AdManager), typeof(SelectLanguageGui), typeof(SceneProgressBar), typeof(ProgressLoadingLevel),
 	};
 
 	static int Main(string[] args)
@@ -27,13 +28,10 @@ static class Program
 			Console.WriteLine("start: game server stand-in on " + server.Url);
 		}
 
-		var game = typeof(DontDestroyOnLoad).Assembly;
-		foreach (string name in LaunchScripts)
+		foreach (Type type in LaunchScripts)
 		{
-			Type type = game.GetType(name);
-			if (type == null) { Console.WriteLine("start: " + name + " is not in the build yet"); continue; }
-			Console.WriteLine("start: " + name);
-			new GameObject(name).AddComponent(type);
+			Console.WriteLine("start: " + type.Name);
+			new GameObject(type.Name).AddComponent(type);
 		}
 
 		Console.WriteLine("start: running " + seconds + " s of frames");
