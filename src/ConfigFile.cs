@@ -18,9 +18,11 @@ public static class ConfigFile
 	public static string InformationServer { get { return Server("/info/"); } }
 	public static string InAppVerificationServer { get { return Server("/inapp/"); } }
 	public static string AD_PRIORITY_URL { get { return Server("/ad_priority.jsp"); } }
+	// The host that the server pings measure, from the same setting.
+	public static string PingHost { get { return new Uri(SERVER_URL).Host; } }
 	public static string GooglePlayUrl { get { return "market://details?id=" + GameConfig.bundleIdentifier; } }
 
-	public static string AppName = "Turbo League";
+	public static string AppName = "Car Game";
 	public static string defaultFlag = "unknown";
 	public static string APIKey = string.Empty;
 	public static string androidKey = string.Empty;

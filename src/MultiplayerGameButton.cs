@@ -92,7 +92,7 @@ public class MultiplayerJoinButton : MonoBehaviour
         }
         NetworkLobby lobby = FindObjectOfType(typeof(NetworkLobby)) as NetworkLobby;
 
-        Ping tester = new Ping("203.0.113.10");
+        Ping tester = new Ping(ConfigFile.PingHost);
 
         float oldTime = Time.realtimeSinceStartup;
         while (tester.isDone == false)

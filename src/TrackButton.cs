@@ -79,7 +79,7 @@ public class TrackButton : MonoBehaviour
 			m.ShowLoading("ping master server");
 		}
 		NetworkLobby lobby = (NetworkLobby)FindObjectOfType(typeof(NetworkLobby));
-		Ping tester = new Ping("203.0.113.10");
+		Ping tester = new Ping(ConfigFile.PingHost);
 		float oldTime = Time.realtimeSinceStartup;
 		while (tester.isDone == false)
 		{
