@@ -47,6 +47,12 @@ namespace UnityEngine
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
 			var op = new AsyncOperation();
+			if (string.IsNullOrEmpty(name))
+			{
+				Debug.LogError("Cannot load a scene without a name");
+				op.Complete();
+				return op;
+			}
 			Host.Post(() => { Load(name); op.Complete(); });
 			return op;
 		}
