@@ -48,6 +48,12 @@ namespace UnityEngine
 		{
 			if (string.IsNullOrEmpty(name)) { Debug.LogError("Level '' couldn't be loaded: a scene needs a name"); return null; }
 			var op = new AsyncOperation();
+			if (string.IsNullOrEmpty(name))
+			{
+				Debug.LogError("Cannot load a scene without a name");
+				op.Complete();
+				return op;
+			}
 			Host.Post(() => { Load(name); op.Complete(); });
 			return op;
 		}
