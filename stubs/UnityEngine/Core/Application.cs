@@ -42,11 +42,10 @@ namespace UnityEngine
 		}
 		public static string temporaryCachePath { get { return persistentDataPath; } }
 
-		public static void LoadLevel(string name) { if (LoadLevelAsync(name) != null) isLoadingLevel = true; }
+		public static void LoadLevel(string name) { LoadLevelAsync(name); isLoadingLevel = true; }
 		public static void LoadLevel(int index) { LoadLevel(levels[index]); }
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
-			if (string.IsNullOrEmpty(name)) { Debug.LogError("Level '' couldn't be loaded: a scene needs a name"); return null; }
 			var op = new AsyncOperation();
 			if (string.IsNullOrEmpty(name))
 			{
