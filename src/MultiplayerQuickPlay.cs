@@ -136,7 +136,7 @@ public class MultiplayerQuickPlay : MonoBehaviour {
 				continue;
 			if(room.Version != NetworkLobby.version)							//Difference version, can't play with
 				continue;															
-			if(room.RoomType == "Free")										//This is Free Player, can't play with
+			if(room.RoomType == "Free" || room.RoomType == "Soccer")			//This is Free Player, can't play with
 				continue;
 			if(room.GameIsPlaying && !isFull)									//Game is playing and not full, Yes, I can play with.
 				rooms.Add(room);

@@ -191,8 +191,8 @@ public class MultiplayerSoccerPlay : MonoBehaviour {
 				continue;
 			if(room.Version != NetworkLobby.version)							//Difference version, can't play with
 				continue;														
-			// Rooms are not checked for the Soccer type here; only Free rooms are skipped.
-			if(room.RoomType == "Free")										//This is Free Player, can't play with
+			// Only soccer rooms, as the random join below asks for.
+			if(room.RoomType != "Soccer")										//This is Free Player, can't play with
 				continue;
 			if(room.GameIsPlaying && !isFull)									//Game is playing and not full, Yes, I can play with.
 				rooms.Add(room);

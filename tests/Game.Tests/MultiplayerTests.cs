@@ -18,8 +18,12 @@ public class MultiplayerTests : IDisposable
 		PlayerPrefs.DeleteAll();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 		PlayerPrefsWrapper.SetString("playerName", "Me");
+		ConfigFile.UserId = "me";
 		// The scene's loading shutter, already closed, so the loading overlay goes straight on.
-		new GameObject("Shutter").AddComponent<ShutterClass>().animFinished = true;
+		var shutter = new GameObject("Shutter", typeof(Animation));
+		shutter.GetComponent<Animation>().clip = new AnimationClip("close", 1f);
+		shutter.AddComponent<ShutterClass>().back_Anim = true;
+		shutter.GetComponent<ShutterClass>().position = 1f;
 		var overlay = new GameObject("progress");
 		overlay.AddComponent<ProgressLoadingMultiLevel>();
 		Resources.Provide("prefs/progressBarMeshedMulti", overlay);
@@ -32,6 +36,7 @@ public class MultiplayerTests : IDisposable
 		Resources.ClearProvided();
 		server.Stop();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		ConfigFile.UserId = null;
 	}
 
 	static RoomOptions Race(double version, bool playing, int seats = 6)
@@ -50,6 +55,9 @@ public class MultiplayerTests : IDisposable
 	public void QuickPlayJoinsARunningRoomWithTheToken()
 	{
 		PhotonNetwork.AddRoom("old", Race(0.5, true), "a");
+		RoomOptions ball = Race(NetworkLobby.version, true);
+		ball.customRoomProperties["RoomType"] = "Soccer";
+		PhotonNetwork.AddRoom("ball", ball, "a");
 		PhotonNetwork.AddRoom("race", Race(NetworkLobby.version, true), "host");
 		var quick = new GameObject("quick").AddComponent<MultiplayerQuickPlay>();
 		quick.TakeTheToken(new TokenReply { Tokens = "tok-1" });
@@ -59,11 +67,12 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(NetworkLobby.version, PhotonNetwork.player.customProperties["version"]);
 	}
 
-	[Fact(Skip = "being mended")]
+	[Fact]
 	public void SoccerPlayWithNoRoomHostsASoccerRoomOthersCanFind()
 	{
 		PhotonNetwork.AddRoom("race", Race(NetworkLobby.version, true), "host");
 		var soccer = new GameObject("soccer").AddComponent<MultiplayerSoccerPlay>();
+		NetworkLobby.guiState = "MultiplayerSoccerPlay";
 		soccer.TakeTheToken(new TokenReply { Tokens = "tok-2" });
 		Assert.True(Host.RunUntil(() => PhotonNetwork.inRoom, 20f, 0.1f));
 		Assert.True(PhotonNetwork.isMasterClient);
@@ -73,7 +82,7 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(false, PhotonNetwork.room.customProperties["Full"]);
 	}
 
-	[Fact(Skip = "being mended")]
+	[Fact]
 	public void AChosenRoomIsJoinedOnlyWithTheSameVersionAndAFreeSeat()
 	{
 		RoomInfo old = PhotonNetwork.AddRoom("old", Race(NetworkLobby.version - 1, false), "a");
@@ -81,10 +90,21 @@ public class MultiplayerTests : IDisposable
 		RoomInfo open = PhotonNetwork.AddRoom("open", Race(NetworkLobby.version, false), "a");
 		Assert.False(RoomJoiner.RoomIsJoinable(old));
 		Assert.False(RoomJoiner.RoomIsJoinable(full));
+		// GuiManager keeps its notice label three levels under the UI camera.
+		var label = new GameObject("message", typeof(UILabelDynamic));
+		label.transform.parent = new GameObject("panel").transform;
+		label.transform.parent.parent = new GameObject("anchor").transform;
+		label.transform.parent.parent.parent = new GameObject("UI Camera", typeof(Camera)).transform;
+		new GameObject("GuiManager").AddComponent<GuiManager>().message = label.GetComponent<UILabelDynamic>();
+		foreach (string p in new[] { "Messages/GameIsOldVersion", "photon_multiplayer_menu", "photon_multiplayer_players" })
+			Resources.Provide(p, new GameObject(p));
+		GuiManager.SetGui("photon_multiplayer_menu");
 		RoomJoiner.Join(old, null);
+		Assert.NotNull(GameObject.Find("label"));
 		RoomJoiner.Join(open, null);
 		Assert.True(Host.RunUntil(() => PhotonNetwork.inRoom));
 		Assert.Equal("open", PhotonNetwork.room.name);
+		Assert.NotNull(GameObject.Find("photon_multiplayer_players"));
 	}
 
 	[Fact]
