@@ -148,6 +148,24 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(FootballTeam.Red, (FootballTeam)(int)PhotonNetwork.player.customProperties["FootballTeam"]);
 	}
 
+	[Fact]
+	public void ASupplyPickupIsSpawnedOverTheNetworkAndDestroyedWhenACarTakesIt()
+	{
+		NetworkLobby.Connect();
+		PhotonNetwork.CreateRoom("match", Race(NetworkLobby.version, true), null);
+		var supply = new GameObject("Nos", typeof(PhotonView), typeof(BoxCollider));
+		supply.AddComponent<SupplySupportItem>();
+		Resources.Provide("Supply", supply);
+		new GameObject("point").AddComponent<SupplySpawnPoint>().prefab = "Supply";
+		UnityEngine.Object.FindObjectOfType<SupplySpawnPoint>().Spawn();
+		var item = UnityEngine.Object.FindObjectOfType<SupplySupportItem>();
+		Assert.True(item.GetComponent<PhotonView>().isMine);
+		var car = new GameObject("car", typeof(Rigidbody), typeof(BoxCollider), typeof(CarControl));
+		item.SendMessage("OnCollisionEnter", new Collision(car.GetComponent<BoxCollider>(), Vector3.zero));
+		Host.Frame();
+		Assert.True(item == null);
+	}
+
 	class Friend : IChatClientListener
 	{
 		public ChatClient client;
