@@ -212,7 +212,7 @@ public class NetworkBall : Photon.MonoBehaviour {
 
             ////
             // Put outside walls
-            bool overlaps = !Physics.CheckSphere( pos, transform.localScale.z * .15f, ( 1 << carBodyLayer ) | ( 1 << goalLayer ) | mask );
+            bool overlaps = Physics.CheckSphere( pos, transform.localScale.z * .15f, ( 1 << carBodyLayer ) | ( 1 << goalLayer ) | mask );
             if( !overlaps ) {
                 transform.position = pos;
                 if( rigidbody != null ) { rigidbody.velocity = vel; }

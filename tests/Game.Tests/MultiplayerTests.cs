@@ -166,6 +166,41 @@ public class MultiplayerTests : IDisposable
 		Assert.True(item == null);
 	}
 
+	[Fact]
+	public void BallsComeOverTheNetworkAndTheOwnersStateReachesItsCopy()
+	{
+		NetworkLobby.Connect();
+		PhotonNetwork.CreateRoom("soccer", Race(NetworkLobby.version, true), null);
+		PhotonPlayer pal = PhotonNetwork.AddRemotePlayer("pal");
+		new GameObject("MinObj");
+		new GameObject("MaxObj");
+		var go = new GameObject("session");
+		go.AddComponent<PhotonView>().viewID = 5;
+		var session = go.AddComponent<GameSession>();
+		session.mode = GameSession.Mode.Multiplayer;
+		var ball = new GameObject("SoccerBall", typeof(PhotonView), typeof(Rigidbody), typeof(SphereCollider));
+		var net = ball.AddComponent<NetworkBall>();
+		net.teamName1 = new GameObject("t1").AddComponent<UILabel>();
+		net.teamName2 = new GameObject("t2").AddComponent<UILabel>();
+		net.glow = new GameObject("glow").AddComponent<MeshRenderer>();
+		net.shadow = new GameObject("shadow").AddComponent<Projector>();
+		net.Wind = new GameObject("wind");
+		foreach (Transform t in new[] { net.teamName1.transform, net.teamName2.transform, net.glow.transform, net.shadow.transform, net.Wind.transform })
+			t.parent = ball.transform;
+		Resources.Provide("SoccerBall", ball);
+		new GameObject("spot").AddComponent<BallSpawnPoint>().transform.position = new Vector3(3, 0, 4);
+		UnityEngine.Object.FindObjectOfType<BallSpawnPoint>().Spawn();
+		session.InstantiateBallRpc(pal, pal.ID * PhotonNetwork.MAX_VIEW_IDS + 1);
+		NetworkBall[] balls = UnityEngine.Object.FindObjectsOfType<NetworkBall>();
+		NetworkBall mine = Array.Find(balls, b => b.photonView.isMine), copy = Array.Find(balls, b => b.photonView.owner == pal);
+		Assert.Equal(2, balls.Length);
+		Assert.False(copy.Wind.activeSelf);
+		mine.rigidbody.velocity = new Vector3(0, 0, 9);
+		PhotonNetwork.SerializeViewTo(mine.photonView, copy.photonView);
+		Assert.Equal(new Vector3(3, 0, 4), copy.transform.position);
+		Assert.Equal(new Vector3(0, 0, 9), copy.rigidbody.velocity);
+	}
+
 	class Friend : IChatClientListener
 	{
 		public ChatClient client;
