@@ -42,7 +42,7 @@ namespace UnityEngine
 		}
 		public static string temporaryCachePath { get { return persistentDataPath; } }
 
-		public static void LoadLevel(string name) { LoadLevelAsync(name); isLoadingLevel = true; }
+		public static void LoadLevel(string name) { isLoadingLevel = !LoadLevelAsync(name).isDone; }
 		public static void LoadLevel(int index) { LoadLevel(levels[index]); }
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
