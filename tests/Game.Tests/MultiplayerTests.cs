@@ -18,8 +18,12 @@ public class MultiplayerTests : IDisposable
 		PlayerPrefs.DeleteAll();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 		PlayerPrefsWrapper.SetString("playerName", "Me");
+		ConfigFile.UserId = "me";
 		// The scene's loading shutter, already closed, so the loading overlay goes straight on.
-		new GameObject("Shutter").AddComponent<ShutterClass>().animFinished = true;
+		var shutter = new GameObject("Shutter", typeof(Animation));
+		shutter.GetComponent<Animation>().clip = new AnimationClip("close", 1f);
+		shutter.AddComponent<ShutterClass>().back_Anim = true;
+		shutter.GetComponent<ShutterClass>().position = 1f;
 		var overlay = new GameObject("progress");
 		overlay.AddComponent<ProgressLoadingMultiLevel>();
 		Resources.Provide("prefs/progressBarMeshedMulti", overlay);
@@ -32,6 +36,7 @@ public class MultiplayerTests : IDisposable
 		Resources.ClearProvided();
 		server.Stop();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		ConfigFile.UserId = null;
 	}
 
 	static RoomOptions Race(double version, bool playing, int seats = 6)
@@ -50,6 +55,9 @@ public class MultiplayerTests : IDisposable
 	public void QuickPlayJoinsARunningRoomWithTheToken()
 	{
 		PhotonNetwork.AddRoom("old", Race(0.5, true), "a");
+		RoomOptions ball = Race(NetworkLobby.version, true);
+		ball.customRoomProperties["RoomType"] = "Soccer";
+		PhotonNetwork.AddRoom("ball", ball, "a");
 		PhotonNetwork.AddRoom("race", Race(NetworkLobby.version, true), "host");
 		var quick = new GameObject("quick").AddComponent<MultiplayerQuickPlay>();
 		quick.TakeTheToken(new TokenReply { Tokens = "tok-1" });
@@ -59,11 +67,12 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(NetworkLobby.version, PhotonNetwork.player.customProperties["version"]);
 	}
 
-	[Fact(Skip = "being mended")]
+	[Fact]
 	public void SoccerPlayWithNoRoomHostsASoccerRoomOthersCanFind()
 	{
 		PhotonNetwork.AddRoom("race", Race(NetworkLobby.version, true), "host");
 		var soccer = new GameObject("soccer").AddComponent<MultiplayerSoccerPlay>();
+		NetworkLobby.guiState = "MultiplayerSoccerPlay";
 		soccer.TakeTheToken(new TokenReply { Tokens = "tok-2" });
 		Assert.True(Host.RunUntil(() => PhotonNetwork.inRoom, 20f, 0.1f));
 		Assert.True(PhotonNetwork.isMasterClient);
@@ -73,7 +82,7 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(false, PhotonNetwork.room.customProperties["Full"]);
 	}
 
-	[Fact(Skip = "being mended")]
+	[Fact]
 	public void AChosenRoomIsJoinedOnlyWithTheSameVersionAndAFreeSeat()
 	{
 		RoomInfo old = PhotonNetwork.AddRoom("old", Race(NetworkLobby.version - 1, false), "a");
@@ -81,10 +90,21 @@ public class MultiplayerTests : IDisposable
 		RoomInfo open = PhotonNetwork.AddRoom("open", Race(NetworkLobby.version, false), "a");
 		Assert.False(RoomJoiner.RoomIsJoinable(old));
 		Assert.False(RoomJoiner.RoomIsJoinable(full));
+		// GuiManager keeps its notice label three levels under the UI camera.
+		var label = new GameObject("message", typeof(UILabelDynamic));
+		label.transform.parent = new GameObject("panel").transform;
+		label.transform.parent.parent = new GameObject("anchor").transform;
+		label.transform.parent.parent.parent = new GameObject("UI Camera", typeof(Camera)).transform;
+		new GameObject("GuiManager").AddComponent<GuiManager>().message = label.GetComponent<UILabelDynamic>();
+		foreach (string p in new[] { "Messages/GameIsOldVersion", "photon_multiplayer_menu", "photon_multiplayer_players" })
+			Resources.Provide(p, new GameObject(p));
+		GuiManager.SetGui("photon_multiplayer_menu");
 		RoomJoiner.Join(old, null);
+		Assert.NotNull(GameObject.Find("label"));
 		RoomJoiner.Join(open, null);
 		Assert.True(Host.RunUntil(() => PhotonNetwork.inRoom));
 		Assert.Equal("open", PhotonNetwork.room.name);
+		Assert.NotNull(GameObject.Find("photon_multiplayer_players"));
 	}
 
 	[Fact]
@@ -126,6 +146,59 @@ public class MultiplayerTests : IDisposable
 		Assert.False(PhotonNetwork.player.customProperties.ContainsKey("FootballTeam"));
 		session.SetMyTeam(FootballTeam.Red);
 		Assert.Equal(FootballTeam.Red, (FootballTeam)(int)PhotonNetwork.player.customProperties["FootballTeam"]);
+	}
+
+	[Fact]
+	public void ASupplyPickupIsSpawnedOverTheNetworkAndDestroyedWhenACarTakesIt()
+	{
+		NetworkLobby.Connect();
+		PhotonNetwork.CreateRoom("match", Race(NetworkLobby.version, true), null);
+		var supply = new GameObject("Nos", typeof(PhotonView), typeof(BoxCollider));
+		supply.AddComponent<SupplySupportItem>();
+		Resources.Provide("Supply", supply);
+		new GameObject("point").AddComponent<SupplySpawnPoint>().prefab = "Supply";
+		UnityEngine.Object.FindObjectOfType<SupplySpawnPoint>().Spawn();
+		var item = UnityEngine.Object.FindObjectOfType<SupplySupportItem>();
+		Assert.True(item.GetComponent<PhotonView>().isMine);
+		var car = new GameObject("car", typeof(Rigidbody), typeof(BoxCollider), typeof(CarControl));
+		item.SendMessage("OnCollisionEnter", new Collision(car.GetComponent<BoxCollider>(), Vector3.zero));
+		Host.Frame();
+		Assert.True(item == null);
+	}
+
+	[Fact]
+	public void BallsComeOverTheNetworkAndTheOwnersStateReachesItsCopy()
+	{
+		NetworkLobby.Connect();
+		PhotonNetwork.CreateRoom("soccer", Race(NetworkLobby.version, true), null);
+		PhotonPlayer pal = PhotonNetwork.AddRemotePlayer("pal");
+		new GameObject("MinObj");
+		new GameObject("MaxObj");
+		var go = new GameObject("session");
+		go.AddComponent<PhotonView>().viewID = 5;
+		var session = go.AddComponent<GameSession>();
+		session.mode = GameSession.Mode.Multiplayer;
+		var ball = new GameObject("SoccerBall", typeof(PhotonView), typeof(Rigidbody), typeof(SphereCollider));
+		var net = ball.AddComponent<NetworkBall>();
+		net.teamName1 = new GameObject("t1").AddComponent<UILabel>();
+		net.teamName2 = new GameObject("t2").AddComponent<UILabel>();
+		net.glow = new GameObject("glow").AddComponent<MeshRenderer>();
+		net.shadow = new GameObject("shadow").AddComponent<Projector>();
+		net.Wind = new GameObject("wind");
+		foreach (Transform t in new[] { net.teamName1.transform, net.teamName2.transform, net.glow.transform, net.shadow.transform, net.Wind.transform })
+			t.parent = ball.transform;
+		Resources.Provide("SoccerBall", ball);
+		new GameObject("spot").AddComponent<BallSpawnPoint>().transform.position = new Vector3(3, 0, 4);
+		UnityEngine.Object.FindObjectOfType<BallSpawnPoint>().Spawn();
+		session.InstantiateBallRpc(pal, pal.ID * PhotonNetwork.MAX_VIEW_IDS + 1);
+		NetworkBall[] balls = UnityEngine.Object.FindObjectsOfType<NetworkBall>();
+		NetworkBall mine = Array.Find(balls, b => b.photonView.isMine), copy = Array.Find(balls, b => b.photonView.owner == pal);
+		Assert.Equal(2, balls.Length);
+		Assert.False(copy.Wind.activeSelf);
+		mine.rigidbody.velocity = new Vector3(0, 0, 9);
+		PhotonNetwork.SerializeViewTo(mine.photonView, copy.photonView);
+		Assert.Equal(new Vector3(3, 0, 4), copy.transform.position);
+		Assert.Equal(new Vector3(0, 0, 9), copy.rigidbody.velocity);
 	}
 
 	class Friend : IChatClientListener
