@@ -1,5 +1,5 @@
 // The garage's endpoints: the order of ad networks, store receipts checked and kept per player (products, consumables,
-// subscription, session tokens), daily, weekly and monthly login rewards, and avatar upload.
+// subscription, session tokens), daily, weekly and monthly login rewards, and avatar upload and download.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -214,8 +214,11 @@ namespace GameServer
 				GarageAccount a = AccountOf(q.Field("userID"));
 				if (!q.Files.TryGetValue("image", out byte[] image) || image.Length == 0) throw new ArgumentException("image missing");
 				a.Avatar = image;
+				PlayerOf(a.Id).Avatar = Url + "avatar?id=" + Uri.EscapeDataString(a.Id);
 				return JsonMapper.ToJson(new { error = (string)null });
 			});
+
+			RouteData("avatar", q => Accounts.TryGetValue(q.Field("id"), out GarageAccount a) ? a.Avatar : null);
 		}
 	}
 }

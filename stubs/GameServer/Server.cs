@@ -30,7 +30,11 @@ namespace GameServer
 
 		public Server() { Routes(); }
 
+		readonly Dictionary<string, Func<Request, byte[]>> dataRoutes = new Dictionary<string, Func<Request, byte[]>>(StringComparer.OrdinalIgnoreCase);
+
 		public void Route(string endpoint, Func<Request, string> handler) { routes[endpoint] = handler; }
+		// An endpoint answering binary data (null: not found).
+		public void RouteData(string endpoint, Func<Request, byte[]> handler) { dataRoutes[endpoint] = handler; }
 
 		// Starts listening on 127.0.0.1; port 0 picks a free one.
 		public Server Start(int port = 0)
@@ -68,20 +72,25 @@ namespace GameServer
 			bool handled = false;
 			Raw(ctx, ctx.Request.Url.AbsolutePath.TrimEnd('/').Split('/').Last(), ref handled);
 			if (handled) return;
-			string answer; int status = 200;
+			string answer = null; byte[] data = null; int status = 200;
 			try
 			{
 				Request req = Read(ctx.Request);
 				string endpoint = req.Path.TrimEnd('/').Split('/').Last();
 				if (routes.TryGetValue(endpoint, out Func<Request, string> handler))
 					lock (Lock) answer = handler(req);
+				else if (dataRoutes.TryGetValue(endpoint, out Func<Request, byte[]> dataHandler))
+				{
+					lock (Lock) data = dataHandler(req);
+					if (data == null) { status = 404; answer = "not found"; }
+				}
 				else { status = 404; answer = "unknown endpoint " + endpoint; }
 			}
 			catch (Exception ex) { status = 500; answer = ex.Message; }
 			Console.WriteLine("server: " + ctx.Request.HttpMethod + " " + ctx.Request.Url.AbsolutePath + " -> " + status);
-			byte[] data = Encoding.UTF8.GetBytes(answer ?? "");
 			ctx.Response.StatusCode = status;
-			ctx.Response.ContentType = "text/plain; charset=utf-8";
+			ctx.Response.ContentType = data != null ? "application/octet-stream" : "text/plain; charset=utf-8";
+			data = data ?? Encoding.UTF8.GetBytes(answer ?? "");
 			ctx.Response.OutputStream.Write(data, 0, data.Length);
 			ctx.Response.Close();
 		}

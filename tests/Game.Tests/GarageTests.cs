@@ -166,12 +166,12 @@ public class GarageTests : IDisposable
 		Assert.Equal("true", PlayerPrefsWrapper.GetString("RemoveAds"));
 	}
 
-	[Fact(Skip = "being mended")]
+	[Fact]
 	public void AReceiptAnotherPlayerUsedIsRefused()
 	{
 		var receipts = InAppRecieptManager.Instance;
 		string json = "{\"orderId\":\"o-1\",\"productId\":\"tls_nos_75\",\"purchaseState\":0}";
-		receipts.SavePurchasedReciepts(new InAppReciepts { Reciepts = { new InAppReciept { ProductID = "tls_nos_75", Reciept = json } } });
+		receipts.SavePurchasedReciepts(new InAppReciepts { Reciepts = new() { new InAppReciept { ProductID = "tls_nos_75", Reciept = json } } });
 		bool done = false;
 		InAppRecieptManager.setVerficationCompletedDelegate(() => done = true);
 		receipts.StartCoroutine(receipts.VerifyRecieptsToServer());
@@ -180,7 +180,7 @@ public class GarageTests : IDisposable
 
 		ConfigFile.UserId = "p2";
 		PlayerPrefs.DeleteAll();
-		receipts.SavePurchasedReciepts(new InAppReciepts { Reciepts = { new InAppReciept { ProductID = "tls_nos_75", Reciept = json } } });
+		receipts.SavePurchasedReciepts(new InAppReciepts { Reciepts = new() { new InAppReciept { ProductID = "tls_nos_75", Reciept = json } } });
 		done = false;
 		receipts.StartCoroutine(receipts.VerifyRecieptsToServer());
 		Assert.True(Host.RunUntil(() => done));
@@ -316,7 +316,7 @@ public class GarageTests : IDisposable
 	}
 
 	[Fact]
-	public void AnUploadedAvatarBecomesThePlayersAvatar()
+	public void AnUploadedAvatarBecomesThePlayersAvatarAndIsDownloadedAgain()
 	{
 		var avatars = new GameObject("avatars").AddComponent<AvatarManager>();
 		var tex = new Texture2D(4, 4);
@@ -326,5 +326,10 @@ public class GarageTests : IDisposable
 		Assert.Equal(AvatarManager.CallBacks.UploadSuccess, result);
 		Assert.Same(tex, AvatarManager.myAvatarLarge);
 		Assert.NotEmpty(server.AccountOf("p1").Avatar);
+
+		if (DownloadManager.instance == null) new GameObject("downloads").AddComponent<DownloadManager>();
+		new GameObject("next launch").AddComponent<AvatarManager>();
+		Assert.True(Host.RunUntil(() => AvatarManager.myAvatarLarge != null));
+		Assert.Equal(4, AvatarManager.myAvatarLarge.width);
 	}
 }
