@@ -63,7 +63,7 @@ public class GarageTests : IDisposable
 		root.SetActive(false);
 		var prefab = new GameObject("Cars");
 		prefab.SetActive(false);
-		string[] ids = { "gt1", "gt2", "free" };
+		string[] ids = { "tls_jetfire", "gt2", "free" };
 		for (int i = 0; i < ids.Length; i++)
 		{
 			var c = Child(prefab, ids[i]).AddComponent<CarInformations>();
@@ -73,6 +73,7 @@ public class GarageTests : IDisposable
 			c.carModelHIAsset = c.carModelLOWAsset = ids[i] + "_model";
 			c.handling = 60;
 			c.allBodyTexturesNames = new string[0];
+			c.HideGuiObjectsIfLocked = new GameObject[0];
 			c.unlockAtStart = ids[i] == "free";
 		}
 		Resources.Provide("CarsPrefab", prefab);
@@ -119,7 +120,7 @@ public class GarageTests : IDisposable
 	}
 
 	[Fact]
-	public void CarsShowTheirLockAndAnUnpaidCarStaysLocked()
+	public void CarsShowTheirLockAndACarUnlocksOnlyOncePaid()
 	{
 		Garage();
 		var info = Child(root, "info").AddComponent<CarInformationSetter>();
@@ -132,16 +133,20 @@ public class GarageTests : IDisposable
 		Select("free");
 		Assert.False(lockBg.activeSelf);
 		Assert.Equal("FREE car", info.name.text);
-		Select("gt1");
-		Assert.Equal("GT1 car", info.name.text);
+		Select("tls_jetfire");
+		Assert.Equal("TLS_JETFIRE car", info.name.text);
 		Assert.Equal(60, info.handling.progress);
 		Assert.True(lockBg.activeSelf);
 		Assert.False(cam.focuserObject.focusEnabled);
 
 		unlock.OnBuy();
 		Host.Run(3f);
-		Assert.False(Unlocked("gt1"));
+		Assert.False(Unlocked("tls_jetfire"));
 		Assert.True(lockBg.activeSelf);
+
+		GoogleIAB.MarkPaidForTest("tls_jetfire");
+		unlock.OnBuy();
+		Assert.True(Host.RunUntil(() => Unlocked("tls_jetfire") && !lockBg.activeSelf));
 	}
 
 	[Fact]
@@ -242,6 +247,87 @@ public class GarageTests : IDisposable
 		Assert.Equal("12345", NumberPlateSetter.player_number_plate);
 		Assert.Equal("12345", utiles.findChildByName<UILabel>(car.carInstance, "label(number)").text);
 		Assert.Equal("ae", flag.shownFlag);
+	}
+
+	// The paint shop's editor as the garage scene holds it: panels, toggles and buttons by field, their animations, cameras.
+	ProjectorNGUI DecalEditor()
+	{
+		var go = Child(root, "projector");
+		go.SetActive(false);
+		var p = go.AddComponent<ProjectorNGUI>();
+		foreach (var f in typeof(ProjectorNGUI).GetFields(System.Reflection.BindingFlags.Public | System.Reflection.BindingFlags.Instance))
+			if (f.GetValue(p) == null && (f.FieldType == typeof(GameObject) || typeof(Component).IsAssignableFrom(f.FieldType)))
+			{
+				GameObject c = Child(go, f.Name);
+				f.SetValue(p, f.FieldType == typeof(GameObject) ? c : f.FieldType == typeof(Transform) ? c.transform : c.AddComponent(f.FieldType));
+			}
+		p.CreatedDecalButtonTemplate.background = Child(p.CreatedDecalButtonTemplate.gameObject, "bg").AddComponent<UITextureDynamic>();
+		p.CreatedDecalButtonTemplate.image = Child(p.CreatedDecalButtonTemplate.gameObject, "image").AddComponent<UITextureDynamic>();
+		p.GizmoCamera.orthographic = true;
+		p.createdDecalCam.AddComponent<UITable>();
+		var gui = new GameObject("GuiCamera");
+		gui.AddComponent<Camera>();
+		new GameObject("GuiManager").AddComponent<GuiManager>().message = Child(Child(Child(gui, "anchor"), "panel"), "message").AddComponent<UILabelDynamic>();
+		new GameObject("Garage_Scene").AddComponent<Animator>();
+		new GameObject("MainCamera").AddComponent<Camera>().transform.position = new Vector3(0, 1, -5);
+		new GameObject("camPoses");
+		foreach (var (a, clip) in new[] { (Child(go, "DecalsPanel"), "ProjectorDecal"), (p.BodyPaintPanel, "ProjectorBodyPaint"),
+			(Child(go, "Pane(Buttons)"), "ProjectorButtons"), (p.RimPanel, "ProjectorRim"), (gui, "MainMenuExit") })
+			a.AddComponent<Animation>().AddClip(new AnimationClip(clip, 0.1f), clip);
+		go.SetActive(true);
+		Host.Frame();
+		return p;
+	}
+
+	[Fact]
+	public void DecalsArePlacedColouredAndMovedAndTheSavedOnesComeBackWithTheCar()
+	{
+		var model = new GameObject("free_model");
+		var tp = model.AddComponent<TextureProjector>();
+		tp.Decals = new System.Collections.Generic.List<TextureDecal>();
+		tp.BodyTypeParameteres = new System.Collections.Generic.List<TextureProjector.BodyTypeParameter> { new(), new() };
+		Resources.Provide("InGarage/free_model", model);
+		Garage();
+		Select("free");
+		ProjectorNGUI editor = DecalEditor();
+		editor.CustomizeClicked();
+		Host.Run(0.5f);
+		editor.ToggleDecalPaint();
+		Host.Run(0.5f);
+		TextureProjector projector = TextureProjector.Instance;
+
+		var image = Child(root, "decal star").AddComponent<DecalImageNGUI>();
+		Child(image.gameObject, "icon").AddComponent<UITextureDynamic>().File = "star";
+		UICamera.Click(image.gameObject);
+		TextureDecal decal = Assert.Single(projector.Decals);
+		Assert.Equal("star", decal.imageFile);
+		Assert.Equal("1/50", editor.createdDecalsCountLabel.text);
+
+		var green = Child(root, "green").AddComponent<DecalColorButton>();
+		green.icon = Child(green.gameObject, "icon").AddComponent<UITextureDynamic>();
+		green.icon.TextureColor = Color.green;
+		green.Selector = Child(root, "selector").AddComponent<MoveSelectionGUI>();
+		green.Selector.selectionUI = Child(root, "marker");
+		UICamera.Click(green.gameObject);
+		Assert.Equal(Color.green, decal.color);
+
+		Host.Frame();
+		Vector3 placed = decal.position;
+		var gizmo = editor.Gizmo.gameObject.AddComponent<DecalGizmo>();
+		Assert.True(UICamera.Drag(gizmo.gameObject, new Vector2(400, 200)));
+		Host.Frame();
+		Assert.NotEqual(placed, decal.position);
+		editor.Save();
+
+		UICamera.Press(gizmo.gameObject, false);
+		Assert.Empty(projector.Decals);
+
+		Select("gt2");
+		Select("free");
+		TextureDecal loaded = Assert.Single(TextureProjector.Instance.Decals);
+		Assert.NotSame(projector, TextureProjector.Instance);
+		Assert.Equal(("star", Color.green), (loaded.imageFile, loaded.color));
+		Assert.Equal(decal.position, loaded.position);
 	}
 
 	[Fact]
