@@ -108,6 +108,16 @@ public class GarageTests : IDisposable
 		Assert.True(Host.RunUntil(() => CarInformations.all.Count == 3 && GoogleInAppManager.Instance._products != null));
 	}
 
+	static bool Refused() { return Array.Exists(UnityEngine.Object.FindObjectsOfType<Message>(), m => m.Captions[0].Text.Contains("not paid")); }
+
+	// The store's refusal reaches the player as a message; that message is cleared for the next purchase.
+	static void WaitForRefusal()
+	{
+		Assert.True(Host.RunUntil(Refused));
+		foreach (Message m in UnityEngine.Object.FindObjectsOfType<Message>()) UnityEngine.Object.Destroy(m.gameObject);
+		Host.Frame();
+	}
+
 	static bool Unlocked(string id) { return PlayerPrefsWrapper.GetString(id.ToUpper() + " car_locked_status", "true") == "false"; }
 
 	void Select(string id)
@@ -140,7 +150,7 @@ public class GarageTests : IDisposable
 		Assert.False(cam.focuserObject.focusEnabled);
 
 		unlock.OnBuy();
-		Host.Run(3f);
+		WaitForRefusal();
 		Assert.False(Unlocked("tls_jetfire"));
 		Assert.True(lockBg.activeSelf);
 
@@ -154,7 +164,7 @@ public class GarageTests : IDisposable
 	{
 		Garage();
 		unlock.OnNosBuy(InAppProducts.NosInApp25);
-		Host.Run(3f);
+		WaitForRefusal();
 		Assert.Equal(0, PlayerPrefsWrapper.GetInt("NOS"));
 
 		GoogleIAB.MarkPaidForTest(InAppProducts.NosInApp25);
@@ -163,7 +173,7 @@ public class GarageTests : IDisposable
 
 		Assert.False(ToggleUnlockButton.Subscribed);
 		unlock.OnSubscription(InAppProducts.Subscription3Months);
-		Host.Run(3f);
+		WaitForRefusal();
 		Assert.False(ToggleUnlockButton.Subscribed);
 		GoogleIAB.MarkPaidForTest(InAppProducts.Subscription3Months);
 		unlock.OnSubscription(InAppProducts.Subscription3Months);
