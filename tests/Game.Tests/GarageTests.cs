@@ -110,12 +110,12 @@ public class GarageTests : IDisposable
 
 	static bool Refused() { return Array.Exists(UnityEngine.Object.FindObjectsOfType<Message>(), m => m.Captions[0].Text.Contains("not paid")); }
 
-	// The store's refusal reaches the player as a message; that message is cleared for the next purchase.
+	// The store's refusal reaches the player as a message, read for a second (the garage skips unlock passes within one) and closed.
 	static void WaitForRefusal()
 	{
 		Assert.True(Host.RunUntil(Refused));
 		foreach (Message m in UnityEngine.Object.FindObjectsOfType<Message>()) UnityEngine.Object.Destroy(m.gameObject);
-		Host.Frame();
+		Host.Run(1f);
 	}
 
 	static bool Unlocked(string id) { return PlayerPrefsWrapper.GetString(id.ToUpper() + " car_locked_status", "true") == "false"; }
@@ -329,6 +329,7 @@ public class GarageTests : IDisposable
 		Assert.NotEqual(placed, decal.position);
 		editor.Save();
 
+		// Released where no cast finds the car's body (none can without physics), the decal is deleted.
 		UICamera.Press(gizmo.gameObject, false);
 		Assert.Empty(projector.Decals);
 
