@@ -83,6 +83,22 @@ public class MultiplayerTests : IDisposable
 	}
 
 	[Fact]
+	public void FreePlayWithNoFreeRoomHostsOneOnAFreeTrackAndLoadsIt()
+	{
+		PhotonNetwork.AddRoom("race", Race(NetworkLobby.version, true), "host");
+		TrackListData.Instance.tracks = new[] { new TrackData { name = "Paid", free = false }, new TrackData { name = "Hills" } };
+		var free = new GameObject("free").AddComponent<MultiplayerFreePlay>();
+		NetworkLobby.guiState = "MultiplayerFreePlay";
+		free.TakeTheToken(new TokenReply { Tokens = "tok-3" });
+		bool loaded = Host.RunUntil(() => Application.loadedLevelName == "Hills", 20f, 0.1f);
+		TrackListData.Instance.tracks = new TrackData[0];
+		Assert.True(loaded);
+		Assert.True(PhotonNetwork.isMasterClient);
+		Assert.Equal("Free", PhotonNetwork.room.customProperties["RoomType"]);
+		Assert.Equal("tok-3", PhotonNetwork.player.customProperties["SessionToken"]);
+	}
+
+	[Fact]
 	public void AChosenRoomIsJoinedOnlyWithTheSameVersionAndAFreeSeat()
 	{
 		RoomInfo old = PhotonNetwork.AddRoom("old", Race(NetworkLobby.version - 1, false), "a");
@@ -125,27 +141,77 @@ public class MultiplayerTests : IDisposable
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Track2", 20f, 0.1f));
 	}
 
-	[Fact]
-	public void TeamSelectionKeepsTeamsToThreePlayers()
+	// The soccer scene's MAIN object: the session (with its car main) on view 5, in a running room I host.
+	static GameSession Soccer()
 	{
+		PhotonNetwork.playerName = "Me";
 		NetworkLobby.Connect();
 		PhotonNetwork.CreateRoom("soccer", Race(NetworkLobby.version, true), null);
-		foreach (string n in new[] { "b1", "b2", "b3" })
-		{
-			var h = new Hashtable();
-			h["FootballTeam"] = (int)FootballTeam.Blue;
-			PhotonNetwork.AddRemotePlayer(n).SetCustomProperties(h);
-		}
 		new GameObject("MinObj");
 		new GameObject("MaxObj");
-		var go = new GameObject("session");
+		var go = new GameObject("MAIN", typeof(CarMain));
 		go.AddComponent<PhotonView>().viewID = 5;
 		var session = go.AddComponent<GameSession>();
 		session.mode = GameSession.Mode.Multiplayer;
-		session.SetMyTeam(FootballTeam.Blue);
-		Assert.False(PhotonNetwork.player.customProperties.ContainsKey("FootballTeam"));
-		session.SetMyTeam(FootballTeam.Red);
+		return session;
+	}
+
+	static PhotonPlayer Join(string name, FootballTeam team)
+	{
+		var h = new Hashtable();
+		h["FootballTeam"] = (int)team;
+		PhotonPlayer p = PhotonNetwork.AddRemotePlayer(name);
+		p.SetCustomProperties(h);
+		return p;
+	}
+
+	// A rank board as the scenes hold it: its total under "Club_Rank", rows of rank, name and goal labels.
+	static RankBoard Board(string name)
+	{
+		var board = new GameObject(name).AddComponent<RankBoard>();
+		new GameObject("Club_Rank").AddComponent<UILabel>().transform.parent = board.transform;
+		board.rankRows = new RankItem[3];
+		for (int i = 0; i < 3; i++)
+		{
+			RankItem row = board.rankRows[i] = new GameObject("row").AddComponent<RankItem>();
+			row.transform.parent = board.transform;
+			row.rankLabel = row.gameObject.AddComponent<UILabel>();
+			row.nameLabel = new GameObject("name").AddComponent<UILabel>();
+			row.countLabel = new GameObject("count").AddComponent<UILabel>();
+		}
+		return board;
+	}
+
+	[Fact]
+	public void TheTeamPickerOffersOnlyTeamsWithASeatAndShowsTheTeams()
+	{
+		GameSession session = Soccer();
+		foreach (string n in new[] { "b1", "b2", "b3" })
+			Join(n, FootballTeam.Blue);
+		var picker = new GameObject("TeamSelection");
+		picker.SetActive(false);
+		var teams = picker.AddComponent<TeamSelection>();
+		teams.rankBoardRed = Board("red");
+		teams.rankBoardBlue = Board("blue");
+		teams.backButton = new GameObject("back");
+		teams.progress = new GameObject("progress");
+		teams.timeToJoinLabel = new GameObject("time").AddComponent<UILabel>();
+		foreach (string team in new[] { "Blue", "Red" })
+		{
+			var button = new GameObject(team, typeof(BoxCollider)).AddComponent<UIButtonMessage>();
+			button.target = picker;
+			button.functionName = "Join" + team + "Clicked";
+			if (team == "Blue") teams.blueTeamButton = button.gameObject; else teams.redTeamButton = button.gameObject;
+		}
+		picker.SetActive(true);
+		Host.Run(1f);
+		Assert.False(teams.blueTeamButton.activeSelf);
+		Assert.Equal("b3", teams.rankBoardBlue.rankRows[2].nameLabel.text);
+		Assert.False(teams.rankBoardRed.gameObject.activeSelf);
+		UICamera.Click(teams.redTeamButton);
+		Host.Run(1f);
 		Assert.Equal(FootballTeam.Red, (FootballTeam)(int)PhotonNetwork.player.customProperties["FootballTeam"]);
+		Assert.False(picker.activeSelf);
 	}
 
 	[Fact]
@@ -169,15 +235,8 @@ public class MultiplayerTests : IDisposable
 	[Fact]
 	public void BallsComeOverTheNetworkAndTheOwnersStateReachesItsCopy()
 	{
-		NetworkLobby.Connect();
-		PhotonNetwork.CreateRoom("soccer", Race(NetworkLobby.version, true), null);
+		GameSession session = Soccer();
 		PhotonPlayer pal = PhotonNetwork.AddRemotePlayer("pal");
-		new GameObject("MinObj");
-		new GameObject("MaxObj");
-		var go = new GameObject("session");
-		go.AddComponent<PhotonView>().viewID = 5;
-		var session = go.AddComponent<GameSession>();
-		session.mode = GameSession.Mode.Multiplayer;
 		var ball = new GameObject("SoccerBall", typeof(PhotonView), typeof(Rigidbody), typeof(SphereCollider));
 		var net = ball.AddComponent<NetworkBall>();
 		net.teamName1 = new GameObject("t1").AddComponent<UILabel>();
