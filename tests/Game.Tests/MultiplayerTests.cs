@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.Chat;
 using UnityEngine;
@@ -142,7 +143,7 @@ public class MultiplayerTests : IDisposable
 	}
 
 	// The soccer scene's MAIN object: the session (with its car main) on view 5, in a running room I host.
-	static GameSession Soccer()
+	static GameSession Soccer(Action<GameObject> more = null)
 	{
 		PhotonNetwork.playerName = "Me";
 		NetworkLobby.Connect();
@@ -150,10 +151,86 @@ public class MultiplayerTests : IDisposable
 		new GameObject("MinObj");
 		new GameObject("MaxObj");
 		var go = new GameObject("MAIN", typeof(CarMain));
+		go.SetActive(false);
 		go.AddComponent<PhotonView>().viewID = 5;
 		var session = go.AddComponent<GameSession>();
 		session.mode = GameSession.Mode.Multiplayer;
+		more?.Invoke(go);
+		go.SetActive(true);
 		return session;
+	}
+
+	static void BallPrefab()
+	{
+		var ball = new GameObject("SoccerBall", typeof(PhotonView), typeof(Rigidbody), typeof(SphereCollider));
+		var net = ball.AddComponent<NetworkBall>();
+		net.teamName1 = new GameObject("t1").AddComponent<UILabel>();
+		net.teamName2 = new GameObject("t2").AddComponent<UILabel>();
+		net.glow = new GameObject("glow").AddComponent<MeshRenderer>();
+		net.shadow = new GameObject("shadow").AddComponent<Projector>();
+		net.Wind = new GameObject("wind");
+		foreach (Transform t in new[] { net.teamName1.transform, net.teamName2.transform, net.glow.transform, net.shadow.transform, net.Wind.transform })
+			t.parent = ball.transform;
+		Resources.Provide("SoccerBall", ball);
+	}
+
+	// What the scene wires into a script: an object, with the field's widget, for each empty slot.
+	static T Wire<T>(T c) where T : Component
+	{
+		foreach (FieldInfo f in c.GetType().GetFields())
+			if (f.GetValue(c) == null && (f.FieldType == typeof(GameObject) || (f.FieldType.Assembly == typeof(UILabel).Assembly || f.FieldType.Name.StartsWith("UI")) && f.FieldType.IsSubclassOf(typeof(Component)) && !f.FieldType.IsAbstract))
+			{
+				var go = new GameObject(f.Name);
+				go.transform.parent = c.transform;
+				f.SetValue(c, f.FieldType == typeof(GameObject) ? go : go.AddComponent(f.FieldType));
+			}
+		return c;
+	}
+
+	// The soccer match scene around MAIN, with the match script, as far as the match's start touches it.
+	static void Match()
+	{
+		PlayerPrefsWrapper.SetString("gameMode", "multiplayer");
+		BallPrefab();
+		var card = Wire(new GameObject("ScoreCard").AddComponent<ScoreCard>());
+		card.gui.SetActive(false);
+		card.rankBoardRed = Board("red");
+		card.rankBoardBlue = Board("blue");
+		var field = new GameObject("field");
+		field.SetActive(false);
+		field.AddComponent<FootballGameController>();
+		foreach (FootballTeam team in new[] { FootballTeam.Red, FootballTeam.Blue })
+		{
+			var at = new GameObject(team + "Goal", typeof(BoxCollider));
+			at.transform.parent = field.transform;
+			Wire(at.AddComponent<FootballGoal>()).Team = team;
+		}
+		field.SetActive(true);
+		Wire(new GameObject("GoalMarker").AddComponent<GoalMarker>());
+		Soccer(main =>
+		{
+			main.AddComponent<AudioSource>();
+			main.AddComponent<Animation>();
+			RelayGUIInput input = Wire(main.AddComponent<RelayGUIInput>());
+			foreach (FieldInfo f in typeof(RelayGUIInput).GetFields())
+				if (f.FieldType == typeof(ProgressButton) || f.FieldType == typeof(progressBarGUI))
+					f.SetValue(input, Wire(new GameObject(f.Name, typeof(BoxCollider)).AddComponent(f.FieldType)));
+			GameSession session = main.GetComponent<GameSession>();
+			session.rInput = input;
+			session.rankObject = Board("blueRanks").gameObject.AddComponent<UIAnchor>();
+			session.rankObject2 = Board("redRanks").gameObject.AddComponent<UIAnchor>();
+			Wire(session);
+			var match = main.AddComponent<InitializeMultiplayerTimeTrialMode>();
+			match.smLookAt = new GameObject("MainCamera").AddComponent<LookAtTheTarget>();
+			match.netLobby = NetworkLobby.Instance;
+			match.laserLookAtTarget = new LookAtTarget[0];
+			match.conePrefab = new[] { new GameObject("ConeMulti", typeof(MeshRenderer), typeof(BoxCollider)) };
+			match.nextCone = UnityEngine.Object.Instantiate(match.conePrefab[0]);
+			Wire(match);
+		});
+		var car = new GameObject("Car", typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(CarControl), typeof(NetworkRigidbody));
+		new GameObject("Startupobjects").transform.parent = car.transform;
+		Resources.Provide("Dodge_Challenger", car);
 	}
 
 	static PhotonPlayer Join(string name, FootballTeam team)
@@ -168,8 +245,9 @@ public class MultiplayerTests : IDisposable
 	// A rank board as the scenes hold it: its total under "Club_Rank", rows of rank, name and goal labels.
 	static RankBoard Board(string name)
 	{
-		var board = new GameObject(name).AddComponent<RankBoard>();
-		new GameObject("Club_Rank").AddComponent<UILabel>().transform.parent = board.transform;
+		var go = new GameObject(name);
+		new GameObject("Club_Rank").AddComponent<UILabel>().transform.parent = go.transform;
+		var board = go.AddComponent<RankBoard>();
 		board.rankRows = new RankItem[3];
 		for (int i = 0; i < 3; i++)
 		{
@@ -237,16 +315,7 @@ public class MultiplayerTests : IDisposable
 	{
 		GameSession session = Soccer();
 		PhotonPlayer pal = PhotonNetwork.AddRemotePlayer("pal");
-		var ball = new GameObject("SoccerBall", typeof(PhotonView), typeof(Rigidbody), typeof(SphereCollider));
-		var net = ball.AddComponent<NetworkBall>();
-		net.teamName1 = new GameObject("t1").AddComponent<UILabel>();
-		net.teamName2 = new GameObject("t2").AddComponent<UILabel>();
-		net.glow = new GameObject("glow").AddComponent<MeshRenderer>();
-		net.shadow = new GameObject("shadow").AddComponent<Projector>();
-		net.Wind = new GameObject("wind");
-		foreach (Transform t in new[] { net.teamName1.transform, net.teamName2.transform, net.glow.transform, net.shadow.transform, net.Wind.transform })
-			t.parent = ball.transform;
-		Resources.Provide("SoccerBall", ball);
+		BallPrefab();
 		new GameObject("spot").AddComponent<BallSpawnPoint>().transform.position = new Vector3(3, 0, 4);
 		UnityEngine.Object.FindObjectOfType<BallSpawnPoint>().Spawn();
 		session.InstantiateBallRpc(pal, pal.ID * PhotonNetwork.MAX_VIEW_IDS + 1);
@@ -258,6 +327,56 @@ public class MultiplayerTests : IDisposable
 		PhotonNetwork.SerializeViewTo(mine.photonView, copy.photonView);
 		Assert.Equal(new Vector3(3, 0, 4), copy.transform.position);
 		Assert.Equal(new Vector3(0, 0, 9), copy.rigidbody.velocity);
+	}
+
+	// The soccer match started with me on the red team: my ball and my car are made by the match script.
+	static GameSession StartMatch()
+	{
+		Match();
+		var h = new Hashtable();
+		h["FootballTeam"] = (int)FootballTeam.Red;
+		PhotonNetwork.player.SetCustomProperties(h);
+		GameSession session = GameSession.Instance;
+		Assert.True(Host.RunUntil(() => session.PlayerCar != null));
+		Host.Run(1.5f);
+		return session;
+	}
+
+	[Fact]
+	public void CarsComeOverTheNetworkAndTheOwnersDrivingReachesItsCopy()
+	{
+		GameSession session = StartMatch();
+		var mine = session.PlayerCar.GetComponent<NetworkRigidbody>();
+		Assert.True(mine.photonView.isMine);
+		Assert.Equal(FootballTeam.Red, mine.footballTeam);
+		PhotonPlayer pal = Join("pal", FootballTeam.Blue);
+		session.StartCoroutine(session.InstantiateRpc(pal, "Pal", "AE", pal.ID * PhotonNetwork.MAX_VIEW_IDS + 1, "Dodge_Challenger", new Vector3(5, 0, 5), Quaternion.identity, "", "", "", "Blue", "Dodge_Challenger", "", ""));
+		Host.Run(0.5f);
+		NetworkRigidbody copy = NetworkRigidbody.Get(pal);
+		Assert.False(copy.photonView.isMine);
+		Assert.Equal(FootballTeam.Blue, copy.footballTeam);
+		Assert.Equal("pal", session.rankObject.GetComponent<RankBoard>().rankRows[0].nameLabel.text);
+		session.PlayerCar.GetComponent<CarControl>().steerInput = 0.5f;
+		PhotonNetwork.SerializeViewTo(mine.photonView, copy.photonView);
+		Assert.Equal(0.5f, copy.GetComponent<CarControl>().steerInput);
+	}
+
+	[Fact]
+	public void AGoalIsCountedForTheScorersTeamOnEveryBoard()
+	{
+		GameSession session = StartMatch();
+		// My car drives into my ball, which then rolls into the blue goal.
+		NetworkBall ball = UnityEngine.Object.FindObjectOfType<NetworkBall>();
+		session.PlayerCar.rigidbody.velocity = new Vector3(0, 0, 10);
+		ball.SendMessage("OnCollisionEnter", new Collision(session.PlayerCar.collider, new Vector3(0, 0, 10), new ContactPoint()));
+		FootballGoal.BlueGoal.SendMessage("OnTriggerEnter", ball.collider);
+		Assert.Equal(1, PhotonNetwork.room.customProperties["RedTeamScore"]);
+		Assert.Equal(1, PhotonNetwork.player.customProperties["score"]);
+		Host.Run(1f);
+		Assert.Equal("1", session.rankObject2.GetComponent<RankBoard>().clubScore.text);
+		ScoreCard.Instance.Show();
+		Assert.Equal("1", ScoreCard.Instance.rankBoardRed.clubScore.text);
+		Assert.Equal("1", ScoreCard.Instance.goal.text);
 	}
 
 	class Friend : IChatClientListener
