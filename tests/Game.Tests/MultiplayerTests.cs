@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Reflection;
 using ExitGames.Client.Photon;
 using ExitGames.Client.Photon.Chat;
 using UnityEngine;
@@ -18,8 +19,12 @@ public class MultiplayerTests : IDisposable
 		PlayerPrefs.DeleteAll();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", server.Url);
 		PlayerPrefsWrapper.SetString("playerName", "Me");
+		ConfigFile.UserId = "me";
 		// The scene's loading shutter, already closed, so the loading overlay goes straight on.
-		new GameObject("Shutter").AddComponent<ShutterClass>().animFinished = true;
+		var shutter = new GameObject("Shutter", typeof(Animation));
+		shutter.GetComponent<Animation>().clip = new AnimationClip("close", 1f);
+		shutter.AddComponent<ShutterClass>().back_Anim = true;
+		shutter.GetComponent<ShutterClass>().position = 1f;
 		var overlay = new GameObject("progress");
 		overlay.AddComponent<ProgressLoadingMultiLevel>();
 		Resources.Provide("prefs/progressBarMeshedMulti", overlay);
@@ -32,6 +37,7 @@ public class MultiplayerTests : IDisposable
 		Resources.ClearProvided();
 		server.Stop();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
+		ConfigFile.UserId = null;
 	}
 
 	static RoomOptions Race(double version, bool playing, int seats = 6)
@@ -50,6 +56,9 @@ public class MultiplayerTests : IDisposable
 	public void QuickPlayJoinsARunningRoomWithTheToken()
 	{
 		PhotonNetwork.AddRoom("old", Race(0.5, true), "a");
+		RoomOptions ball = Race(NetworkLobby.version, true);
+		ball.customRoomProperties["RoomType"] = "Soccer";
+		PhotonNetwork.AddRoom("ball", ball, "a");
 		PhotonNetwork.AddRoom("race", Race(NetworkLobby.version, true), "host");
 		var quick = new GameObject("quick").AddComponent<MultiplayerQuickPlay>();
 		quick.TakeTheToken(new TokenReply { Tokens = "tok-1" });
@@ -59,11 +68,12 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(NetworkLobby.version, PhotonNetwork.player.customProperties["version"]);
 	}
 
-	[Fact(Skip = "being mended")]
+	[Fact]
 	public void SoccerPlayWithNoRoomHostsASoccerRoomOthersCanFind()
 	{
 		PhotonNetwork.AddRoom("race", Race(NetworkLobby.version, true), "host");
 		var soccer = new GameObject("soccer").AddComponent<MultiplayerSoccerPlay>();
+		NetworkLobby.guiState = "MultiplayerSoccerPlay";
 		soccer.TakeTheToken(new TokenReply { Tokens = "tok-2" });
 		Assert.True(Host.RunUntil(() => PhotonNetwork.inRoom, 20f, 0.1f));
 		Assert.True(PhotonNetwork.isMasterClient);
@@ -73,7 +83,23 @@ public class MultiplayerTests : IDisposable
 		Assert.Equal(false, PhotonNetwork.room.customProperties["Full"]);
 	}
 
-	[Fact(Skip = "being mended")]
+	[Fact]
+	public void FreePlayWithNoFreeRoomHostsOneOnAFreeTrackAndLoadsIt()
+	{
+		PhotonNetwork.AddRoom("race", Race(NetworkLobby.version, true), "host");
+		TrackListData.Instance.tracks = new[] { new TrackData { name = "Paid", free = false }, new TrackData { name = "Hills" } };
+		var free = new GameObject("free").AddComponent<MultiplayerFreePlay>();
+		NetworkLobby.guiState = "MultiplayerFreePlay";
+		free.TakeTheToken(new TokenReply { Tokens = "tok-3" });
+		bool loaded = Host.RunUntil(() => Application.loadedLevelName == "Hills", 20f, 0.1f);
+		TrackListData.Instance.tracks = new TrackData[0];
+		Assert.True(loaded);
+		Assert.True(PhotonNetwork.isMasterClient);
+		Assert.Equal("Free", PhotonNetwork.room.customProperties["RoomType"]);
+		Assert.Equal("tok-3", PhotonNetwork.player.customProperties["SessionToken"]);
+	}
+
+	[Fact]
 	public void AChosenRoomIsJoinedOnlyWithTheSameVersionAndAFreeSeat()
 	{
 		RoomInfo old = PhotonNetwork.AddRoom("old", Race(NetworkLobby.version - 1, false), "a");
@@ -81,10 +107,21 @@ public class MultiplayerTests : IDisposable
 		RoomInfo open = PhotonNetwork.AddRoom("open", Race(NetworkLobby.version, false), "a");
 		Assert.False(RoomJoiner.RoomIsJoinable(old));
 		Assert.False(RoomJoiner.RoomIsJoinable(full));
+		// GuiManager keeps its notice label three levels under the UI camera.
+		var label = new GameObject("message", typeof(UILabelDynamic));
+		label.transform.parent = new GameObject("panel").transform;
+		label.transform.parent.parent = new GameObject("anchor").transform;
+		label.transform.parent.parent.parent = new GameObject("UI Camera", typeof(Camera)).transform;
+		new GameObject("GuiManager").AddComponent<GuiManager>().message = label.GetComponent<UILabelDynamic>();
+		foreach (string p in new[] { "Messages/GameIsOldVersion", "photon_multiplayer_menu", "photon_multiplayer_players" })
+			Resources.Provide(p, new GameObject(p));
+		GuiManager.SetGui("photon_multiplayer_menu");
 		RoomJoiner.Join(old, null);
+		Assert.NotNull(GameObject.Find("label"));
 		RoomJoiner.Join(open, null);
 		Assert.True(Host.RunUntil(() => PhotonNetwork.inRoom));
 		Assert.Equal("open", PhotonNetwork.room.name);
+		Assert.NotNull(GameObject.Find("photon_multiplayer_players"));
 	}
 
 	[Fact]
@@ -105,27 +142,241 @@ public class MultiplayerTests : IDisposable
 		Assert.True(Host.RunUntil(() => Application.loadedLevelName == "Track2", 20f, 0.1f));
 	}
 
-	[Fact]
-	public void TeamSelectionKeepsTeamsToThreePlayers()
+	// The soccer scene's MAIN object: the session (with its car main) on view 5, in a running room I host.
+	static GameSession Soccer(Action<GameObject> more = null)
 	{
+		PhotonNetwork.playerName = "Me";
 		NetworkLobby.Connect();
 		PhotonNetwork.CreateRoom("soccer", Race(NetworkLobby.version, true), null);
-		foreach (string n in new[] { "b1", "b2", "b3" })
-		{
-			var h = new Hashtable();
-			h["FootballTeam"] = (int)FootballTeam.Blue;
-			PhotonNetwork.AddRemotePlayer(n).SetCustomProperties(h);
-		}
 		new GameObject("MinObj");
 		new GameObject("MaxObj");
-		var go = new GameObject("session");
+		var go = new GameObject("MAIN", typeof(CarMain));
+		go.SetActive(false);
 		go.AddComponent<PhotonView>().viewID = 5;
 		var session = go.AddComponent<GameSession>();
 		session.mode = GameSession.Mode.Multiplayer;
-		session.SetMyTeam(FootballTeam.Blue);
-		Assert.False(PhotonNetwork.player.customProperties.ContainsKey("FootballTeam"));
-		session.SetMyTeam(FootballTeam.Red);
+		more?.Invoke(go);
+		go.SetActive(true);
+		return session;
+	}
+
+	static void BallPrefab()
+	{
+		var ball = new GameObject("SoccerBall", typeof(PhotonView), typeof(Rigidbody), typeof(SphereCollider));
+		var net = ball.AddComponent<NetworkBall>();
+		net.teamName1 = new GameObject("t1").AddComponent<UILabel>();
+		net.teamName2 = new GameObject("t2").AddComponent<UILabel>();
+		net.glow = new GameObject("glow").AddComponent<MeshRenderer>();
+		net.shadow = new GameObject("shadow").AddComponent<Projector>();
+		net.Wind = new GameObject("wind");
+		foreach (Transform t in new[] { net.teamName1.transform, net.teamName2.transform, net.glow.transform, net.shadow.transform, net.Wind.transform })
+			t.parent = ball.transform;
+		Resources.Provide("SoccerBall", ball);
+	}
+
+	// What the scene wires into a script: an object, with the field's widget, for each empty slot.
+	static T Wire<T>(T c) where T : Component
+	{
+		foreach (FieldInfo f in c.GetType().GetFields())
+			if (f.GetValue(c) == null && (f.FieldType == typeof(GameObject) || (f.FieldType.Assembly == typeof(UILabel).Assembly || f.FieldType.Name.StartsWith("UI")) && f.FieldType.IsSubclassOf(typeof(Component)) && !f.FieldType.IsAbstract))
+			{
+				var go = new GameObject(f.Name);
+				go.transform.parent = c.transform;
+				f.SetValue(c, f.FieldType == typeof(GameObject) ? go : go.AddComponent(f.FieldType));
+			}
+		return c;
+	}
+
+	// The soccer match scene around MAIN, with the match script, as far as the match's start touches it.
+	static void Match()
+	{
+		PlayerPrefsWrapper.SetString("gameMode", "multiplayer");
+		BallPrefab();
+		var card = Wire(new GameObject("ScoreCard").AddComponent<ScoreCard>());
+		card.gui.SetActive(false);
+		card.rankBoardRed = Board("red");
+		card.rankBoardBlue = Board("blue");
+		var field = new GameObject("field");
+		field.SetActive(false);
+		field.AddComponent<FootballGameController>();
+		foreach (FootballTeam team in new[] { FootballTeam.Red, FootballTeam.Blue })
+		{
+			var at = new GameObject(team + "Goal", typeof(BoxCollider));
+			at.transform.parent = field.transform;
+			Wire(at.AddComponent<FootballGoal>()).Team = team;
+		}
+		field.SetActive(true);
+		Wire(new GameObject("GoalMarker").AddComponent<GoalMarker>());
+		Soccer(main =>
+		{
+			main.AddComponent<AudioSource>();
+			main.AddComponent<Animation>();
+			RelayGUIInput input = Wire(main.AddComponent<RelayGUIInput>());
+			foreach (FieldInfo f in typeof(RelayGUIInput).GetFields())
+				if (f.FieldType == typeof(ProgressButton) || f.FieldType == typeof(progressBarGUI))
+					f.SetValue(input, Wire(new GameObject(f.Name, typeof(BoxCollider)).AddComponent(f.FieldType)));
+			GameSession session = main.GetComponent<GameSession>();
+			session.rInput = input;
+			session.rankObject = Board("blueRanks").gameObject.AddComponent<UIAnchor>();
+			session.rankObject2 = Board("redRanks").gameObject.AddComponent<UIAnchor>();
+			Wire(session);
+			var match = main.AddComponent<InitializeMultiplayerTimeTrialMode>();
+			match.smLookAt = new GameObject("MainCamera").AddComponent<LookAtTheTarget>();
+			match.netLobby = NetworkLobby.Instance;
+			match.laserLookAtTarget = new LookAtTarget[0];
+			match.conePrefab = new[] { new GameObject("ConeMulti", typeof(MeshRenderer), typeof(BoxCollider)) };
+			match.nextCone = UnityEngine.Object.Instantiate(match.conePrefab[0]);
+			Wire(match);
+		});
+		var car = new GameObject("Car", typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(CarControl), typeof(NetworkRigidbody));
+		new GameObject("Startupobjects").transform.parent = car.transform;
+		Resources.Provide("Dodge_Challenger", car);
+	}
+
+	static PhotonPlayer Join(string name, FootballTeam team)
+	{
+		var h = new Hashtable();
+		h["FootballTeam"] = (int)team;
+		PhotonPlayer p = PhotonNetwork.AddRemotePlayer(name);
+		p.SetCustomProperties(h);
+		return p;
+	}
+
+	// A rank board as the scenes hold it: its total under "Club_Rank", rows of rank, name and goal labels.
+	static RankBoard Board(string name)
+	{
+		var go = new GameObject(name);
+		new GameObject("Club_Rank").AddComponent<UILabel>().transform.parent = go.transform;
+		var board = go.AddComponent<RankBoard>();
+		board.rankRows = new RankItem[3];
+		for (int i = 0; i < 3; i++)
+		{
+			RankItem row = board.rankRows[i] = new GameObject("row").AddComponent<RankItem>();
+			row.transform.parent = board.transform;
+			row.rankLabel = row.gameObject.AddComponent<UILabel>();
+			row.nameLabel = new GameObject("name").AddComponent<UILabel>();
+			row.countLabel = new GameObject("count").AddComponent<UILabel>();
+		}
+		return board;
+	}
+
+	[Fact]
+	public void TheTeamPickerOffersOnlyTeamsWithASeatAndShowsTheTeams()
+	{
+		GameSession session = Soccer();
+		foreach (string n in new[] { "b1", "b2", "b3" })
+			Join(n, FootballTeam.Blue);
+		var picker = new GameObject("TeamSelection");
+		picker.SetActive(false);
+		var teams = picker.AddComponent<TeamSelection>();
+		teams.rankBoardRed = Board("red");
+		teams.rankBoardBlue = Board("blue");
+		teams.backButton = new GameObject("back");
+		teams.progress = new GameObject("progress");
+		teams.timeToJoinLabel = new GameObject("time").AddComponent<UILabel>();
+		foreach (string team in new[] { "Blue", "Red" })
+		{
+			var button = new GameObject(team, typeof(BoxCollider)).AddComponent<UIButtonMessage>();
+			button.target = picker;
+			button.functionName = "Join" + team + "Clicked";
+			if (team == "Blue") teams.blueTeamButton = button.gameObject; else teams.redTeamButton = button.gameObject;
+		}
+		picker.SetActive(true);
+		Host.Run(1f);
+		Assert.False(teams.blueTeamButton.activeSelf);
+		Assert.Equal("b3", teams.rankBoardBlue.rankRows[2].nameLabel.text);
+		Assert.False(teams.rankBoardRed.gameObject.activeSelf);
+		UICamera.Click(teams.redTeamButton);
+		Host.Run(1f);
 		Assert.Equal(FootballTeam.Red, (FootballTeam)(int)PhotonNetwork.player.customProperties["FootballTeam"]);
+		Assert.False(picker.activeSelf);
+	}
+
+	[Fact]
+	public void ASupplyPickupIsSpawnedOverTheNetworkAndDestroyedWhenACarTakesIt()
+	{
+		NetworkLobby.Connect();
+		PhotonNetwork.CreateRoom("match", Race(NetworkLobby.version, true), null);
+		var supply = new GameObject("Nos", typeof(PhotonView), typeof(BoxCollider));
+		supply.AddComponent<SupplySupportItem>();
+		Resources.Provide("Supply", supply);
+		new GameObject("point").AddComponent<SupplySpawnPoint>().prefab = "Supply";
+		UnityEngine.Object.FindObjectOfType<SupplySpawnPoint>().Spawn();
+		var item = UnityEngine.Object.FindObjectOfType<SupplySupportItem>();
+		Assert.True(item.GetComponent<PhotonView>().isMine);
+		var car = new GameObject("car", typeof(Rigidbody), typeof(BoxCollider), typeof(CarControl));
+		item.SendMessage("OnCollisionEnter", new Collision(car.GetComponent<BoxCollider>(), Vector3.zero));
+		Host.Frame();
+		Assert.True(item == null);
+	}
+
+	[Fact]
+	public void BallsComeOverTheNetworkAndTheOwnersStateReachesItsCopy()
+	{
+		GameSession session = Soccer();
+		PhotonPlayer pal = PhotonNetwork.AddRemotePlayer("pal");
+		BallPrefab();
+		new GameObject("spot").AddComponent<BallSpawnPoint>().transform.position = new Vector3(3, 0, 4);
+		UnityEngine.Object.FindObjectOfType<BallSpawnPoint>().Spawn();
+		session.InstantiateBallRpc(pal, pal.ID * PhotonNetwork.MAX_VIEW_IDS + 1);
+		NetworkBall[] balls = UnityEngine.Object.FindObjectsOfType<NetworkBall>();
+		NetworkBall mine = Array.Find(balls, b => b.photonView.isMine), copy = Array.Find(balls, b => b.photonView.owner == pal);
+		Assert.Equal(2, balls.Length);
+		Assert.False(copy.Wind.activeSelf);
+		mine.rigidbody.velocity = new Vector3(0, 0, 9);
+		PhotonNetwork.SerializeViewTo(mine.photonView, copy.photonView);
+		Assert.Equal(new Vector3(3, 0, 4), copy.transform.position);
+		Assert.Equal(new Vector3(0, 0, 9), copy.rigidbody.velocity);
+	}
+
+	// The soccer match started with me on the red team: my ball and my car are made by the match script.
+	static GameSession StartMatch()
+	{
+		Match();
+		var h = new Hashtable();
+		h["FootballTeam"] = (int)FootballTeam.Red;
+		PhotonNetwork.player.SetCustomProperties(h);
+		GameSession session = GameSession.Instance;
+		Assert.True(Host.RunUntil(() => session.PlayerCar != null));
+		Host.Run(1.5f);
+		return session;
+	}
+
+	[Fact]
+	public void CarsComeOverTheNetworkAndTheOwnersDrivingReachesItsCopy()
+	{
+		GameSession session = StartMatch();
+		var mine = session.PlayerCar.GetComponent<NetworkRigidbody>();
+		Assert.True(mine.photonView.isMine);
+		Assert.Equal(FootballTeam.Red, mine.footballTeam);
+		PhotonPlayer pal = Join("pal", FootballTeam.Blue);
+		session.StartCoroutine(session.InstantiateRpc(pal, "Pal", "AE", pal.ID * PhotonNetwork.MAX_VIEW_IDS + 1, "Dodge_Challenger", new Vector3(5, 0, 5), Quaternion.identity, "", "", "", "Blue", "Dodge_Challenger", "", ""));
+		Host.Run(0.5f);
+		NetworkRigidbody copy = NetworkRigidbody.Get(pal);
+		Assert.False(copy.photonView.isMine);
+		Assert.Equal(FootballTeam.Blue, copy.footballTeam);
+		Assert.Equal("pal", session.rankObject.GetComponent<RankBoard>().rankRows[0].nameLabel.text);
+		session.PlayerCar.GetComponent<CarControl>().steerInput = 0.5f;
+		PhotonNetwork.SerializeViewTo(mine.photonView, copy.photonView);
+		Assert.Equal(0.5f, copy.GetComponent<CarControl>().steerInput);
+	}
+
+	[Fact]
+	public void AGoalIsCountedForTheScorersTeamOnEveryBoard()
+	{
+		GameSession session = StartMatch();
+		// My car drives into my ball, which then rolls into the blue goal.
+		NetworkBall ball = UnityEngine.Object.FindObjectOfType<NetworkBall>();
+		session.PlayerCar.rigidbody.velocity = new Vector3(0, 0, 10);
+		ball.SendMessage("OnCollisionEnter", new Collision(session.PlayerCar.collider, new Vector3(0, 0, 10), new ContactPoint()));
+		FootballGoal.BlueGoal.SendMessage("OnTriggerEnter", ball.collider);
+		Assert.Equal(1, PhotonNetwork.room.customProperties["RedTeamScore"]);
+		Assert.Equal(1, PhotonNetwork.player.customProperties["score"]);
+		Host.Run(1f);
+		Assert.Equal("1", session.rankObject2.GetComponent<RankBoard>().clubScore.text);
+		ScoreCard.Instance.Show();
+		Assert.Equal("1", ScoreCard.Instance.rankBoardRed.clubScore.text);
+		Assert.Equal("1", ScoreCard.Instance.goal.text);
 	}
 
 	class Friend : IChatClientListener
