@@ -47,7 +47,9 @@ public class InboxManager : MonoBehaviour
     string newsLastTime = "0";
 
     public bool authenticated { get { return Social.localUser.authenticated && ConfigFile.UserIDAssigned; } }
-    public bool IsAlive { get { return socket != null && socket.ReadyState == WebSocketState.Open; } }
+    // Open and logged in: what is sent before the login would be refused by the server.
+    public bool IsAlive { get { return socket != null && socket.ReadyState == WebSocketState.Open && loggedInSocket == socket; } }
+    WebSocket loggedInSocket;
 
     public int totalUnreadMsgsCount { get { return friends.Values.Where(f => !f.isBlocked && !f.isMute).Sum(f => f.UnReadMessageCount); } }
     public int totalRequestsCount { get { return friends.Values.Count(f => f.isFriendRequestReceived() && !f.isBlocked); } }
@@ -121,6 +123,7 @@ public class InboxManager : MonoBehaviour
             login.name = PlayerPrefsWrapper.GetString("playerName", Social.localUser.userName);
             login.bundle = GameConfig.bundleIdentifier;
             socket.Send("IMLogin:" + JsonMapper.ToJson(login));
+            loggedInSocket = socket;
             IMRequestNews news = new IMRequestNews();
             news.from = newsLastTime;
             news.to = string.Empty;
