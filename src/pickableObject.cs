@@ -19,6 +19,8 @@ public class pickableObject : MonoBehaviour
 		player.coneValue = coneValue;
 		player.lastConeTransform = transform;
 		player.itemCollected = item;
+		if (item.Length == 0 && InitializeMultiplayerTimeTrialMode.instance != null)
+			InitializeMultiplayerTimeTrialMode.instance.coneCollected(player);
 		InitializeTimeTrialMode mode = InitializeTimeTrialMode.instance;
 		if (mode != null && mode.enabled)
 		{

@@ -188,7 +188,7 @@ public class MultiplayerTests : IDisposable
 	}
 
 	// The soccer match scene around MAIN, with the match script, as far as the match's start touches it.
-	static void Match()
+	static void Match(bool soccer = true)
 	{
 		PlayerPrefsWrapper.SetString("gameMode", "multiplayer");
 		BallPrefab();
@@ -205,7 +205,7 @@ public class MultiplayerTests : IDisposable
 			at.transform.parent = field.transform;
 			Wire(at.AddComponent<FootballGoal>()).Team = team;
 		}
-		field.SetActive(true);
+		field.SetActive(soccer);
 		Wire(new GameObject("GoalMarker").AddComponent<GoalMarker>());
 		Soccer(main =>
 		{
@@ -224,11 +224,14 @@ public class MultiplayerTests : IDisposable
 			match.smLookAt = new GameObject("MainCamera").AddComponent<LookAtTheTarget>();
 			match.netLobby = NetworkLobby.Instance;
 			match.laserLookAtTarget = new LookAtTarget[0];
-			match.conePrefab = new[] { new GameObject("ConeMulti", typeof(MeshRenderer), typeof(BoxCollider)) };
+			match.conePrefab = new[] { new GameObject("ConeMulti", typeof(MeshRenderer), typeof(BoxCollider), typeof(pickableObject)) };
 			match.nextCone = UnityEngine.Object.Instantiate(match.conePrefab[0]);
+			match.rankObject = session.rankObject;
+			match.rankObject2 = session.rankObject2;
 			Wire(match);
+			if (!soccer) Hud(main);
 		});
-		var car = new GameObject("Car", typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(CarControl), typeof(NetworkRigidbody));
+		var car = new GameObject("Car", typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(CarControl), typeof(CarPhysicsController), typeof(NetworkRigidbody));
 		new GameObject("Startupobjects").transform.parent = car.transform;
 		Resources.Provide("Dodge_Challenger", car);
 	}
@@ -330,9 +333,9 @@ public class MultiplayerTests : IDisposable
 	}
 
 	// The soccer match started with me on the red team: my ball and my car are made by the match script.
-	static GameSession StartMatch()
+	static GameSession StartMatch(bool soccer = true)
 	{
-		Match();
+		Match(soccer);
 		var h = new Hashtable();
 		h["FootballTeam"] = (int)FootballTeam.Red;
 		PhotonNetwork.player.SetCustomProperties(h);
@@ -377,6 +380,100 @@ public class MultiplayerTests : IDisposable
 		ScoreCard.Instance.Show();
 		Assert.Equal("1", ScoreCard.Instance.rankBoardRed.clubScore.text);
 		Assert.Equal("1", ScoreCard.Instance.goal.text);
+	}
+
+	// The match's HUD: the mode switch on MAIN, the GUI, the intro camera and the countdown's proxy.
+	static void Hud(GameObject main)
+	{
+		Wire(main.AddComponent<SetGameMode>());
+		var gui = Wire(new GameObject("GUI").AddComponent<GUIManager>());
+		gui.restoreObjects = new[] { new GameObject("Anchor - Bottom Left - CarControls"), new GameObject("Anchor - Bottom Right - CarControls") };
+		gui.ChangeTargetButton = new GameObject("ChangeTarget").AddComponent<ChangeTarget>();
+		new GameObject("intro").transform.parent = new GameObject("IntroCamera", typeof(Camera), typeof(Animation), typeof(FlareLayer)).transform;
+		GameObject.Find("intro").AddComponent<IntroductionCamera>();
+		Wire(new GameObject("PlayMaker").AddComponent<PlayMakerProxy>()).MAIN = main;
+	}
+
+	// The goal replay's part of the scene: the HUD, both cameras, the shutter and replay prefabs.
+	static void ReplayScene(GameSession session)
+	{
+		Hud(session.gameObject);
+		session.mainCamera.AddComponent<Camera>();
+		new GameObject("MinObj_Replay").transform.position = new Vector3(-50, 0, -50);
+		new GameObject("MaxObj_Replay").transform.position = new Vector3(50, 20, 50);
+		session.replayCamera = new GameObject("ReplayCamera", typeof(Camera)).AddComponent<ReplayCamera>();
+		session.replayCamera.camera.enabled = false;
+		new GameObject("RedTeamSpawn1").transform.position = new Vector3(0, 0, -30);
+		Resources.Provide("prefs/UI Root (2D) (Shutter_Replay)", Wire(new GameObject("Shutter").AddComponent<ReplayShutterAnimationEvent>()).gameObject);
+		var copy = new GameObject("ReplaySession", typeof(CarMain));
+		copy.SetActive(false);
+		copy.AddComponent<GameSession>().IsReplay = true;
+		Wire(copy.AddComponent<ReplayGUI>()).playerImage.material = new Material((Shader)null);
+		Resources.Provide("ReplaySession", copy);
+		copy.SetActive(true);
+	}
+
+	[Fact]
+	public void AGoalIsReplayedFromTheRecordThenControlReturns()
+	{
+		GameSession session = StartMatch();
+		ReplayScene(session);
+		// My car drives 12 m into my ball, which then rolls into the blue goal.
+		NetworkBall ball = UnityEngine.Object.FindObjectOfType<NetworkBall>();
+		Transform car = session.PlayerCar.transform;
+		Vector3 start = car.position;
+		for (int i = 1; i <= 60; i++)
+		{
+			car.position = start + new Vector3(0, 0, i * 0.2f);
+			Host.Frame();
+		}
+		ball.SendMessage("OnCollisionEnter", new Collision(session.PlayerCar.collider, new Vector3(0, 0, 10), new ContactPoint()));
+		FootballGoal.BlueGoal.SendMessage("OnTriggerEnter", ball.collider);
+		// The shutter's animation events switch the cameras.
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<ReplayShutterAnimationEvent>() != null));
+		UnityEngine.Object.FindObjectOfType<ReplayShutterAnimationEvent>().SendMessage("disableMainCamera");
+		UnityEngine.Object.FindObjectOfType<ReplayShutterAnimationEvent>().SendMessage("enableReplayCamera");
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<NetworkRigidbody>().Length == 2));
+		Host.Frame();
+		NetworkRigidbody copy = Array.Find(UnityEngine.Object.FindObjectsOfType<NetworkRigidbody>(), c => c.transform != car);
+		Assert.True(session.IsReplayPlaying && session.replayCamera.camera.enabled && !session.mainCamera.camera.enabled);
+		// The copy is put back where my car was and drives its recorded way again.
+		float back = float.MaxValue, last = 0;
+		Assert.True(Host.RunUntil(() => { if (copy != null) back = Math.Min(back, last = copy.transform.position.z); return session.carIsReady; }, 30f));
+		Assert.True(copy == null && back < start.z + 1 && last > start.z + 5);
+		Assert.True(session.mainCamera.camera.enabled && !session.replayCamera.camera.enabled && !session.IsReplayPlaying);
+		Assert.True(GUIManager.instance.restoreObjects[0].activeSelf);
+		Assert.Equal(Vector3.zero, ball.transform.position);
+		Assert.Equal(new Vector3(0, 0, -30), car.position);
+	}
+
+	[Fact]
+	public void ConesTakenInATimeTrialRoomCountForTheTakerWhoWinsTheRound()
+	{
+		new GameObject("RedTeamSpawn1");
+		new GameObject("Main Camera");
+		PlayerPrefsWrapper.SetInt("TutorialMulti", 1);
+		GameSession session = StartMatch(false);
+		session.styleGui = new GameObject("Style", typeof(UILabel), typeof(UITextureDynamic)).AddComponent<TimedObject>();
+		var mode = InitializeMultiplayerTimeTrialMode.instance;
+		var loaded = new Hashtable();
+		loaded["levelIsLoaded"] = true;
+		Join("pal", FootballTeam.Blue).SetCustomProperties(loaded);
+		// After the countdown I, the master, put out the first cone; my car drives through it and the next one comes out.
+		Assert.True(Host.RunUntil(() => mode.nextCone != null && mode.nextCone.collider.enabled, 20f));
+		mode.nextCone.SendMessage("OnTriggerEnter", session.PlayerCar.collider);
+		Assert.Equal(1, PhotonNetwork.player.customProperties["score"]);
+		Assert.Equal(" : 1", mode.countLabel.text);
+		Assert.True(Host.RunUntil(() => mode.nextCone != null && mode.nextCone.collider.enabled, 5f));
+		Assert.Equal("Me", session.rankObject.GetComponent<RankBoard>().rankRows[0].nameLabel.text);
+		Assert.Equal("5:0", mode.timeLeftLabel.text);
+		// At the end of the clock a level round gets two minutes more once, then the top scorer wins.
+		session.TimeLeft = 1;
+		Assert.True(Host.RunUntil(() => session.TimeLeft > 100, 5f));
+		Assert.Equal(1, PhotonNetwork.room.customProperties["extraTimeAdded"]);
+		session.TimeLeft = 1;
+		Assert.True(Host.RunUntil(() => mode.winnerLabel.gameObject.activeSelf, 5f));
+		Assert.Equal("Me WINS!!!", mode.winnerLabel.text);
 	}
 
 	class Friend : IChatClientListener
