@@ -33,6 +33,7 @@ public class GarageTests : IDisposable
 	{
 		Resources.ClearProvided();
 		Social.SignOutForTest();
+		ToggleUnlockButton.OnInAppVerificationComplete = null;
 		server.Stop();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
 	}
@@ -56,7 +57,8 @@ public class GarageTests : IDisposable
 		return go;
 	}
 
-	// The garage scene: the car list (InstantiateCars' prefab), its grid, the camera and the unlock hub.
+	// The garage scene: the car list (InstantiateCars' prefab), its grid, the camera and the unlock hub, once its start-up sync with the
+	// server (products, then verification, each with an unlock pass) is over, so that no late pass lands among the test's own.
 	void Garage()
 	{
 		root = new GameObject("_Inst_GarageScene");
@@ -102,10 +104,12 @@ public class GarageTests : IDisposable
 		inst.HideGuiObjects = new GameObject[0];
 		grid.receivers = new[] { unlock.gameObject };
 		Child(root, "iap").AddComponent<GoogleInAppManager>();
+		bool synced = false;
+		ToggleUnlockButton.OnInAppVerificationComplete = () => synced = true;
 		root.SetActive(true);
 		Host.Frame();
 		inst.transform.GetChild(0).gameObject.SetActive(true);
-		Assert.True(Host.RunUntil(() => CarInformations.all.Count == 3 && GoogleInAppManager.Instance._products != null));
+		Assert.True(Host.RunUntil(() => synced && CarInformations.all.Count == 3 && GoogleInAppManager.Instance._products != null));
 	}
 
 	static bool Refused() { return Array.Exists(UnityEngine.Object.FindObjectsOfType<Message>(), m => m.Captions[0].Text.Contains("not paid")); }
