@@ -33,7 +33,8 @@ public static class ConfigFile
 	public static string AdColonyAppId = "adcolony-app";
 	public static string AdColonyZoneId = "adcolony-zone";
 
-	public static bool BetaTesters;
+	// This build lets only beta testers play: BetaTesterHandler checks each signed-in player with the server.
+	public static bool BetaTesters = true;
 	public static bool iOSUnderReview;
 	public static bool underDebugging;
 

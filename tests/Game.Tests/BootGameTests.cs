@@ -106,7 +106,6 @@ public partial class BootTests
 	[Fact]
 	public void BetaGateLetsOnlyTestersIn()
 	{
-		ConfigFile.BetaTesters = true;
 		BetaTesterHandler.authorized = false;
 		var dialog = new GameObject("BetaTesterMessage", typeof(Message));
 		Part(dialog, "caption0", typeof(UILabel), typeof(MessageCaption));

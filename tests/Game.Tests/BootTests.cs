@@ -18,7 +18,6 @@ public partial class BootTests : IDisposable
 		PlayerPrefs.DeleteAll();
 		Social.SignOutForTest();
 		ConfigFile.UserId = ConfigFile.UserToken = "";
-		ConfigFile.BetaTesters = false;
 	}
 
 	public void Dispose() { server.Stop(); Resources.ClearProvided(); }
