@@ -141,19 +141,6 @@ namespace ExitGames.Client.Photon.Chat
             return true;
         }
 
-        public bool SendPrivateMessage(string target, object message)
-        {
-            if (!CanChat || string.IsNullOrEmpty(target)) return false;
-            string channelName = UserId + ":" + target;
-            foreach (var c in online.Where(c => c == this || c.UserId == target).ToArray())
-            {
-                ChatChannel ch;
-                if (!c.PrivateChannels.TryGetValue(channelName, out ch)) c.PrivateChannels[channelName] = ch = new ChatChannel(channelName);
-                ch.Add(UserId, message);
-                c.listener.OnPrivateMessage(UserId, message, channelName);
-            }
-            return true;
-        }
 
         public bool AddFriends(string[] friends)
         {

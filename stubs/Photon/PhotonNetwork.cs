@@ -12,7 +12,6 @@ public enum MatchmakingMode { FillRoom, RandomMatching }
 public class NetworkingPeer
 {
     public string CloudRegion;
-    public DebugLevel DebugOut = DebugLevel.ERROR;
 }
 
 public class PhotonPingManager
@@ -21,7 +20,6 @@ public class PhotonPingManager
 
 public static class PhotonNetwork
 {
-    public const string versionPUN = "1.0";
     public const int MAX_VIEW_IDS = 1000;
 
     internal static readonly Dictionary<int, PhotonView> views = new Dictionary<int, PhotonView>();
@@ -36,10 +34,7 @@ public static class PhotonNetwork
     public static readonly NetworkingPeer networkingPeer = new NetworkingPeer();
     public static TypedLobby lobby = new TypedLobby();
     public static bool autoJoinLobby = true;
-    public static bool automaticallySyncScene;
     public static bool isMessageQueueRunning = true;
-    public static int sendRate = 20;
-    public static int sendRateOnSerialize = 10;
     public static string gameVersion;
 
     public static PhotonPlayer player { get; } = new PhotonPlayer(true, -1, "");
@@ -48,13 +43,9 @@ public static class PhotonNetwork
 
     public static bool connected { get { return connectionStateDetailed != ClientState.Disconnected && connectionStateDetailed != ClientState.Disconnecting; } }
     public static bool inRoom { get { return room != null; } }
-    public static bool insideLobby { get { return connectionStateDetailed == ClientState.JoinedLobby; } }
     public static bool isMasterClient { get { return room != null ? room.masterClientId == player.ID : _offlineMode; } }
     public static PhotonPlayer masterClient { get { return room != null ? PlayerById(room.masterClientId) : _offlineMode ? player : null; } }
     public static PhotonPlayer[] playerList { get { return room != null ? room.players.ToArray() : new[] { player }; } }
-    public static PhotonPlayer[] otherPlayers { get { return playerList.Where(p => p != player).ToArray(); } }
-    public static int countOfRooms { get { return rooms.Count; } }
-    public static int countOfPlayers { get { return rooms.Sum(r => r.playerCount) + (connected && room == null ? 1 : 0); } }
     public static double time { get { return Time.time; } }
     public static int TimeInMilliSeconds { get { return (int)(time * 1000); } }
 
@@ -81,10 +72,6 @@ public static class PhotonNetwork
         return GoOnline(autoJoinLobby);
     }
 
-    public static bool ConnectToBestCloudServer(string gameVersion)
-    {
-        return ConnectUsingSettings(gameVersion);
-    }
 
     public static bool ConnectToRegion(string region, string gameVersion)
     {
@@ -92,10 +79,6 @@ public static class PhotonNetwork
         return ConnectUsingSettings(gameVersion);
     }
 
-    public static bool ConnectToMaster(string masterServerAddress, int port, string appID, string gameVersion)
-    {
-        return ConnectUsingSettings(gameVersion);
-    }
 
     static bool GoOnline(bool joinLobby)
     {
@@ -146,10 +129,6 @@ public static class PhotonNetwork
         return connected ? rooms.Where(r => r.visible).ToArray() : new RoomInfo[0];
     }
 
-    public static bool CreateRoom(string roomName)
-    {
-        return CreateRoom(roomName, new RoomOptions(), null);
-    }
 
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
@@ -175,10 +154,6 @@ public static class PhotonNetwork
         return true;
     }
 
-    public static bool JoinOrCreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
-    {
-        return FindRoom(roomName) != null ? JoinRoom(roomName) : CreateRoom(roomName, roomOptions, typedLobby);
-    }
 
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0,
         MatchmakingMode matchingType = MatchmakingMode.FillRoom, TypedLobby typedLobby = null, string sqlLobbyFilter = null, string[] expectedUsers = null)
@@ -299,10 +274,6 @@ public static class PhotonNetwork
         levelPrefix = prefix;
     }
 
-    public static void LoadLevel(string levelName)
-    {
-        Application.LoadLevel(levelName);
-    }
 
     public static void SetReceivingEnabled(int group, bool enabled)
     {

@@ -54,17 +54,8 @@ public class PhotonStream
     }
 
     public bool isWriting { get; private set; }
-    public bool isReading { get { return !isWriting; } }
 
-    public void SendNext(object obj)
-    {
-        if (isWriting) data.Enqueue(obj);
-    }
 
-    public object ReceiveNext()
-    {
-        return data.Count > 0 ? data.Dequeue() : null;
-    }
 
     public void Serialize<T>(ref T value)
     {

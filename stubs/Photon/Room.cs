@@ -4,7 +4,6 @@ using ExitGames.Client.Photon;
 
 public class TypedLobby
 {
-    public string Name;
 }
 
 public class RoomOptions
