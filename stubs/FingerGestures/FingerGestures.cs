@@ -7,7 +7,7 @@ using UnityEngine;
 public class FingerGestures : MonoBehaviour
 {
 	public enum FingerPhase { None, Began, Moved, Stationary, Ended }
-	public enum SwipeDirection { Right, Left, Up, Down }
+	public enum SwipeDirection { }
 
 	public class Finger
 	{
