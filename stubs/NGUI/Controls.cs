@@ -129,10 +129,4 @@ public class UIInput : MonoBehaviour
 
 	public string text { get { return mText; } set { mText = value ?? ""; } }
 
-	// What pressing Enter does: sends functionName with the text to eventReceiver (or this object).
-	public void Submit()
-	{
-		if (!enabled || string.IsNullOrEmpty(functionName)) return;
-		(eventReceiver != null ? eventReceiver : gameObject).SendMessage(functionName, mText, SendMessageOptions.DontRequireReceiver);
-	}
 }

@@ -3,7 +3,7 @@ using UnityEngine;
 
 public class UIWidget : MonoBehaviour
 {
-	public enum Pivot { TopLeft, Top, TopRight, Left, Center, Right, BottomLeft, Bottom, BottomRight }
+	public enum Pivot { TopLeft, Top, TopRight, Left, Center }
 
 	Color mColor = Color.white;
 	float mAlpha2 = 1f;
@@ -26,7 +26,7 @@ public class UIWidget : MonoBehaviour
 
 public class UILabel : UIWidget
 {
-	public enum Effect { None, Shadow, Outline }
+	public enum Effect { }
 
 	string mText = "";
 	public UIFont font;
@@ -75,7 +75,7 @@ public class UITexture : UIWidget
 
 public class UIFont : MonoBehaviour
 {
-	public enum SymbolStyle { None, Uncolored, Colored }
+	public enum SymbolStyle { }
 }
 
 public class UIPanel : MonoBehaviour
