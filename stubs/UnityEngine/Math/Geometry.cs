@@ -24,10 +24,7 @@ namespace UnityEngine
 		public float distance;
 		public Vector3 normal { get { return n; } set { n = value.normalized; } }
 
-		public Plane(Vector3 inNormal, Vector3 inPoint) { n = inNormal.normalized; distance = -Vector3.Dot(n, inPoint); }
-		public Plane(Vector3 inNormal, float d) { n = inNormal.normalized; distance = d; }
 
-		public float GetDistanceToPoint(Vector3 point) { return Vector3.Dot(n, point) + distance; }
 
 		public bool Raycast(Ray ray, out float enter)
 		{
@@ -50,15 +47,9 @@ namespace UnityEngine
 
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
 
-		public Vector3 size { get { return extents * 2f; } set { extents = value * 0.5f; } }
 		public Vector3 min { get { return center - extents; } }
 		public Vector3 max { get { return center + extents; } }
 
-		public bool Contains(Vector3 p)
-		{
-			Vector3 a = min, b = max;
-			return p.x >= a.x && p.x <= b.x && p.y >= a.y && p.y <= b.y && p.z >= a.z && p.z <= b.z;
-		}
 
 		public override string ToString()
 		{

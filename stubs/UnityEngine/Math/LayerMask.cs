@@ -12,7 +12,6 @@ namespace UnityEngine
 
 		public int value;
 
-		public static implicit operator int(LayerMask mask) { return mask.value; }
 		public static implicit operator LayerMask(int intVal) { LayerMask m; m.value = intVal; return m; }
 
 		public static int NameToLayer(string layerName)
@@ -34,10 +33,5 @@ namespace UnityEngine
 			}
 		}
 
-		public static string LayerToName(int layer)
-		{
-			if (layer < 0 || layer >= names.Length) return "";
-			lock (layers) return names[layer] ?? "";
-		}
 	}
 }

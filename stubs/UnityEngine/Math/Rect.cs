@@ -19,7 +19,6 @@ namespace UnityEngine
 			return point.x >= xMin && point.x < xMax && point.y >= yMin && point.y < yMax;
 		}
 
-		public bool Contains(Vector3 point) { return Contains((Vector2)point); }
 
 		public override string ToString()
 		{
