@@ -34,7 +34,6 @@ namespace UnityEngine
 			set { defaultClip = value; if (value != null && !states.ContainsKey(value.name)) AddClip(value, value.name); }
 		}
 		public AnimationState this[string name] { get { AnimationState s; return states.TryGetValue(name, out s) ? s : null; } }
-		public bool isPlaying { get { return states.Values.Any(s => s.enabled); } }
 
 		public void AddClip(AnimationClip clip, string newName) { states[newName] = new AnimationState(clip, newName); }
 
@@ -65,11 +64,9 @@ namespace UnityEngine
 	{
 		Dictionary<string, bool> flags = new Dictionary<string, bool>();
 		internal string state;
-		public float speed = 1f;
 
 		public void Play(string stateName, int layer = -1, float normalizedTime = float.NegativeInfinity) { state = stateName; }
 		public void SetBool(string name, bool value) { flags[name] = value; }
-		public bool GetBool(string name) { bool v; return flags.TryGetValue(name, out v) && v; }
 		public void SetTrigger(string name) { flags[name] = true; }
 
 		internal override void ResetClone()

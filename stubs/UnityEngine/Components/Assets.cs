@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		public TextAsset() : this("") { }
 		public TextAsset(string text) { this.text = text; bytes = Encoding.UTF8.GetBytes(text); }
-		public TextAsset(byte[] bytes) { this.bytes = bytes; text = Encoding.UTF8.GetString(bytes); }
 		public string text { get; }
 		public byte[] bytes { get; }
 	}
@@ -15,6 +14,5 @@ namespace UnityEngine
 	public class Font : Object
 	{
 		public Font() { }
-		public Font(string name) { this.name = name; }
 	}
 }

@@ -31,7 +31,6 @@ namespace UnityEngine
 		public void SetColor(string name, Color value) { props[name] = value; }
 		public Color GetColor(string name) { return Get<Color>(name); }
 		public void SetFloat(string name, float value) { props[name] = value; }
-		public float GetFloat(string name) { return Get<float>(name); }
 		public void SetInt(string name, int value) { props[name] = (float)value; }
 		public void SetVector(string name, Vector4 value) { props[name] = value; }
 		public void SetMatrix(string name, Matrix4x4 value) { props[name] = value; }

@@ -11,7 +11,6 @@ namespace UnityEngine
 		public Vector2[] uv = new Vector2[0];
 		public Bounds bounds;
 
-		public int vertexCount { get { return vertices.Length; } }
 		public int subMeshCount
 		{
 			get { return subs.Count; }
@@ -25,13 +24,6 @@ namespace UnityEngine
 		public int[] GetTriangles(int submesh) { return (int[])subs[submesh].Clone(); }
 		public void SetTriangles(int[] triangles, int submesh) { subs[submesh] = (int[])triangles.Clone(); }
 
-		public void Clear()
-		{
-			vertices = new Vector3[0];
-			normals = new Vector3[0];
-			uv = new Vector2[0];
-			subs = new List<int[]> { new int[0] };
-		}
 
 		public void RecalculateBounds()
 		{

@@ -3,13 +3,12 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2, Acceleration = 5 }
-	public enum RigidbodyInterpolation { None = 0, Interpolate = 1, Extrapolate = 2 }
-	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1, ContinuousDynamic = 2 }
+	public enum ForceMode { Force = 0, Impulse = 1, VelocityChange = 2 }
+	public enum RigidbodyInterpolation { None = 0, Interpolate = 1 }
+	public enum CollisionDetectionMode { Discrete = 0, Continuous = 1 }
 	public enum RigidbodyConstraints
 	{
-		None = 0, FreezePositionX = 2, FreezePositionY = 4, FreezePositionZ = 8, FreezeRotationX = 16, FreezeRotationY = 32, FreezeRotationZ = 64,
-		FreezePosition = 14, FreezeRotation = 112, FreezeAll = 126
+		None = 0, FreezeAll = 126
 	}
 
 	public class Rigidbody : Component
@@ -25,11 +24,7 @@ namespace UnityEngine
 		public Vector3 position { get { return transform.position; } set { transform.position = value; } }
 		public Quaternion rotation { get { return transform.rotation; } set { transform.rotation = value; } }
 		public Vector3 worldCenterOfMass { get { return transform.TransformPoint(centerOfMass); } }
-		public void MovePosition(Vector3 p) { position = p; }
-		public void MoveRotation(Quaternion r) { rotation = r; }
 		public void WakeUp() { sleeping = false; }
-		public void Sleep() { sleeping = true; }
-		public bool IsSleeping() { return sleeping; }
 
 		// Only the instant modes change velocity; forces over time would need a simulation.
 		public void AddForce(Vector3 force, ForceMode mode = ForceMode.Force)
@@ -52,9 +47,8 @@ namespace UnityEngine
 
 	public class PhysicMaterial : Object
 	{
-		public float dynamicFriction = 0.6f, staticFriction = 0.6f, dynamicFriction2, staticFriction2, bounciness;
+		public float dynamicFriction = 0.6f, staticFriction = 0.6f, dynamicFriction2, staticFriction2;
 		public PhysicMaterial() { }
-		public PhysicMaterial(string name) { this.name = name; }
 	}
 
 	public class Collider : Behaviour
@@ -83,19 +77,16 @@ namespace UnityEngine
 
 	public class BoxCollider : Collider
 	{
-		public Vector3 center, size = Vector3.one;
 	}
 
 	public class SphereCollider : Collider
 	{
-		public Vector3 center;
 		public float radius = 0.5f;
 	}
 
 	public struct ContactPoint
 	{
 		public Vector3 point, normal;
-		public ContactPoint(Vector3 point, Vector3 normal) { this.point = point; this.normal = normal; }
 	}
 
 	public class Collision
@@ -118,14 +109,11 @@ namespace UnityEngine
 	{
 		public Collider collider;
 		public Vector3 point, normal;
-		public float distance;
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
 	}
 
 	public static class Physics
 	{
 		public const int DefaultRaycastLayers = -5;
-		public static Vector3 gravity = new Vector3(0f, -9.81f, 0f);
 		static readonly HashSet<int> ignored = new HashSet<int>();
 
 		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore = true)
@@ -133,7 +121,6 @@ namespace UnityEngine
 			int key = System.Math.Min(layer1, layer2) * 32 + System.Math.Max(layer1, layer2);
 			if (ignore) ignored.Add(key); else ignored.Remove(key);
 		}
-		public static bool GetIgnoreLayerCollision(int layer1, int layer2) { return ignored.Contains(System.Math.Min(layer1, layer2) * 32 + System.Math.Max(layer1, layer2)); }
 
 		// There is no scene geometry to query, so every cast misses.
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance = float.PositiveInfinity, int layerMask = DefaultRaycastLayers)
@@ -154,6 +141,6 @@ namespace UnityEngine
 
 	public class ConstantForce : Behaviour
 	{
-		public Vector3 force, relativeForce, torque;
+		public Vector3 relativeForce;
 	}
 }

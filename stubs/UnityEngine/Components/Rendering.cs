@@ -58,7 +58,6 @@ namespace UnityEngine
 	public class TrailRenderer : Renderer { }
 	public class SkinnedMeshRenderer : Renderer
 	{
-		public Mesh sharedMesh;
 	}
 
 	public class Projector : Behaviour
@@ -70,7 +69,6 @@ namespace UnityEngine
 	public class Light : Behaviour
 	{
 		public float intensity = 1f, range = 10f;
-		public Color color = Color.white;
 	}
 
 	public class LensFlare : Behaviour { }
@@ -92,12 +90,11 @@ namespace UnityEngine
 	{
 		public bool isPlaying { get; private set; }
 		public void Play() { isPlaying = true; }
-		public void Stop() { isPlaying = false; }
 	}
 
 	public class Camera : Behaviour
 	{
-		public float fieldOfView = 60f, nearClipPlane = 0.3f, farClipPlane = 1000f, orthographicSize = 5f, depth;
+		public float fieldOfView = 60f, nearClipPlane = 0.3f, orthographicSize = 5f;
 		public bool orthographic;
 		public RenderTexture targetTexture;
 
@@ -105,7 +102,6 @@ namespace UnityEngine
 		{
 			get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.enabled && c.gameObject.CompareTag("MainCamera")); }
 		}
-		public static Camera[] allCameras { get { return FindObjectsOfType<Camera>().Where(c => c.enabled).ToArray(); } }
 
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : Screen.width; } }
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : Screen.height; } }
@@ -127,10 +123,6 @@ namespace UnityEngine
 			float k = orthographic ? 1f / Scale : position.z / Scale;
 			Vector3 l = new Vector3((position.x - pixelWidth * 0.5f) * k, (position.y - pixelHeight * 0.5f) * k, position.z);
 			return transform.position + transform.rotation * l;
-		}
-		public Vector3 ViewportToWorldPoint(Vector3 position)
-		{
-			return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z));
 		}
 		public Ray ScreenPointToRay(Vector3 position)
 		{

@@ -4,8 +4,8 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, Default = 7, R8 = 16 }
+	public enum TextureFormat { RGB24 = 3, RGBA32 = 4, ARGB32 = 5 }
+	public enum RenderTextureFormat { Depth = 1, Default = 7, R8 = 16 }
 
 	public class Texture : Object
 	{
@@ -41,16 +41,13 @@ namespace UnityEngine
 			loaded = null;
 		}
 
-		public bool Resize(int width, int height) { Init(width, height, mipmapCount > 1); return true; }
 
-		public Color GetPixel(int x, int y) { return pixels[Mathf.Clamp(y, 0, height - 1) * width + Mathf.Clamp(x, 0, width - 1)]; }
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x < 0 || y < 0 || x >= width || y >= height) return;
 			pixels[y * width + x] = color;
 			loaded = null;
 		}
-		public Color[] GetPixels() { return (Color[])pixels.Clone(); }
 		public void SetPixels(Color[] colors)
 		{
 			Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
@@ -108,7 +105,6 @@ namespace UnityEngine
 		}
 
 		public bool Create() { return created = true; }
-		public bool IsCreated() { return created; }
 		public void Release() { created = false; }
 
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
@@ -129,6 +125,5 @@ namespace UnityEngine
 	{
 		public Texture2D texture;
 		public Sprite() { }
-		public Sprite(Texture2D texture) { this.texture = texture; }
 	}
 }
