@@ -5,7 +5,7 @@ using System.IO;
 
 namespace UnityEngine
 {
-	public enum RuntimePlatform { OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16 }
+	public enum RuntimePlatform { IPhonePlayer = 8, Android = 11, LinuxPlayer = 13 }
 
 	public static class Application
 	{
@@ -13,15 +13,10 @@ namespace UnityEngine
 		static string dataPath;
 
 		public static string loadedLevelName { get; private set; } = "";
-		public static int loadedLevel { get { return levels.IndexOf(loadedLevelName); } }
 		public static bool isLoadingLevel { get; private set; }
 		public static bool isPlaying { get { return true; } }
-		public static bool isEditor { get { return false; } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
-		public static string version { get; set; } = "1.0";
-		public static int targetFrameRate { get; set; } = -1;
-		public static bool runInBackground { get; set; }
 		public static bool quitRequested { get; internal set; }
 		public static string lastOpenedURL { get; private set; }
 
@@ -40,10 +35,8 @@ namespace UnityEngine
 			}
 			set { dataPath = value; Directory.CreateDirectory(value); }
 		}
-		public static string temporaryCachePath { get { return persistentDataPath; } }
 
 		public static void LoadLevel(string name) { isLoadingLevel = !LoadLevelAsync(name).isDone; }
-		public static void LoadLevel(int index) { LoadLevel(levels[index]); }
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
 			var op = new AsyncOperation();
@@ -56,10 +49,7 @@ namespace UnityEngine
 			Host.Post(() => { Load(name); op.Complete(); });
 			return op;
 		}
-		public static AsyncOperation LoadLevelAsync(int index) { return LoadLevelAsync(levels[index]); }
 		public static float GetStreamProgressForLevel(string name) { return 1f; }
-		public static float GetStreamProgressForLevel(int index) { return 1f; }
-		public static bool CanStreamedLevelBeLoaded(string name) { return true; }
 
 		static void Load(string name)
 		{
@@ -86,8 +76,6 @@ namespace UnityEngine
 	{
 		public bool isDone { get; private set; }
 		public float progress { get { return isDone ? 1f : 0f; } }
-		public bool allowSceneActivation { get; set; } = true;
-		public int priority { get; set; }
 		internal void Complete() { isDone = true; }
 	}
 }
@@ -96,6 +84,5 @@ namespace UnityEngine.SceneManagement
 {
 	public static class SceneManager
 	{
-		public static void LoadScene(string sceneName) { Application.LoadLevel(sceneName); }
 	}
 }

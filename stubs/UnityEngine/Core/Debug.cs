@@ -7,7 +7,6 @@ namespace UnityEngine
 	{
 		// The start program and tests may listen to what the game logs.
 		public static event Action<string, string> Logged;
-		public static bool isDebugBuild { get { return true; } }
 
 		static void Write(string kind, object message)
 		{
@@ -16,19 +15,11 @@ namespace UnityEngine
 			Logged?.Invoke(kind, text);
 		}
 		public static void Log(object message) { Write("Log", message); }
-		public static void Log(object message, Object context) { Write("Log", message); }
 		public static void LogWarning(object message) { Write("Warning", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning", message); }
 		public static void LogError(object message) { Write("Error", message); }
-		public static void LogError(object message, Object context) { Write("Error", message); }
 		public static void LogException(Exception exception) { Write("Exception", exception); }
-		public static void LogException(Exception exception, Object context) { Write("Exception", exception); }
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-		public static void Break() { }
 	}
 }

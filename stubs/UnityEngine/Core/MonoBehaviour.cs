@@ -41,7 +41,6 @@ namespace UnityEngine
 			this.methodName = methodName;
 			stack.Push(routine);
 		}
-		internal IEnumerator Routine { get { return stack.Count > 0 ? stack.Peek() : null; } }
 		internal bool Holds(IEnumerator e) { return stack.Contains(e); }
 
 		// Runs the routine until it yields something to wait for; 'phase' says which point of the frame this is.
@@ -91,7 +90,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<(string method, float at, float repeat)> invokes = new List<(string, float, float)>();
 
-		public bool useGUILayout { get; set; }
 
 		internal override Component CloneFor(GameObject go)
 		{
@@ -110,7 +108,6 @@ namespace UnityEngine
 			object[] args = m.GetParameters().Length == 1 ? new[] { value } : null;
 			return Begin((IEnumerator)m.Invoke(this, args), methodName);
 		}
-		public Coroutine StartCoroutine_Auto(IEnumerator routine) { return StartCoroutine(routine); }
 
 		Coroutine Begin(IEnumerator routine, string methodName)
 		{
@@ -147,11 +144,7 @@ namespace UnityEngine
 		}
 
 		public void Invoke(string methodName, float time) { invokes.Add((methodName, Time.time + time, -1f)); }
-		public void InvokeRepeating(string methodName, float time, float repeatRate) { invokes.Add((methodName, Time.time + time, repeatRate)); }
-		public void CancelInvoke() { invokes.Clear(); }
 		public void CancelInvoke(string methodName) { invokes.RemoveAll(i => i.method == methodName); }
-		public bool IsInvoking() { return invokes.Count > 0; }
-		public bool IsInvoking(string methodName) { return invokes.Any(i => i.method == methodName); }
 
 		internal void RunInvokes()
 		{

@@ -6,7 +6,7 @@ using System.Reflection;
 
 namespace UnityEngine
 {
-	public enum HideFlags { None = 0, HideAndDontSave = 61, DontSave = 52 }
+	public enum HideFlags { }
 
 	public class Object
 	{
@@ -16,8 +16,6 @@ namespace UnityEngine
 		internal bool destroyed;
 
 		public virtual string name { get { return objectName; } set { objectName = value; } }
-		public HideFlags hideFlags { get; set; }
-		public int GetInstanceID() { return instanceId; }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override int GetHashCode() { return instanceId; }
 		public override bool Equals(object other) { return (other is Object o) ? this == o : (other == null && IsNull(this)); }
@@ -41,7 +39,6 @@ namespace UnityEngine
 		public static void DestroyImmediate(Object obj) { DestroyImmediate(obj, false); }
 		public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { if (!IsNull(obj)) obj.DestroyNow(); }
 		public static void DestroyObject(Object obj) { Destroy(obj, 0f); }
-		public static void DestroyObject(Object obj, float t) { Destroy(obj, t); }
 
 		internal virtual void DestroyNow() { destroyed = true; }
 
@@ -59,10 +56,8 @@ namespace UnityEngine
 			if (t != null) { t.position = position; t.rotation = rotation; }
 			return clone;
 		}
-		public static Object Instantiate(Object original, Transform parent) { return CloneObject(original, parent); }
 		public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
 		public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object { return (T)Instantiate((Object)original, position, rotation); }
-		public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)CloneObject(original, parent); }
 
 		static Object CloneObject(Object original, Transform parent)
 		{

@@ -16,7 +16,6 @@ namespace UnityEngine
 		public void AddField(string fieldName, string value) { fields.Add(new KeyValuePair<string, string>(fieldName, value ?? "")); }
 		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
 		public void AddBinaryData(string fieldName, byte[] contents) { AddBinaryData(fieldName, contents, fieldName + ".dat", "application/octet-stream"); }
-		public void AddBinaryData(string fieldName, byte[] contents, string fileName) { AddBinaryData(fieldName, contents, fileName, "application/octet-stream"); }
 		public void AddBinaryData(string fieldName, byte[] contents, string fileName, string mimeType) { files.Add((fieldName, contents ?? new byte[0], fileName, mimeType)); }
 
 		internal HttpContent ToContent()
@@ -48,10 +47,8 @@ namespace UnityEngine
 		public string url { get; private set; }
 		public bool isDone { get { return done; } }
 		public string error { get { return done ? errorText : null; } }
-		public byte[] bytes { get { return done ? body : new byte[0]; } }
 		public string text { get { return done ? Encoding.UTF8.GetString(body) : ""; } }
 		public int bytesDownloaded { get { return done ? body.Length : 0; } }
-		public float progress { get { return done ? 1f : 0f; } }
 		public Dictionary<string, string> responseHeaders { get; } = new Dictionary<string, string>();
 
 		public Texture2D texture
@@ -66,14 +63,12 @@ namespace UnityEngine
 				return textureValue;
 			}
 		}
-		public void LoadImageIntoTexture(Texture2D tex) { if (done && errorText == null) tex.LoadImage(body); }
 
 		public WWW(string url) { Start(url, () => new HttpRequestMessage(HttpMethod.Get, url)); }
 		public WWW(string url, WWWForm form)
 		{
 			Start(url, () => new HttpRequestMessage(HttpMethod.Post, url) { Content = form.ToContent() });
 		}
-		public WWW(string url, byte[] postData) : this(url, postData, null) { }
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			Start(url, () =>
@@ -117,7 +112,5 @@ namespace UnityEngine
 		}
 
 		public void Dispose() { }
-		public static string EscapeURL(string s) { return Uri.EscapeDataString(s); }
-		public static string UnEscapeURL(string s) { return Uri.UnescapeDataString(s); }
 	}
 }
