@@ -4,10 +4,10 @@ namespace UnityEngine
     public enum SystemLanguage
     {
         Arabic, Chinese, Danish, English, French, German, Indonesian, Italian, Japanese, Korean,
-        Polish, Russian, Spanish, Turkish, Vietnamese, Unknown
+        Polish, Russian, Spanish, Turkish, Vietnamese
     }
 
-    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight, FaceUp, FaceDown }
+    public enum DeviceOrientation { Unknown, Portrait, PortraitUpsideDown, LandscapeLeft, LandscapeRight }
 
-    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter, MiddleRight, LowerLeft, LowerCenter, LowerRight }
+    public enum TextAnchor { UpperLeft, UpperCenter, UpperRight, MiddleLeft, MiddleCenter }
 }

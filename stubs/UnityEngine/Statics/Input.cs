@@ -21,9 +21,6 @@ namespace UnityEngine
         public static bool GetKey(KeyCode key) { return held.Contains(key); }
         public static bool GetKeyDown(KeyCode key) { return down.Contains(key); }
         public static bool GetKeyUp(KeyCode key) { return up.Contains(key); }
-        public static bool GetKey(string name) { return GetKey(Key(name)); }
-        public static bool GetKeyDown(string name) { return GetKeyDown(Key(name)); }
-        public static bool GetKeyUp(string name) { return GetKeyUp(Key(name)); }
         public static bool GetMouseButton(int button) { return GetKey(KeyCode.Mouse0 + button); }
         public static bool GetButton(string name) { return buttons.Contains(name); }
         public static string[] GetJoystickNames() { return (string[])joysticks.Clone(); }
@@ -85,12 +82,6 @@ namespace UnityEngine
         public TouchPhase phase;
         public Vector2 position;
 
-        public Touch(int fingerId, TouchPhase phase, Vector2 position)
-        {
-            this.fingerId = fingerId;
-            this.phase = phase;
-            this.position = position;
-        }
     }
 
     public enum TouchPhase { Began, Moved, Stationary, Ended, Canceled }

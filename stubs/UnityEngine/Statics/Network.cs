@@ -19,7 +19,7 @@ namespace UnityEngine
 
     public enum ConnectionTesterStatus { Error = -2, Undetermined = -1 }
 
-    public enum NetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaLocalAreaNetwork }
+    public enum NetworkReachability { }
 
     public enum iPhoneNetworkReachability { NotReachable, ReachableViaCarrierDataNetwork, ReachableViaWiFiNetwork }
 
@@ -40,7 +40,6 @@ namespace UnityEngine
 
         public string ip { get; }
         public bool isDone { get { return done; } }
-        public int time { get { return ms; } }
 
         public Ping(string address)
         {

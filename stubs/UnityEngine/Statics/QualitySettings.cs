@@ -7,5 +7,5 @@ namespace UnityEngine
         public static float lodBias { get; set; } = 1f;
     }
 
-    public enum QualityLevel { Fastest, Fast, Simple, Good, Beautiful, Fantastic }
+    public enum QualityLevel { Fastest, Fast, Simple, Good }
 }

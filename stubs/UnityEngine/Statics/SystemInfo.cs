@@ -12,7 +12,6 @@ namespace UnityEngine
         public static string deviceModel { get; } = Model();
         public static DeviceType deviceType { get { return DeviceType.Desktop; } }
         public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
-        public static string deviceUniqueIdentifier { get; } = Id();
 
         public static bool SupportsRenderTextureFormat(RenderTextureFormat format)
         {
