@@ -123,8 +123,6 @@ public class UISlider : MonoBehaviour
 public class UIInput : MonoBehaviour
 {
 	public int maxChars;
-	public GameObject eventReceiver;
-	public string functionName = "OnSubmit";
 	string mText = "";
 
 	public string text { get { return mText; } set { mText = value ?? ""; } }

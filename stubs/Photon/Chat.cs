@@ -55,7 +55,6 @@ namespace ExitGames.Client.Photon.Chat
         readonly HashSet<string> friends = new HashSet<string>();
 
         public readonly Dictionary<string, ChatChannel> PublicChannels = new Dictionary<string, ChatChannel>();
-        public readonly Dictionary<string, ChatChannel> PrivateChannels = new Dictionary<string, ChatChannel>();
 
         public ChatClient(IChatClientListener listener)
         {

@@ -29,5 +29,5 @@ namespace ExitGames.Client.Photon
         }
     }
 
-    public enum DebugLevel { OFF, ERROR }
+    public enum DebugLevel { OFF, ERROR, WARNING, INFO }
 }

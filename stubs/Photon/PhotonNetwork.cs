@@ -12,6 +12,7 @@ public enum MatchmakingMode { FillRoom, RandomMatching }
 public class NetworkingPeer
 {
     public string CloudRegion;
+    public DebugLevel DebugOut = DebugLevel.ERROR;
 }
 
 public class PhotonPingManager

@@ -123,7 +123,6 @@ namespace UnityEngine
 
 	public class Sprite : Object
 	{
-		public Texture2D texture;
 		public Sprite() { }
 	}
 }

@@ -69,18 +69,6 @@ namespace UnityEngine
 		{
 			Start(url, () => new HttpRequestMessage(HttpMethod.Post, url) { Content = form.ToContent() });
 		}
-		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
-		{
-			Start(url, () =>
-			{
-				var req = new HttpRequestMessage(postData == null ? HttpMethod.Get : HttpMethod.Post, url);
-				if (postData != null) req.Content = new ByteArrayContent(postData);
-				if (headers != null)
-					foreach (var h in headers)
-						if (!req.Headers.TryAddWithoutValidation(h.Key, h.Value)) req.Content?.Headers.TryAddWithoutValidation(h.Key, h.Value);
-				return req;
-			});
-		}
 
 		void Start(string address, Func<HttpRequestMessage> makeRequest)
 		{

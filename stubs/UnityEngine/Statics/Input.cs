@@ -31,14 +31,6 @@ namespace UnityEngine
             return axes.TryGetValue(name, out v) ? v : 0f;
         }
 
-        static KeyCode Key(string name)
-        {
-            string n = name.Replace(" ", "");
-            if (n.Length == 1 && char.IsDigit(n[0])) n = "Alpha" + n;
-            else if (n == "up" || n == "down" || n == "left" || n == "right") n += "arrow";
-            KeyCode k;
-            return Enum.TryParse(n, true, out k) && Enum.IsDefined(typeof(KeyCode), k) ? k : KeyCode.None;
-        }
 
         public static void SetKey(KeyCode key, bool pressed)
         {

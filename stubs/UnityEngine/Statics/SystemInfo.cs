@@ -31,13 +31,6 @@ namespace UnityEngine
             return vendor == "" ? product : product + " (" + vendor + ")";
         }
 
-        static string Id()
-        {
-            string seed = Read("/etc/machine-id");
-            if (seed == "") seed = Read("/var/lib/dbus/machine-id");
-            if (seed == "") seed = Environment.MachineName + "/" + Environment.UserName;
-            return Convert.ToHexString(SHA1.HashData(Encoding.UTF8.GetBytes(seed))).ToLowerInvariant();
-        }
     }
 
     public enum DeviceType { Unknown, Handheld, Console, Desktop }
