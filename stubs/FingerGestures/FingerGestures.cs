@@ -40,54 +40,7 @@ public class FingerGestures : MonoBehaviour
 
 	static Finger Find(int index) { return Touches.Find(f => f.Index == index); }
 
-	public static void SimulateFingerDown(int index, Vector2 pos)
-	{
-		Finger f = Find(index);
-		if (f == null) Touches.Add(f = new Finger { Index = index });
-		f.Phase = FingerPhase.Began;
-		f.StartPosition = f.Position = f.PreviousPosition = pos;
-		f.DeltaPosition = Vector2.zero;
-		f.StartTime = Time.time;
-		f.moved = false;
-		if (OnFingerDown != null) OnFingerDown(index, pos);
-	}
 
-	public static void SimulateFingerMove(int index, Vector2 pos)
-	{
-		Finger f = Find(index);
-		if (f == null) return;
-		f.PreviousPosition = f.Position;
-		f.Position = pos;
-		f.DeltaPosition = pos - f.PreviousPosition;
-		f.Phase = FingerPhase.Moved;
-		if (!f.moved)
-		{
-			f.moved = true;
-			if (OnFingerMoveBegin != null) OnFingerMoveBegin(index, pos);
-			if (OnFingerDragBegin != null) OnFingerDragBegin(index, pos, f.StartPosition);
-		}
-		if (OnFingerMove != null) OnFingerMove(index, pos);
-		if (OnFingerDragMove != null) OnFingerDragMove(index, pos, f.DeltaPosition);
-	}
 
-	public static void SimulateFingerUp(int index, Vector2 pos)
-	{
-		Finger f = Find(index);
-		if (f == null) return;
-		f.PreviousPosition = f.Position;
-		f.Position = pos;
-		f.Phase = FingerPhase.Ended;
-		Touches.Remove(f);
-		if (f.moved)
-		{
-			if (OnFingerMoveEnd != null) OnFingerMoveEnd(index, pos);
-			if (OnFingerDragEnd != null) OnFingerDragEnd(index, pos);
-		}
-		if (OnFingerUp != null) OnFingerUp(index, pos, Time.time - f.StartTime);
-	}
 
-	public static void SimulateSwipe(int index, Vector2 startPos, SwipeDirection direction, float velocity)
-	{
-		if (OnFingerSwipe != null) OnFingerSwipe(index, startPos, direction, velocity);
-	}
 }

@@ -10,10 +10,6 @@ public class XInput
 
 	public static XInput instance { get { return _instance ?? (_instance = new XInput()); } }
 
-	public static void ConnectForTest(string action, KeyCode key) { instance.bindings[action] = key; }
-
-	public static void DisconnectForTest() { instance.bindings.Clear(); }
-
 	public KeyCode GetKeyFor(string action)
 	{
 		KeyCode key;

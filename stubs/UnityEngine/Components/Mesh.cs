@@ -22,7 +22,6 @@ namespace UnityEngine
 		}
 		public int[] triangles { get { return subs.SelectMany(s => s).ToArray(); } set { subs = new List<int[]> { (int[])value.Clone() }; } }
 		public int[] GetTriangles(int submesh) { return (int[])subs[submesh].Clone(); }
-		public void SetTriangles(int[] triangles, int submesh) { subs[submesh] = (int[])triangles.Clone(); }
 
 
 		public void RecalculateBounds()

@@ -48,11 +48,6 @@ namespace UnityEngine
 			pixels[y * width + x] = color;
 			loaded = null;
 		}
-		public void SetPixels(Color[] colors)
-		{
-			Array.Copy(colors, pixels, Math.Min(colors.Length, pixels.Length));
-			loaded = null;
-		}
 		public void Apply(bool updateMipmaps = true, bool makeNoLongerReadable = false) { }
 
 		// Nothing is ever drawn, so the screen or render target being read is black.

@@ -64,8 +64,6 @@ namespace UnityEngine
 			parentValue.children.Remove(this);
 			parentValue.children.Insert(Math.Max(0, Math.Min(index, parentValue.children.Count)), this);
 		}
-		public void SetAsFirstSibling() { SetSiblingIndex(0); }
-		public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
 		public IEnumerator GetEnumerator() { return Children().GetEnumerator(); }
 
 		public Transform Find(string path)

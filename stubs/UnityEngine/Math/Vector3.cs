@@ -32,7 +32,6 @@ namespace UnityEngine
 
 		public void Normalize() { this = normalized; }
 
-		public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
 
 		public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
 

@@ -37,13 +37,7 @@ namespace UnityEngine
             if (pressed ? held.Add(key) : held.Remove(key)) (pressed ? down : up).Add(key);
         }
 
-        public static void SetMouseButton(int button, bool pressed) { SetKey(KeyCode.Mouse0 + button, pressed); }
-        public static void SetMousePosition(Vector3 position) { mousePosition = position; }
-        public static void SetAxis(string name, float value) { axes[name] = value; }
-        public static void SetButton(string name, bool pressed) { if (pressed) buttons.Add(name); else buttons.Remove(name); }
         public static void SetAcceleration(Vector3 value) { acceleration = value; }
-        public static void SetJoystickNames(params string[] names) { joysticks = names ?? new string[0]; }
-        public static void SetTouches(params Touch[] list) { touchList = list == null ? new Touch[0] : (Touch[])list.Clone(); }
 
         // Called by the host after each frame: down/up last one frame, ended touches go away and the rest stand still.
         public static void EndFrame()
