@@ -6,19 +6,15 @@ using UnityEngine;
 
 public class FingerGestures : MonoBehaviour
 {
-	public enum FingerPhase { None, Began, Moved, Stationary, Ended }
+	public enum FingerPhase { None, Began, Moved }
 	public enum SwipeDirection { }
 
 	public class Finger
 	{
 		public int Index;
 		public FingerPhase Phase;
-		public Vector2 StartPosition;
-		public Vector2 Position;
 		public Vector2 PreviousPosition;
 		public Vector2 DeltaPosition;
-		public float StartTime;
-		public bool moved;
 	}
 
 	public static FingerGestures Instance;
@@ -37,10 +33,4 @@ public class FingerGestures : MonoBehaviour
 	void Awake() { Instance = this; }
 
 	void OnDestroy() { if (Instance == this) Instance = null; }
-
-	static Finger Find(int index) { return Touches.Find(f => f.Index == index); }
-
-
-
-
 }

@@ -140,7 +140,6 @@ namespace ExitGames.Client.Photon.Chat
             return true;
         }
 
-
         public bool AddFriends(string[] friends)
         {
             if (!CanChat || friends == null) return false;

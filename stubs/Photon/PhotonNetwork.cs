@@ -73,13 +73,11 @@ public static class PhotonNetwork
         return GoOnline(autoJoinLobby);
     }
 
-
     public static bool ConnectToRegion(string region, string gameVersion)
     {
         networkingPeer.CloudRegion = region;
         return ConnectUsingSettings(gameVersion);
     }
-
 
     static bool GoOnline(bool joinLobby)
     {
@@ -130,7 +128,6 @@ public static class PhotonNetwork
         return connected ? rooms.Where(r => r.visible).ToArray() : new RoomInfo[0];
     }
 
-
     public static bool CreateRoom(string roomName, RoomOptions roomOptions, TypedLobby typedLobby)
     {
         if (!connected || room != null) return false;
@@ -154,7 +151,6 @@ public static class PhotonNetwork
         else Enter(r, false);
         return true;
     }
-
 
     public static bool JoinRandomRoom(Hashtable expectedCustomRoomProperties = null, byte expectedMaxPlayers = 0,
         MatchmakingMode matchingType = MatchmakingMode.FillRoom, TypedLobby typedLobby = null, string sqlLobbyFilter = null, string[] expectedUsers = null)
@@ -274,7 +270,6 @@ public static class PhotonNetwork
     {
         levelPrefix = prefix;
     }
-
 
     public static void SetReceivingEnabled(int group, bool enabled)
     {

@@ -55,8 +55,6 @@ public class PhotonStream
 
     public bool isWriting { get; private set; }
 
-
-
     public void Serialize<T>(ref T value)
     {
         if (isWriting) { data.Enqueue(value); return; }

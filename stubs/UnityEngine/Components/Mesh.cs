@@ -23,7 +23,6 @@ namespace UnityEngine
 		public int[] triangles { get { return subs.SelectMany(s => s).ToArray(); } set { subs = new List<int[]> { (int[])value.Clone() }; } }
 		public int[] GetTriangles(int submesh) { return (int[])subs[submesh].Clone(); }
 
-
 		public void RecalculateBounds()
 		{
 			if (vertices.Length == 0) { bounds = default(Bounds); return; }

@@ -41,7 +41,6 @@ namespace UnityEngine
 			loaded = null;
 		}
 
-
 		public void SetPixel(int x, int y, Color color)
 		{
 			if (x < 0 || y < 0 || x >= width || y >= height) return;

@@ -90,7 +90,6 @@ namespace UnityEngine
 		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
 		internal readonly List<(string method, float at, float repeat)> invokes = new List<(string, float, float)>();
 
-
 		internal override Component CloneFor(GameObject go)
 		{
 			var copy = (MonoBehaviour)base.CloneFor(go);

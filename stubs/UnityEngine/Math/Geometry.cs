@@ -24,8 +24,6 @@ namespace UnityEngine
 		public float distance;
 		public Vector3 normal { get { return n; } set { n = value.normalized; } }
 
-
-
 		public bool Raycast(Ray ray, out float enter)
 		{
 			float vdot = Vector3.Dot(ray.direction, n);
@@ -46,8 +44,6 @@ namespace UnityEngine
 		public Vector3 extents;
 
 		public Bounds(Vector3 center, Vector3 size) { this.center = center; extents = size * 0.5f; }
-
-
 
 		public override string ToString()
 		{

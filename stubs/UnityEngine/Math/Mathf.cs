@@ -79,7 +79,6 @@ namespace UnityEngine
 			return SmoothDamp(current, target, ref currentVelocity, smoothTime, Infinity, DeltaTime());
 		}
 
-
 		// Critically damped spring, solved with the usual polynomial approximation of exp.
 		public static float SmoothDamp(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
 		{
@@ -102,8 +101,6 @@ namespace UnityEngine
 			}
 			return output;
 		}
-
-
 
 		public static float SmoothDampAngle(float current, float target, ref float currentVelocity, float smoothTime, float maxSpeed, float deltaTime)
 		{

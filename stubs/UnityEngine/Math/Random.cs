@@ -5,7 +5,6 @@ namespace UnityEngine
 	{
 		static readonly System.Random rng = new System.Random();
 
-
 		public static float Range(float min, float max) { return min + (max - min) * (float)rng.NextDouble(); }
 
 		// The maximum is excluded; an empty range gives min.

@@ -31,7 +31,6 @@ namespace UnityEngine
             return axes.TryGetValue(name, out v) ? v : 0f;
         }
 
-
         public static void SetKey(KeyCode key, bool pressed)
         {
             if (pressed ? held.Add(key) : held.Remove(key)) (pressed ? down : up).Add(key);
