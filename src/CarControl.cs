@@ -54,11 +54,6 @@ public class CarControl : MonoBehaviour
 		get { return grounded; }
 	}
 
-	public float MotorFactor
-	{
-		get { return nosOn ? nosFactor : 1f; }
-	}
-
 	void Awake()
 	{
 		if (CenterOfMass == null)

@@ -1,6 +1,5 @@
 public enum CarType
 {
 	DriveType_Rear,
-	DriveType_Front,
 	DriveType_4WD
 }

@@ -3,7 +3,6 @@ public class ChatMessage
 {
 	public string Message;
 	public string SenderName;
-	public string SenderId;
 
 	public ChatMessage()
 	{
@@ -11,7 +10,6 @@ public class ChatMessage
 
 	public ChatMessage(string senderId, string senderName, string message)
 	{
-		SenderId = senderId;
 		SenderName = senderName;
 		Message = message;
 	}

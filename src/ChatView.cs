@@ -16,7 +16,6 @@ public class ChatView : MonoBehaviour
 	public bool ShowInviteButton;
 	public int visibleLines = 8;
 	public float lineHeight = 30f;
-	public string channel;
 	public readonly List<ChatMessage> lines = new List<ChatMessage>();
 	float scrolled;
 
@@ -44,7 +43,6 @@ public class ChatView : MonoBehaviour
 
 	public void LoadChat(string channelName, string[] senders, object[] messages, LanguageCode language)
 	{
-		channel = channelName;
 		if (messages == null) return;
 		for (int i = 0; i < messages.Length; i++)
 		{

@@ -7,7 +7,6 @@ public class ConeSpreeManager : MonoBehaviour
 	public string[] spreeNames = { "First Blood", "Double Cone", "Triple Cone", "Cone Spree", "Unstoppable" };
 	public UILabel label;
 	public float showTime = 2f;
-	public string lastSpree = string.Empty;
 	public int bestSpree;
 
 	private float shownFor;
@@ -31,7 +30,6 @@ public class ConeSpreeManager : MonoBehaviour
 		}
 		if (text.Length == 0)
 			return;
-		lastSpree = text;
 		shownFor = showTime;
 		if (label != null)
 		{

@@ -3,8 +3,6 @@ using UnityEngine;
 // Difficulty list asset loaded from Resources/difficultiesList, like the mode list.
 public class DifficultyListData : ScriptableObject
 {
-	public string[] difficulties;
-
 	public static DifficultyListData Get()
 	{
 		return (DifficultyListData)Resources.Load("difficultiesList", typeof(DifficultyListData));

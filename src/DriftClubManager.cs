@@ -14,7 +14,6 @@ public class DriftClubManager : MonoBehaviour
 	public class ClubMember
 	{
 		public string id;
-		public string name;
 	}
 
 	public class Club

@@ -5,7 +5,6 @@ using UnityEngine;
 public class FlagAnimation : MonoBehaviour
 {
 	public string country;
-	public string shownFlag;
 
 	public static string PlayerCountry()
 	{
@@ -22,7 +21,6 @@ public class FlagAnimation : MonoBehaviour
 	public void FixFlag()
 	{
 		string c = string.IsNullOrEmpty(country) ? PlayerCountry() : country;
-		shownFlag = c;
 		Apply(gameObject, FlagTexture(c));
 		if (animation != null) animation.Play();
 	}

@@ -3,12 +3,7 @@ public class GameWorldController
 {
 	public enum ConnectionState
 	{
-		OFFLINE = 0,
-		INVISIBLE = 1,
 		ONLINE = 2,
-		AWAY = 3,
-		DND = 4,
-		LFG = 5,
 		PLAYING = 6,
 	}
 }

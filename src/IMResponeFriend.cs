@@ -4,7 +4,7 @@ using UnityEngine;
 /// status is seen from this player: 0 none, 1 request sent, 2 friends, 3 request declined, 4 request received, 6 unfriended.
 public class IMResponeFriend
 {
-    public const int NONE = 0, REQUEST_SENT = 1, FRIENDS = 2, DECLINED = 3, REQUEST_RECEIVED = 4, REMOVED = 6;
+    public const int REQUEST_SENT = 1, FRIENDS = 2, REQUEST_RECEIVED = 4;
 
     public string friendID;
     public string name;

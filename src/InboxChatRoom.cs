@@ -90,20 +90,10 @@ public class InboxChatRoom : MonoBehaviour
         OnSend();
     }
 
-    void OnAddFriend()
-    {
-        GuiManager.PushGui(GuiManager.ShowAddFriendMessage(gameObject, friend.name), string.Empty);
-    }
-
     void _DoAddFriendOK()
     {
         if (friend.isFriendRequestReceived()) InboxManager.instance.AcceptFriendRequest(friend.friendID);
         else InboxManager.instance.SendFriendRequest(friend.friendID);
-    }
-
-    void OnDeleteFriend()
-    {
-        GuiManager.PushGui(GuiManager.ShowDeleteFriendMessage(gameObject, friend.name), string.Empty);
     }
 
     void _DoDeleteFriendOk()
@@ -111,30 +101,13 @@ public class InboxChatRoom : MonoBehaviour
         InboxManager.instance.DeleteFriend(friend.friendID);
     }
 
-    void OnMute()
-    {
-        if (friend.isMute) InboxManager.instance.MuteFriend(friend.friendID, false);
-        else GuiManager.PushGui(GuiManager.ShowMuteFriendMessage(gameObject, friend.name), string.Empty);
-    }
-
     void _DoMuteFriendOK()
     {
         InboxManager.instance.MuteFriend(friend.friendID, true);
     }
 
-    void OnBlock()
-    {
-        if (friend.isBlocked) InboxManager.instance.UnBlockFriend(friend.friendID);
-        else GuiManager.PushGui(GuiManager.ShowBlockFriendMessage(gameObject, friend.name), string.Empty);
-    }
-
     void _DoBlockFriendOK()
     {
         InboxManager.instance.BlockFriend(friend.friendID);
-    }
-
-    void OnBack()
-    {
-        InboxUIHandler.instance.CloseChat();
     }
 }

@@ -11,7 +11,7 @@ using WebSocketSharp;
 /// reports and sends the player's actions. Texts arrive on the socket's thread and are handled in Update.
 public class InboxManager : MonoBehaviour
 {
-    public class IMLogin { public string userID; public string name; public string bundle; }
+    public class IMLogin { public string userID; public string name; }
     public class IMLoginReply { public int pushState; }
     public class IMFriendAction { public string friendID; public long time; }
     public class IMSendMessage { public string to; public string name; public string message; }
@@ -121,7 +121,6 @@ public class InboxManager : MonoBehaviour
             IMLogin login = new IMLogin();
             login.userID = ConfigFile.UserId;
             login.name = PlayerPrefsWrapper.GetString("playerName", Social.localUser.userName);
-            login.bundle = GameConfig.bundleIdentifier;
             socket.Send("IMLogin:" + JsonMapper.ToJson(login));
             loggedInSocket = socket;
             IMRequestNews news = new IMRequestNews();

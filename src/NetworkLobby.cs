@@ -64,7 +64,6 @@ public class NetworkLobby : Photon.MonoBehaviour
 
 	public string state = "InitState";
 	public List<string> IgnoreRooms = new List<string>();
-	public float levelStartTime;
 	readonly Dictionary<int, int> playerPings = new Dictionary<int, int>();
 
 	public List<Room> LanRooms
@@ -244,7 +243,6 @@ public class NetworkLobby : Photon.MonoBehaviour
 	// Stops network messages while the level loads, under the level prefix given; OnLevelLoaded lets them run again.
 	public IEnumerator LoadLevel(string level, int prefix, float startTime)
 	{
-		levelStartTime = startTime;
 		state = "LoadingLevel";
 		PhotonNetwork.isMessageQueueRunning = false;
 		PhotonNetwork.SetLevelPrefix((short)prefix);

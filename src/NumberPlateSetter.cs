@@ -27,18 +27,6 @@ public class NumberPlateSetter : MonoBehaviour
 		ShowCity();
 	}
 
-	public void NextCity() { StepCity(1); }
-	public void PreviousCity() { StepCity(-1); }
-
-	void StepCity(int step)
-	{
-		NumbersPlatesPrefabs plates = NumbersPlatesPrefabs.Instance;
-		if (plates == null || plates.NumbersPlates.Length == 0) return;
-		int n = plates.NumbersPlates.Length;
-		cityIndex = ((cityIndex + step) % n + n) % n;
-		ShowCity();
-	}
-
 	void ShowCity()
 	{
 		NumbersPlatesPrefabs plates = NumbersPlatesPrefabs.Instance;

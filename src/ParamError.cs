@@ -1,5 +1,4 @@
 public enum ParamError
 {
-	Ignore,
 	DebugError
 }

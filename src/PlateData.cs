@@ -5,8 +5,6 @@ public class PlateData
 	public string code = string.Empty;
 	public string number = string.Empty;
 
-	public bool IsSet { get { return number.Length > 0; } }
-
 	public void Set(string area, string code, string number)
 	{
 		this.area = area ?? string.Empty;

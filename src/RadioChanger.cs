@@ -3,7 +3,6 @@ using UnityEngine;
 // The car radio: loads a song from Resources/Music and plays it on this object's audio source.
 public class RadioChanger : MonoBehaviour
 {
-	public string currentSong;
 
 	public void LoadSong(string song)
 	{
@@ -18,6 +17,5 @@ public class RadioChanger : MonoBehaviour
 		source.Stop();
 		source.clip = clip;
 		source.Play();
-		currentSong = song;
 	}
 }

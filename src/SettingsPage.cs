@@ -11,11 +11,6 @@ public class SettingsPage : MonoBehaviour
         Show(false);
     }
 
-    void OnPushSettings()
-    {
-        Show(false);
-    }
-
     void OnBlockList()
     {
         Show(true);

@@ -6,11 +6,9 @@ public class ShatterScreen : MonoBehaviour
 	public GameObject overlay;
 	public float duration = 3f;
 	public float timeLeft;
-	public GameObject hitCar;
 
 	public void OnCarHit(GameObject car, NetworkRigidbody player)
 	{
-		hitCar = car;
 		if (player == null || !player.IsMine)
 			return;
 		timeLeft = duration;

@@ -3,7 +3,6 @@ using UnityEngine;
 // The car's radio for the slam-jam RPCs: plays the named song from Resources on the car's audio source.
 public class SlamJam : MonoBehaviour
 {
-	public string currentSong;
 	AudioSource source;
 
 	public void PlaySong(string songname)
@@ -12,7 +11,6 @@ public class SlamJam : MonoBehaviour
 		{
 			source = GetComponent<AudioSource>() ?? gameObject.AddComponent<AudioSource>();
 		}
-		currentSong = songname;
 		source.clip = Resources.Load<AudioClip>(songname);
 		source.loop = true;
 		source.Play();
@@ -20,7 +18,6 @@ public class SlamJam : MonoBehaviour
 
 	public void StopSong()
 	{
-		currentSong = null;
 		if (source != null)
 		{
 			source.Stop();

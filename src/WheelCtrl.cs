@@ -23,25 +23,16 @@ public class WheelCtrl : MonoBehaviour
 
 	public class DInput
 	{
-		public float forceCoordinate;
-		public float constantForce;
-		public bool playing;
-
 		public void SetForceCoordinate(float value)
 		{
-			forceCoordinate = value;
 		}
 
 		public void PlayConstantForce(float value)
 		{
-			constantForce = value;
-			playing = true;
 		}
 
 		public void StopConstantForce()
 		{
-			constantForce = 0;
-			playing = false;
 		}
 	}
 
