@@ -42,7 +42,6 @@ public class CarControl : MonoBehaviour
 	public float wallAngle = 45f;
 
 	public bool nosOn;
-	public float nosFactor = 1.5f;
 
 	public bool grounded
 	{

@@ -1,4 +1,3 @@
-using System.Collections.Generic;
 using UnityEngine;
 
 // Per-scene settings: named parameters (Snow, Sand, Sun, FuraiMaterial, ...), the cubemap and the space flag.

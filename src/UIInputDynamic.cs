@@ -1,5 +1,4 @@
 // The game's text input: while it is empty its label shows the translated hint key, otherwise what was typed.
-using UnityEngine;
 
 public class UIInputDynamic : UIInput
 {

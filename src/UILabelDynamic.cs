@@ -1,5 +1,4 @@
 // The game's label that is given a key: it shows the key's translation in the current language and follows a change of language.
-using UnityEngine;
 
 public class UILabelDynamic : UILabel
 {
