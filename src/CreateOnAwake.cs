@@ -8,7 +8,7 @@ public class CreateOnAwake : MonoBehaviour
 	void Awake()
 	{
 		if (prefab == null) return;
-		GameObject go = (GameObject)Instantiate(prefab, transform.position, transform.rotation);
+		GameObject go = Instantiate(prefab, transform.position, transform.rotation);
 		go.transform.parent = transform;
 	}
 }

@@ -28,7 +28,7 @@ public class PortalSpawner : MonoBehaviour
 		if (car == null || car.GetComponent<PortalSupport>() == null)
 			return;
 		Vector3 pos = car.transform.position + car.transform.forward * distanceAhead;
-		GameObject portal = portalPrefab != null ? (GameObject)Instantiate(portalPrefab, pos, car.transform.rotation) : new GameObject("PortalEnter");
+		GameObject portal = portalPrefab != null ? Instantiate(portalPrefab, pos, car.transform.rotation) : new GameObject("PortalEnter");
 		portal.transform.position = pos;
 		portal.transform.rotation = car.transform.rotation;
 		PortalEnter enter = portal.GetComponent<PortalEnter>();

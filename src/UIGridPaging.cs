@@ -32,7 +32,7 @@ public class UIGridPaging : MonoBehaviour
 		tabs.Clear();
 		for (int i = 0; i < lastCount; i += Mathf.Max(1, itemsPerPage))
 		{
-			GameObject tab = (GameObject)Instantiate(tabPrefab);
+			GameObject tab = Instantiate(tabPrefab);
 			tab.transform.parent = tabsParent ? tabsParent : transform;
 			PaggingButtonClick click = tab.GetComponent<PaggingButtonClick>();
 			if (click != null)

@@ -23,17 +23,9 @@ public class WheelCtrl : MonoBehaviour
 
 	public class DInput
 	{
-		public void SetForceCoordinate(float value)
-		{
-		}
-
-		public void PlayConstantForce(float value)
-		{
-		}
-
-		public void StopConstantForce()
-		{
-		}
+		public void SetForceCoordinate(float value) { }
+		public void PlayConstantForce(float value) { }
+		public void StopConstantForce() { }
 	}
 
 	private static WheelCtrl wheel;

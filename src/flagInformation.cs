@@ -7,7 +7,7 @@ public class flagInformation : MonoBehaviour
 
 	public void createContent(GameObject flagPrefab)
 	{
-		GameObject content = (GameObject)Instantiate(flagPrefab);
+		GameObject content = Instantiate(flagPrefab);
 		content.name = fileName;
 		content.SetActive(true);
 		utiles.AddAsRoot(content, gameObject);
