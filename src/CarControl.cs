@@ -42,7 +42,6 @@ public class CarControl : MonoBehaviour
 	public float wallAngle = 45f;
 
 	public bool nosOn;
-	public float nosFactor = 1.5f;
 
 	public bool grounded
 	{
@@ -52,11 +51,6 @@ public class CarControl : MonoBehaviour
 	public bool isOnGround
 	{
 		get { return grounded; }
-	}
-
-	public float MotorFactor
-	{
-		get { return nosOn ? nosFactor : 1f; }
 	}
 
 	void Awake()

@@ -23,26 +23,9 @@ public class WheelCtrl : MonoBehaviour
 
 	public class DInput
 	{
-		public float forceCoordinate;
-		public float constantForce;
-		public bool playing;
-
-		public void SetForceCoordinate(float value)
-		{
-			forceCoordinate = value;
-		}
-
-		public void PlayConstantForce(float value)
-		{
-			constantForce = value;
-			playing = true;
-		}
-
-		public void StopConstantForce()
-		{
-			constantForce = 0;
-			playing = false;
-		}
+		public void SetForceCoordinate(float value) { }
+		public void PlayConstantForce(float value) { }
+		public void StopConstantForce() { }
 	}
 
 	private static WheelCtrl wheel;
