@@ -11,7 +11,6 @@ public class FingerGestures : MonoBehaviour
 
 	public class Finger
 	{
-		public int Index;
 		public FingerPhase Phase;
 		public Vector2 PreviousPosition;
 		public Vector2 DeltaPosition;
