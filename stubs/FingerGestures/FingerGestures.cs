@@ -1,5 +1,4 @@
-// Stand-in for the FingerGestures input library: no touch screen here; tests drive fingers through the Simulate* methods,
-// which update Touches and raise the same events the library raises.
+// Stand-in for the FingerGestures input library: no touch screen here, so no finger touches and none of its events fire.
 using System;
 using System.Collections.Generic;
 using UnityEngine;

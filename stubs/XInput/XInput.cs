@@ -1,5 +1,4 @@
-// Stand-in for the XInput game-controller binding helper: no controller is connected, so every action maps to no key
-// unless a test binds one with ConnectForTest.
+// Stand-in for the XInput game-controller binding helper: no controller is connected, so every action maps to no key.
 using System.Collections.Generic;
 using UnityEngine;
 
