@@ -13,7 +13,6 @@ namespace UnityEngine
 		static string dataPath;
 
 		public static string loadedLevelName { get; private set; } = "";
-		public static bool isLoadingLevel { get; private set; }
 		public static bool isPlaying { get { return true; } }
 		public static RuntimePlatform platform { get; set; } = RuntimePlatform.LinuxPlayer;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.English;
@@ -36,7 +35,7 @@ namespace UnityEngine
 			set { dataPath = value; Directory.CreateDirectory(value); }
 		}
 
-		public static void LoadLevel(string name) { isLoadingLevel = !LoadLevelAsync(name).isDone; }
+		public static void LoadLevel(string name) { LoadLevelAsync(name); }
 		public static AsyncOperation LoadLevelAsync(string name)
 		{
 			var op = new AsyncOperation();
@@ -56,9 +55,7 @@ namespace UnityEngine
 			Host.DestroySceneObjects();
 			if (!levels.Contains(name)) levels.Add(name);
 			loadedLevelName = name;
-			isLoadingLevel = false;
 			Time.LevelLoaded();
-			Host.RaiseSceneLoading(name);
 			int index = levels.IndexOf(name);
 			foreach (GameObject go in Host.AllObjects())
 				if (go.transform.parent == null) go.BroadcastMessage("OnLevelWasLoaded", index, SendMessageOptions.DontRequireReceiver);

@@ -196,7 +196,6 @@ namespace UnityEngine
 			clone.name = original.name + "(Clone)";
 			if (parent != null) clone.transform.SetParent(parent, false);
 			else { clone.transform.localPosition = original.transform.position; clone.transform.localRotation = original.transform.rotation; }
-			clone.keepOnLoad = false;
 			clone.StartComponents();
 			return clone;
 		}

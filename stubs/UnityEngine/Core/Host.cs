@@ -15,18 +15,11 @@ namespace UnityEngine
 		static readonly List<(Object obj, float at)> pendingDestroy = new List<(Object, float)>();
 		static readonly List<Action> mainThreadQueue = new List<Action>();
 
-		// Called by Application.LoadLevel after the old scene's objects are gone, with the new scene's name: the start program and
-		// tests use it to create what that scene would hold.
-		public static event Action<string> SceneLoading;
-		// Runs at the end of every frame (e.g. input's per-frame states).
-		public static event Action FrameEnded;
-
 		internal static void Register(GameObject go) { lock (objects) objects.Add(go); }
 		internal static void Unregister(GameObject go) { lock (objects) objects.Remove(go); }
 		internal static void Track(Behaviour b) { behaviours.Add(b); }
 		internal static GameObject[] AllObjects() { lock (objects) return objects.ToArray(); }
 		internal static void ScheduleDestroy(Object obj, float delay) { pendingDestroy.Add((obj, Time.time + delay)); }
-		internal static void RaiseSceneLoading(string scene) { SceneLoading?.Invoke(scene); }
 
 		// Queues work from another thread to run on the next frame (WWW finishes this way).
 		internal static void Post(Action a) { lock (mainThreadQueue) mainThreadQueue.Add(a); }
@@ -72,7 +65,6 @@ namespace UnityEngine
 				d.obj.DestroyNow();
 			}
 			Input.EndFrame();
-			FrameEnded?.Invoke();
 		}
 
 		static IEnumerable<MonoBehaviour> Active(Behaviour[] live)

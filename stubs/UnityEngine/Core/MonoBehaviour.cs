@@ -17,17 +17,8 @@ namespace UnityEngine
 	public sealed class WaitForEndOfFrame : YieldInstruction { }
 	public sealed class WaitForFixedUpdate : YieldInstruction { }
 
-	public abstract class CustomYieldInstruction : IEnumerator
-	{
-		public abstract bool keepWaiting { get; }
-		public object Current { get { return null; } }
-		public bool MoveNext() { return keepWaiting; }
-		public void Reset() { }
-	}
-
 	public sealed class Coroutine : YieldInstruction
 	{
-		internal readonly MonoBehaviour owner;
 		internal readonly string methodName;
 		readonly Stack<IEnumerator> stack = new Stack<IEnumerator>();
 		internal object waitingOn;
@@ -35,9 +26,8 @@ namespace UnityEngine
 		internal int yieldFrame;
 		internal bool done;
 
-		internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+		internal Coroutine(IEnumerator routine, string methodName)
 		{
-			this.owner = owner;
 			this.methodName = methodName;
 			stack.Push(routine);
 		}
@@ -58,7 +48,7 @@ namespace UnityEngine
 				if (done) return;
 				if (!more) { stack.Pop(); continue; }
 				object y = top.Current;
-				if (y is IEnumerator nested && !(y is CustomYieldInstruction)) { stack.Push(nested); continue; }
+				if (y is IEnumerator nested) { stack.Push(nested); continue; }
 				if (y is WaitForSeconds w) resumeAt = Time.time + w.seconds;
 				waitingOn = y ?? Host.NextFrame;
 				yieldFrame = Time.frameCount;
@@ -79,7 +69,6 @@ namespace UnityEngine
 				case Coroutine c: return c.done && phase == Host.Phase.Update;
 				case WWW www: return www.isDone && phase == Host.Phase.Update;
 				case AsyncOperation op: return op.isDone && phase == Host.Phase.Update;
-				case CustomYieldInstruction cy: return !cy.keepWaiting && phase == Host.Phase.Update;
 				default: return phase == Host.Phase.Update && Time.frameCount > yieldFrame;
 			}
 		}
@@ -87,15 +76,14 @@ namespace UnityEngine
 
 	public class MonoBehaviour : Behaviour
 	{
-		internal readonly List<Coroutine> coroutines = new List<Coroutine>();
-		internal readonly List<(string method, float at, float repeat)> invokes = new List<(string, float, float)>();
+		internal List<Coroutine> coroutines = new List<Coroutine>();
+		internal List<(string method, float at, float repeat)> invokes = new List<(string, float, float)>();
 
-		internal override Component CloneFor(GameObject go)
+		internal override void ResetClone()
 		{
-			var copy = (MonoBehaviour)base.CloneFor(go);
-			typeof(MonoBehaviour).GetField("coroutines", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, new List<Coroutine>());
-			typeof(MonoBehaviour).GetField("invokes", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(copy, new List<(string, float, float)>());
-			return copy;
+			base.ResetClone();
+			coroutines = new List<Coroutine>();
+			invokes = new List<(string, float, float)>();
 		}
 
 		public Coroutine StartCoroutine(IEnumerator routine) { return Begin(routine, null); }
@@ -116,7 +104,7 @@ namespace UnityEngine
 				Debug.LogError("Coroutine couldn't be started because the the game object '" + name + "' is inactive!");
 				return null;
 			}
-			var c = new Coroutine(this, routine, methodName);
+			var c = new Coroutine(routine, methodName);
 			coroutines.Add(c);
 			c.Step(Host.Phase.Update);
 			if (c.done) coroutines.Remove(c);

@@ -2,7 +2,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Reflection;
 
 namespace UnityEngine
 {
@@ -11,7 +10,7 @@ namespace UnityEngine
 	public class Object
 	{
 		static int nextId;
-		readonly int instanceId = ++nextId;
+		int instanceId = ++nextId;
 		string objectName = "";
 		internal bool destroyed;
 
@@ -83,7 +82,7 @@ namespace UnityEngine
 		// An asset whose contents are not values copies them here, so a clone does not share them with its original.
 		internal virtual void AfterClone() { }
 
-		internal void GiveNewId() { typeof(Object).GetField("instanceId", BindingFlags.Instance | BindingFlags.NonPublic).SetValue(this, ++nextId); }
+		internal void GiveNewId() { instanceId = ++nextId; }
 
 		public static Object FindObjectOfType(Type type) { return FindObjectsOfType(type).FirstOrDefault(); }
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
