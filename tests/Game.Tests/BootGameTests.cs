@@ -5,6 +5,7 @@ using System.IO;
 using Prime31;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 public partial class BootTests
 {
@@ -15,13 +16,6 @@ public partial class BootTests
 	}
 
 	string LogFile { get { return Application.persistentDataPath + "/" + user + ".data"; } }
-
-	static GameObject Part(GameObject parent, string name, params Type[] parts)
-	{
-		var go = new GameObject(name, parts);
-		go.transform.parent = parent.transform;
-		return go;
-	}
 
 	[Fact]
 	public void LaunchScriptsDoTheirWorkAgainstTheServer()
@@ -108,9 +102,9 @@ public partial class BootTests
 	{
 		BetaTesterHandler.authorized = false;
 		var dialog = new GameObject("BetaTesterMessage", typeof(Message));
-		Part(dialog, "caption0", typeof(UILabel), typeof(MessageCaption));
-		Part(dialog, "caption1", typeof(UILabel), typeof(MessageCaption));
-		Part(Part(dialog, "button0", typeof(MessageButton)), "label", typeof(UILabel));
+		Child(dialog, "caption0", typeof(UILabel), typeof(MessageCaption));
+		Child(dialog, "caption1", typeof(UILabel), typeof(MessageCaption));
+		Child(Child(dialog, "button0", typeof(MessageButton)), "label", typeof(UILabel));
 		Resources.Provide("Messages/BetaTesterMessage", dialog);
 		new GameObject("beta").AddComponent<BetaTesterHandler>();
 		server.AddTester(user);

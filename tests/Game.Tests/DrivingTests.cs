@@ -3,6 +3,7 @@ using System.IO;
 using System.Reflection;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 [Collection("engine")]
 public class DrivingTests : IDisposable
@@ -385,13 +386,6 @@ public class DrivingTests : IDisposable
 		GameServer.Player p = server.Players[user];
 		Assert.Equal((1, 1, 1), (p.Count("_360_1"), p.Count("wheelie_front"), p.Count("air_time_count")));
 		Assert.Equal(GameData.Current.MYXP, p.XP);
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 
 	static (GameObject car, CarControl control) Car()

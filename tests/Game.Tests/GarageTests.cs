@@ -3,6 +3,7 @@ using System.IO;
 using Prime31;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 [Collection("engine")]
 public class GarageTests : IDisposable
@@ -47,13 +48,6 @@ public class GarageTests : IDisposable
 			Child(go, "button" + i).AddComponent<MessageButton>();
 		}
 		go.AddComponent<Message>();
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
 		return go;
 	}
 

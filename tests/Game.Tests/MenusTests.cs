@@ -2,6 +2,7 @@ using System;
 using System.IO;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 [Collection("engine")]
 public class MenusTests : IDisposable
@@ -40,13 +41,6 @@ public class MenusTests : IDisposable
 	{
 		var go = new GameObject(Path.GetFileName(path), parts);
 		Resources.Provide(path, go);
-		return go;
-	}
-
-	static GameObject Child(GameObject parent, string name, params Type[] parts)
-	{
-		var go = new GameObject(name, parts);
-		go.transform.parent = parent.transform;
 		return go;
 	}
 

@@ -11,6 +11,7 @@ using System.Threading.Tasks;
 using LitJson;
 using UnityEngine;
 using Xunit;
+using static Scene;
 
 [Collection("engine")]
 public class SocialTests : IDisposable
@@ -87,13 +88,6 @@ public class SocialTests : IDisposable
 		Assert.True(Host.RunUntil(() => Locked(() => server.Players.ContainsKey("alice"))));
 		foreach (string o in others) peers.Add(new Peer(server.Url.Replace("http", "ws") + "im/inbox", o, char.ToUpper(o[0]) + o.Substring(1)));
 		Assert.True(Host.RunUntil(() => Locked(() => others.All(server.Players.ContainsKey))));
-	}
-
-	static GameObject Child(GameObject parent, string name)
-	{
-		var go = new GameObject(name);
-		go.transform.parent = parent.transform;
-		return go;
 	}
 
 	// What the scene gives a script: its labels, textures, inputs and objects, as children named after the fields.
