@@ -159,7 +159,7 @@ public class ProgressLoadingLevel : MonoBehaviour
     {
         // The load starts only after the shutter finishes or was already closed; clearing
         // AllMyRenderers keeps it to once.
-        if ((shutterObject != null && shutterObject.animFinished) || shutterAlreadyApplied)
+        if (shutterObject.animFinished || shutterAlreadyApplied)
         {
             if (AllMyRenderers != null)
             {

@@ -12,7 +12,7 @@ static class Program
 		typeof(CrashLog), typeof(UnityAnalyticsIntegration), typeof(DontDestroyOnLoad), typeof(ThreadTasks), typeof(DownloadManager),
 		typeof(ServerPrefs), typeof(BetaTesterHandler), typeof(ValidateScores), typeof(PlayerHeartbeat), typeof(RamadanManager),
 		typeof(LocalNotificationWrapper), typeof(SpeedHackChecker), typeof(QualityManager), typeof(SoundManager), typeof(ScoreConfig),
-		typeof(AdManager), typeof(SelectLanguageGui), typeof(SceneProgressBar), typeof(ProgressLoadingLevel),
+		typeof(AdManager), typeof(SelectLanguageGui), typeof(SceneProgressBar),
 	};
 
 	static int Main(string[] args)
@@ -28,6 +28,8 @@ static class Program
 			Console.WriteLine("start: game server stand-in on " + server.Url);
 		}
 
+		// The loading screen is the prefab that ProgressLoadingLevel.loadLevel instantiates for each load.
+		Resources.Provide("prefs/progressBarMeshed", new GameObject("progressBarMeshed", typeof(ProgressLoadingLevel)));
 		foreach (Type type in LaunchScripts)
 		{
 			Console.WriteLine("start: " + type.Name);
