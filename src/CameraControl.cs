@@ -29,6 +29,8 @@ public class CameraControl : MonoBehaviour
 			lookAt = GetComponentInChildren<CamSmoothLookAtFromPos>(true);
 		if (fixTo == null)
 			fixTo = GetComponentInChildren<CamFixTo>(true);
+		if (Target == null && GameSession.Instance != null && GameSession.Instance.PlayerCar != null)
+			Target = GameSession.Instance.PlayerCar.transform;
 		if (lookAt != null)
 			lookAt.pos = Target;
 		if (fixTo != null && Target != null)
@@ -95,6 +97,8 @@ public class CameraControl : MonoBehaviour
 
 	void LateUpdate()
 	{
+		if (Target == null)
+			UpdateTarget();
 		if (cameraDisabled || Target == null || (m_currCamera != 0 && m_currCamera != 4))
 			return;
 		Vector3 wanted = Target.position - Target.forward * followDistance + Vector3.up * followHeight;

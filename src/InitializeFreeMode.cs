@@ -565,7 +565,7 @@ public class InitializeFreeMode : MonoBehaviour
             
         }
                     
-        // TimeLeft is not lowered anywhere in this class; game over fires on every frame it is at
+        // TimeLeft is lowered once a second above; game over fires on every frame it is at
         // or below 0 until isGameOver is set.
         if(session.TimeLeft <= 0)
         {

@@ -322,7 +322,7 @@ public class InitializeTimeTrialMode : MonoBehaviour
         currentDifficulty = PlayerPrefsWrapper.GetString("gameDifficulty", "Easy");
 
         //get scores
-        string levelScoreString = Application.loadedLevelName + "_Cone" + currentDifficulty + "Count";
+        string levelScoreString = Application.loadedLevelName + "_" + PlayerPrefsWrapper.GetString("gameLogicType") + "_" + currentDifficulty;
         int prevScore = PlayerPrefsWrapper.GetInt(levelScoreString, 0);
         highScoreLabel.text = "Highest Score: " + prevScore;
 
@@ -485,7 +485,7 @@ public class InitializeTimeTrialMode : MonoBehaviour
 
         halfTime = false;
 
-        string levelScoreString = Application.loadedLevelName + "_Cone" + currentDifficulty + "Count";
+        string levelScoreString = Application.loadedLevelName + "_" + PlayerPrefsWrapper.GetString("gameLogicType") + "_" + currentDifficulty;
         int prevScore = PlayerPrefsWrapper.GetInt(levelScoreString, 0);
         highScoreLabel.text = "Highest Score: " + prevScore;
         highScoreLabel.gameObject.SetActiveRecursively(false);
@@ -1154,8 +1154,6 @@ public class InitializeTimeTrialMode : MonoBehaviour
 
         string gameLogicName = PlayerPrefsWrapper.GetString("gameLogicType");
         string gameDifficulty = PlayerPrefsWrapper.GetString("gameDifficulty", "Easy");
-        // This best-score key includes the game logic type. Start and ResetTimer read a different
-        // key built from "_Cone" + difficulty + "Count".
         string levelScoreString = Application.loadedLevelName + "_" + gameLogicName + "_" + gameDifficulty;
         int prevScore = PlayerPrefsWrapper.GetInt(levelScoreString, 0);
         // The stored best is only ever raised, never lowered by a weaker run.

@@ -297,6 +297,13 @@ public class DrivingTests : IDisposable
 	}
 
 	[Fact]
+	public void ConeTimeTrialOpensWithTheBestKeptByAnEarlierPlay()
+	{
+		var trial = TimeTrial(() => PlayerPrefsWrapper.SetInt("Desert_time_Easy", 4));
+		Assert.Equal("Highest Score: 4", trial.highScoreLabel.text);
+	}
+
+	[Fact]
 	public void TouchTiltAndSteeringWheelDriveTheCar()
 	{
 		Track<InitializeFreeMode>("free", "Desert");
@@ -538,6 +545,25 @@ public class DrivingTests : IDisposable
 		Assert.True(fix.enabled);
 		for (int i = 0; i < 3; i++) rig.SendMessage("Next");
 		Assert.Equal(0, control.m_currCamera);
+	}
+
+	[Fact]
+	public void CameraViewsFollowAndPinToThePlayersCarWhileDriving()
+	{
+		Track<InitializeFreeMode>("free", "Desert");
+		Assert.True(Host.RunUntil(() => session.carIsReady));
+		Countdown();
+		Transform car = session.PlayerCar.transform, pivot = rig.transform.GetChild(0);
+		for (int i = 0; i < 30; i++)
+		{
+			car.position += car.forward;
+			Host.Frame();
+		}
+		Host.Run(2f);
+		Assert.Equal(car.position - car.forward * 6 + Vector3.up * 2, rig.transform.position, new Near());
+		rig.SendMessage("SwitchToDashCam");
+		Host.Frame();
+		Assert.Equal(car.position, pivot.position, new Near());
 	}
 
 	[Fact]
