@@ -1,4 +1,3 @@
-using System.Collections;
 using System.Collections.Generic;
 using LitJson;
 using UnityEngine;
@@ -20,16 +19,22 @@ public class RamadanEnabled : MonoBehaviour
 
     void Awake()
     {
+        All[GetInstanceID()] = this;
         StartEventLogic();
+    }
+
+    void OnDestroy()
+    {
+        All.Remove(GetInstanceID());
     }
 
     public void StartEventLogic()
     {
-        StopCoroutine("_StartEventLogic");
-        StartCoroutine("_StartEventLogic");
+        // Runs at once, not as a coroutine: a hidden object can start none, and it must be able to show itself again.
+        _StartEventLogic();
     }
 
-    IEnumerator _StartEventLogic()
+    void _StartEventLogic()
     {
         if (string.IsNullOrEmpty(OnEvent))
         {
@@ -48,7 +53,6 @@ public class RamadanEnabled : MonoBehaviour
 
             gameObject.SetActive(eventExists == Enable);
         }
-        yield break;
     }
 
     public void PlayAnimation()

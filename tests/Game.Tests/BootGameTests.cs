@@ -41,6 +41,19 @@ public partial class BootTests
 	}
 
 	[Fact]
+	public void RamadanFlagFromTheServerShowsTheLanterns()
+	{
+		server.Ramadan = true;
+		var lantern = new GameObject("lantern");
+		lantern.SetActive(false);
+		lantern.AddComponent<RamadanEnabled>().Enable = true;
+		lantern.SetActive(true);
+		Assert.False(lantern.activeSelf);
+		new GameObject("RamadanManager").AddComponent<RamadanManager>();
+		Assert.True(Host.RunUntil(() => lantern.activeSelf));
+	}
+
+	[Fact]
 	public void EventLogIsWrittenUploadedAndScoredByTheServer()
 	{
 		SignIn();

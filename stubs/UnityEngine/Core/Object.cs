@@ -1,4 +1,4 @@
-// Stand-in for the engine's Object: names, destruction at the end of the frame, the fake null, Instantiate and the Find family.
+// Stand-in for the engine's Object: names and ids, destruction at the end of the frame, the fake null, Instantiate and the Find family.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -17,6 +17,7 @@ namespace UnityEngine
 		public virtual string name { get { return objectName; } set { objectName = value; } }
 		public override string ToString() { return name + " (" + GetType().FullName + ")"; }
 		public override int GetHashCode() { return instanceId; }
+		public int GetInstanceID() { return instanceId; }
 		public override bool Equals(object other) { return (other is Object o) ? this == o : (other == null && IsNull(this)); }
 
 		static bool IsNull(Object o) { return ReferenceEquals(o, null) || o.destroyed; }
