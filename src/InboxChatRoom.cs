@@ -90,10 +90,20 @@ public class InboxChatRoom : MonoBehaviour
         OnSend();
     }
 
+    void OnAddFriend()
+    {
+        GuiManager.PushGui(GuiManager.ShowAddFriendMessage(gameObject, friend.name), string.Empty);
+    }
+
     void _DoAddFriendOK()
     {
         if (friend.isFriendRequestReceived()) InboxManager.instance.AcceptFriendRequest(friend.friendID);
         else InboxManager.instance.SendFriendRequest(friend.friendID);
+    }
+
+    void OnDeleteFriend()
+    {
+        GuiManager.PushGui(GuiManager.ShowDeleteFriendMessage(gameObject, friend.name), string.Empty);
     }
 
     void _DoDeleteFriendOk()
@@ -101,9 +111,19 @@ public class InboxChatRoom : MonoBehaviour
         InboxManager.instance.DeleteFriend(friend.friendID);
     }
 
+    void OnMute()
+    {
+        GuiManager.PushGui(GuiManager.ShowMuteFriendMessage(gameObject, friend.name), string.Empty);
+    }
+
     void _DoMuteFriendOK()
     {
         InboxManager.instance.MuteFriend(friend.friendID, true);
+    }
+
+    void OnBlock()
+    {
+        GuiManager.PushGui(GuiManager.ShowBlockFriendMessage(gameObject, friend.name), string.Empty);
     }
 
     void _DoBlockFriendOK()

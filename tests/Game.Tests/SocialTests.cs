@@ -74,6 +74,7 @@ public class SocialTests : IDisposable
 		// The game's inbox socket closes on a task: stop the server once it has seen every player leave.
 		Assert.True(SpinWait.SpinUntil(() => Locked(() => !server.Players.Keys.Any(server.Online)), 5000));
 		server.Stop();
+		Resources.ClearProvided();
 		Social.SignOutForTest();
 		ConfigFile.UserId = ConfigFile.UserToken = "";
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
@@ -249,6 +250,30 @@ public class SocialTests : IDisposable
 		Tap(Row<BlockInboxItem>(blocks, r => r.friend != null), "OnDelete");
 		Assert.True(Host.RunUntil(() => blocks.friends.Count == 0 && !bob.isBlocked));
 		Assert.DoesNotContain(InboxManager.instance.GetUserMessages("bob"), m => m.message == "are you there");
+	}
+
+	[Fact]
+	public void ChatRoomButtonsOpenTheFriendDialogsWhoseOkActsOnThePlayer()
+	{
+		Inbox("bob");
+		peers[0].Send("IMFriendRequest", new { friendID = "alice" });
+		Assert.True(Host.RunUntil(() => InboxManager.instance.totalRequestsCount == 1));
+		InboxUIHandler ui = InboxScreen();
+		IMResponeFriend bob = InboxManager.instance.GetFriendById("bob");
+		ui.OpenChat(bob, ui.inbox.gameObject);
+		foreach (var (button, dialog) in new[] { ("OnAddFriend", "AddFriend"), ("OnDeleteFriend", "DeleteFriend"), ("OnMute", "MuteFriend"), ("OnBlock", "BlockFriend") })
+		{
+			var prefab = new GameObject(dialog, typeof(Message));
+			for (int i = 0; i < 2; i++) Child(prefab, "caption" + i, typeof(UILabel), typeof(MessageCaption));
+			Child(prefab, "ok", typeof(MessageButton));
+			Resources.Provide("Messages/" + dialog, prefab);
+			Tap(ui.chatRoom, button);
+			Message shown = UnityEngine.Object.FindObjectsOfType<Message>().Single(m => m.name == "Messages/" + dialog);
+			Assert.Equal("Bob", shown.Captions[1].Text);
+			UICamera.Click(shown.Buttons[0].gameObject);
+		}
+		// Accepted (Bob had asked), then removed, muted and blocked.
+		Assert.True(Host.RunUntil(() => bob.status == 6 && bob.isMute && bob.isBlocked));
 	}
 
 	[Fact]
