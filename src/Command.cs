@@ -1,4 +1,4 @@
-// The command behind a menu button (its UIButtonMessage calls Do): it sets a pref, sends a message and shows a screen or dialog; a command that showed a screen goes on the Manager's stack as a clone, so back undoes it.
+// The command behind a menu button (its UIButtonMessage calls Do): it sets a pref, sends a message and shows a screen, or a dialog (a Message) over the screen that opened it, as GuiManager's dialogs show; a command that showed a screen goes on the Manager's stack as a clone, so back undoes it.
 using UnityEngine;
 
 public class Command : MonoBehaviour
@@ -46,15 +46,16 @@ public class Command : MonoBehaviour
 		}
 		Send(functionName);
 		if (string.IsNullOrEmpty(gui) || addType == GuiManager.GuiAddType.None) return;
-		GameObject go;
-		if (addType == GuiManager.GuiAddType.ReplaceAll) go = GuiManager.SetGui(gui, parentGui);
+		GameObject go = Resources.Load<GameObject>(gui);
+		if (go && go.GetComponent<Message>()) go = (GameObject)Instantiate(go);
+		else if (addType == GuiManager.GuiAddType.ReplaceAll) go = GuiManager.SetGui(gui, parentGui);
 		else
 		{
 			if (addType == GuiManager.GuiAddType.ReplaceLast) GuiManager.Pop();
 			go = GuiManager.PushGui(gui, parentGui);
 		}
-		shown = go != null;
 		Message msg = go ? go.GetComponent<Message>() : null;
+		shown = go != null && msg == null;
 		if (msg == null) return;
 		for (int i = 0; captions != null && i < captions.Length && i < msg.Captions.Length; i++) msg.Captions[i].Text = captions[i];
 		for (int i = 0; buttonActions != null && i < buttonActions.Length && i < msg.Buttons.Length; i++)

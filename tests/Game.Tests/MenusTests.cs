@@ -137,6 +137,23 @@ public class MenusTests : IDisposable
 		Assert.True(save == null);
 	}
 
+	[Fact]
+	public void AnsweringACommandButtonsDialogShowsTheScreenThatOpenedIt()
+	{
+		Dialog("Messages/ResetProgress", 1, false, 2);
+		GameObject reset = Child(Prefab("options_screen"), "reset", typeof(UIButtonMessage));
+		reset.GetComponent<UIButtonMessage>().functionName = "Do";
+		Command ask = reset.AddComponent<ShowOk_Cancel_MessageCommand>();
+		Sender sender = new GameObject("sender").AddComponent<Sender>();
+		(ask.gui, ask.target, ask.buttonActions) = ("Messages/ResetProgress", sender.gameObject, new[] { "OnMessageSave", "OnMessageDiscard" });
+		UICamera.Click(CommandButton("options_screen"));
+		UICamera.Click(Find("options_screen", "reset"));
+		UICamera.Click(UnityEngine.Object.FindObjectOfType<Message>().Buttons[0].gameObject);
+		Host.Frame();
+		Assert.Equal("save;", sender.got);
+		Assert.True(GameObject.Find("options_screen") != null && UnityEngine.Object.FindObjectOfType<Message>() == null);
+	}
+
 	static LanguageButton Language(SelectLanguageGui picker, LanguageCode code)
 	{
 		LanguageButton b = Child(picker.gameObject, code.ToString(), typeof(LanguageButton)).GetComponent<LanguageButton>();
