@@ -554,7 +554,7 @@ public static class Translations
 					result += t.translations[1];
 				}
 
-				if( code == LanguageCode.ES )
+				if( code == LanguageCode.RU )
 				{
 					result += t.translations[2];
 				}

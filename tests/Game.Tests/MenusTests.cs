@@ -194,6 +194,20 @@ public class MenusTests : IDisposable
 		Assert.Equal(("SplashScene", 1), (Application.loadedLevelName, PlayerPrefs.GetInt("LanguageSelected" + GameConfig.bundleVersion)));
 	}
 
+	[Fact]
+	public void RussianLabelsShowTheRussianColumn()
+	{
+		Resources.Provide("Translations", new TextAsset("Play_,_Play_,_Yalla_,_Igrat"));
+		Translations.Initialize();
+		SelectLanguageGui picker = new GameObject("picker").AddComponent<SelectLanguageGui>();
+		LanguageButton ru = Language(picker, LanguageCode.RU);
+		UILabelDynamic label = new GameObject("label").AddComponent<UILabelDynamic>();
+		label.TextKey = "Play";
+		UICamera.Click(ru.gameObject);
+		Host.Frame();
+		Assert.Equal("Igrat", label.text);
+	}
+
 	static T Control<T>(GameObject screen, string fn) where T : Component
 	{
 		T c = Child(screen, fn, typeof(T)).GetComponent<T>();
