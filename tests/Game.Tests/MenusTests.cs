@@ -273,6 +273,20 @@ public class MenusTests : IDisposable
 		Assert.Equal((false, true), (tips.tips[0].enabled, tips.tips[1].enabled));
 	}
 
+	[Fact]
+	public void SavedVolumesAreUsedAfterARestart()
+	{
+		PlayerPrefsWrapper.SetFloat("MusicVolume", 0.25f);
+		PlayerPrefsWrapper.SetFloat("SFXVolume", 0.7f);
+		// The game starts again: its code loads anew, with fresh statics, over the same engine and prefs.
+		Type volume = new System.Runtime.Loader.AssemblyLoadContext("restart").LoadFromAssemblyPath(typeof(Settings).Assembly.Location).GetType("ControlAudioVolume");
+		GameObject music = new GameObject("music", typeof(AudioSource)), sfx = new GameObject("sfx", typeof(AudioSource), volume);
+		music.SetActive(false);
+		volume.GetField("audioType").SetValue(music.AddComponent(volume), Enum.Parse(volume.GetField("audioType").FieldType, "Music"));
+		music.SetActive(true);
+		Assert.Equal((0.25f, 0.7f), (music.GetComponent<AudioSource>().volume, sfx.GetComponent<AudioSource>().volume));
+	}
+
 	static GameObject Load(string scene)
 	{
 		Application.LoadLevel(scene);
