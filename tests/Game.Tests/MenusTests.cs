@@ -137,6 +137,23 @@ public class MenusTests : IDisposable
 		Assert.True(save == null);
 	}
 
+	[Fact]
+	public void AnsweringACommandButtonsDialogShowsTheScreenThatOpenedIt()
+	{
+		Dialog("Messages/ResetProgress", 1, false, 2);
+		GameObject reset = Child(Prefab("options_screen"), "reset", typeof(UIButtonMessage));
+		reset.GetComponent<UIButtonMessage>().functionName = "Do";
+		Command ask = reset.AddComponent<ShowOk_Cancel_MessageCommand>();
+		Sender sender = new GameObject("sender").AddComponent<Sender>();
+		(ask.gui, ask.target, ask.buttonActions) = ("Messages/ResetProgress", sender.gameObject, new[] { "OnMessageSave", "OnMessageDiscard" });
+		UICamera.Click(CommandButton("options_screen"));
+		UICamera.Click(Find("options_screen", "reset"));
+		UICamera.Click(UnityEngine.Object.FindObjectOfType<Message>().Buttons[0].gameObject);
+		Host.Frame();
+		Assert.Equal("save;", sender.got);
+		Assert.True(GameObject.Find("options_screen") != null && UnityEngine.Object.FindObjectOfType<Message>() == null);
+	}
+
 	static LanguageButton Language(SelectLanguageGui picker, LanguageCode code)
 	{
 		LanguageButton b = Child(picker.gameObject, code.ToString(), typeof(LanguageButton)).GetComponent<LanguageButton>();
@@ -175,6 +192,20 @@ public class MenusTests : IDisposable
 		picker.SendMessage("OnContinueClicked");
 		Host.Frame();
 		Assert.Equal(("SplashScene", 1), (Application.loadedLevelName, PlayerPrefs.GetInt("LanguageSelected" + GameConfig.bundleVersion)));
+	}
+
+	[Fact]
+	public void RussianLabelsShowTheRussianColumn()
+	{
+		Resources.Provide("Translations", new TextAsset("Play_,_Play_,_Yalla_,_Igrat"));
+		Translations.Initialize();
+		SelectLanguageGui picker = new GameObject("picker").AddComponent<SelectLanguageGui>();
+		LanguageButton ru = Language(picker, LanguageCode.RU);
+		UILabelDynamic label = new GameObject("label").AddComponent<UILabelDynamic>();
+		label.TextKey = "Play";
+		UICamera.Click(ru.gameObject);
+		Host.Frame();
+		Assert.Equal("Igrat", label.text);
 	}
 
 	static T Control<T>(GameObject screen, string fn) where T : Component
@@ -240,6 +271,20 @@ public class MenusTests : IDisposable
 		tips.enabled = false;
 		tips.enabled = true;
 		Assert.Equal((false, true), (tips.tips[0].enabled, tips.tips[1].enabled));
+	}
+
+	[Fact]
+	public void SavedVolumesAreUsedAfterARestart()
+	{
+		PlayerPrefsWrapper.SetFloat("MusicVolume", 0.25f);
+		PlayerPrefsWrapper.SetFloat("SFXVolume", 0.7f);
+		// The game starts again: its code loads anew, with fresh statics, over the same engine and prefs.
+		Type volume = new System.Runtime.Loader.AssemblyLoadContext("restart").LoadFromAssemblyPath(typeof(Settings).Assembly.Location).GetType("ControlAudioVolume");
+		GameObject music = new GameObject("music", typeof(AudioSource)), sfx = new GameObject("sfx", typeof(AudioSource), volume);
+		music.SetActive(false);
+		volume.GetField("audioType").SetValue(music.AddComponent(volume), Enum.Parse(volume.GetField("audioType").FieldType, "Music"));
+		music.SetActive(true);
+		Assert.Equal((0.25f, 0.7f), (music.GetComponent<AudioSource>().volume, sfx.GetComponent<AudioSource>().volume));
 	}
 
 	static GameObject Load(string scene)
