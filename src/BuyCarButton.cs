@@ -9,7 +9,7 @@ public class BuyCarButton : MonoBehaviour {
 	private static DrawFocuseArea focusArea;
 	private bool isLocked;
 	void Start () {
-		unlocked = PlayerPrefsWrapper.GetInt( Car + "_locked_status", 0 );
+		unlocked = PlayerPrefsWrapper.GetString( Car + "_locked_status", "true" ) == "false" ? 1 : 0;
 		
 		if( unlocked == 0 )
 		{
@@ -47,7 +47,7 @@ public class BuyCarButton : MonoBehaviour {
 	
 	private void OnVerificationComplete()
 	{
-		unlocked = PlayerPrefsWrapper.GetInt( Car + "_locked_status", 0 );
+		unlocked = PlayerPrefsWrapper.GetString( Car + "_locked_status", "true" ) == "false" ? 1 : 0;
 		if( unlocked == 1 )
 		{
 			HideBuyButton();

@@ -157,6 +157,28 @@ public class GarageTests : IDisposable
 		Assert.True(Host.RunUntil(() => Unlocked("tls_jetfire") && !lockBg.activeSelf));
 	}
 
+	// A buy button (named as its car's lock is stored), tapped once the start-up's unlock pass is a second old, goes when its car is
+	// bought; one for a car already owned never shows.
+	[Fact]
+	public void TheBuyButtonGoesOnceItsCarIsBought()
+	{
+		Garage();
+		var rewards = Child(root, "rewards").AddComponent<RewardsChecker>();
+		rewards.carsGrid = grid;
+		rewards.checkRewardsButton = Child(root, "check");
+		var buy = Child(root, "buy").AddComponent<BuyCarButton>();
+		buy.Car = "TLS_JETFIRE car";
+		Select("tls_jetfire");
+		Host.Run(1f);
+		GoogleIAB.MarkPaidForTest("tls_jetfire");
+		UICamera.Click(buy.gameObject);
+		Assert.True(Host.RunUntil(() => Unlocked("tls_jetfire") && !buy.gameObject.activeSelf));
+		var owned = Child(root, "buy again").AddComponent<BuyCarButton>();
+		owned.Car = buy.Car;
+		Host.Frame();
+		Assert.False(owned.gameObject.activeSelf);
+	}
+
 	[Fact]
 	public void OnlyPaidNosAndSubscriptionCountOnceTheServerVerifiedThem()
 	{
