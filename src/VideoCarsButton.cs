@@ -1,11 +1,10 @@
 using System.Collections.Generic;
 using UnityEngine;
 
-// "Watch ads for this car": plays the car's ad playlist; once the car is unlocked by its ads its buttons go away.
+// "Watch ads for this car": plays the ad playlist of the car on show; once it is unlocked by its ads the buttons go away.
 public class VideoCarsButton : MonoBehaviour
 {
 	static readonly List<VideoCarsButton> all = new List<VideoCarsButton>();
-	public string carId;
 
 	void Awake() { all.Add(this); }
 	void OnDestroy() { all.Remove(this); }
@@ -14,7 +13,6 @@ public class VideoCarsButton : MonoBehaviour
 	{
 		get
 		{
-			if (!string.IsNullOrEmpty(carId)) return carId;
 			ToggleUnlockButton t = ToggleUnlockButton.Instance;
 			return t != null && t.currentCar != null ? t.currentCar.carID : null;
 		}
