@@ -1,4 +1,5 @@
-// Stand-in for the Chartboost SDK (ChartboostSDK): caches no interstitials, so none is ever shown.
+// Stand-in for the Chartboost SDK (ChartboostSDK): an interstitial is cached only while a test has set AdsForTest; shown, it reports
+// that it was displayed and then closed at once (the game judges watched or skipped by how long it stayed open).
 using System;
 
 namespace ChartboostSDK
@@ -19,7 +20,13 @@ namespace ChartboostSDK
 		public static event Action<CBLocation> didCloseInterstitial;
 
 		public static void cacheInterstitial(CBLocation location) { }
-		public static bool hasInterstitial(CBLocation location) { return false; }
-		public static void showInterstitial(CBLocation location) { }
+		public static bool hasInterstitial(CBLocation location) { return AdsForTest.Finished != null; }
+
+		public static void showInterstitial(CBLocation location)
+		{
+			if (!hasInterstitial(location)) return;
+			if (didDisplayInterstitial != null) didDisplayInterstitial(location);
+			if (didCloseInterstitial != null) didCloseInterstitial(location);
+		}
 	}
 }

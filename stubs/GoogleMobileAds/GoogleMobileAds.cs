@@ -1,4 +1,6 @@
-// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): loads and shows nothing; every load reports OnAdFailedToLoad.
+// Stand-in for Google Mobile Ads (GoogleMobileAds.Api): banners load nothing and report OnAdFailedToLoad; an interstitial is loaded
+// only while a test has set AdsForTest (else its load fails too), and shown it reports opening and then closing at once (the game
+// judges watched or skipped by how long it stayed open).
 using System;
 
 namespace GoogleMobileAds.Api
@@ -58,9 +60,15 @@ namespace GoogleMobileAds.Api
 
 		public InterstitialAd(string adUnitId) { }
 
-		public void LoadAd(AdRequest request) { NoAds.Fail(this, OnAdFailedToLoad); }
-		public bool IsLoaded() { return false; }
-		public void Show() { }
+		public void LoadAd(AdRequest request) { if (!IsLoaded()) NoAds.Fail(this, OnAdFailedToLoad); }
+		public bool IsLoaded() { return AdsForTest.Finished != null; }
+
+		public void Show()
+		{
+			if (!IsLoaded()) return;
+			if (OnAdOpening != null) OnAdOpening(this, EventArgs.Empty);
+			if (OnAdClosed != null) OnAdClosed(this, EventArgs.Empty);
+		}
 		public void Destroy() { }
 	}
 

@@ -1,4 +1,5 @@
-// Stand-in for the engine's Unity Ads (UnityEngine.Advertisements): not supported here, never ready; Show reports Failed.
+// Stand-in for the engine's Unity Ads (UnityEngine.Advertisements): not supported here; ready only while a test has set AdsForTest,
+// and then Show reports the ad Finished or Skipped as the test said; otherwise Show reports Failed.
 using System;
 
 namespace UnityEngine.Advertisements
@@ -18,11 +19,12 @@ namespace UnityEngine.Advertisements
 		public static bool isShowing { get { return false; } }
 
 		public static void Initialize(string appId) { }
-		public static bool isReady(string zoneId) { return false; }
+		public static bool isReady(string zoneId) { return AdsForTest.Finished != null; }
 
 		public static void Show(string zoneId, ShowOptions options)
 		{
-			if (options != null && options.resultCallback != null) options.resultCallback(ShowResult.Failed);
+			ShowResult result = AdsForTest.Finished == null ? ShowResult.Failed : AdsForTest.Finished == true ? ShowResult.Finished : ShowResult.Skipped;
+			if (options != null && options.resultCallback != null) options.resultCallback(result);
 		}
 	}
 }

@@ -34,6 +34,7 @@ public class GarageTests : IDisposable
 	{
 		Resources.ClearProvided();
 		Social.SignOutForTest();
+		AdsForTest.SetForTest(null);
 		ToggleUnlockButton.OnInAppVerificationComplete = null;
 		server.Stop();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
@@ -361,25 +362,28 @@ public class GarageTests : IDisposable
 		Assert.Equal(decal.position, loaded.position);
 	}
 
+	// A tap on the watch button plays the first network in the server's order that has an ad: not Unity Ads (off in this build),
+	// AdColony, which reports finished or skipped as told (Chartboost, next, would close at once: a skip). Only a finished ad rewards.
 	[Fact]
 	public void AdsFollowTheServersOrderAndOnlyAFinishedVideoUnlocksTheCar()
 	{
-		server.AdPriority[GameConfig.bundleIdentifier] = new System.Collections.Generic.List<string> { "AdColony", "UnityAds" };
+		server.AdPriority[GameConfig.bundleIdentifier] = new System.Collections.Generic.List<string> { "UnityAds", "AdColony", "Chartboost" };
 		server.ProductAdCounts["gt2"] = 1;
 		Garage();
 		Assert.NotNull(NetworkChecker.Instance);
 		var ads = new GameObject("AdManager").AddComponent<AdManager>();
 		Assert.True(Host.RunUntil(() => ads.adList != null && NetworkChecker.Instance.GetProductConfigById("gt2") != null));
-		Assert.Equal(new[] { "AdColony", "UnityAds" }, ads.adList);
 		Select("gt2");
+		var watch = unlock.watchCarAds.AddComponent<VideoCarsButton>();
 
-		AdManager.ShowAdPlaylist("gt2");
-		ads.AdColonyVideoFinished(false);
+		AdsForTest.SetForTest(false);
+		UICamera.Click(watch.gameObject);
 		Host.Run(1f);
 		Assert.False(Unlocked("gt2"));
 
-		ads.AdColonyVideoFinished(true);
-		Assert.True(Host.RunUntil(() => Unlocked("gt2")));
+		AdsForTest.SetForTest(true);
+		UICamera.Click(watch.gameObject);
+		Assert.True(Host.RunUntil(() => Unlocked("gt2") && !watch.gameObject.activeSelf));
 	}
 
 	[Fact]
