@@ -106,6 +106,7 @@ public partial class BootTests
 		Child(dialog, "caption1", typeof(UILabel), typeof(MessageCaption));
 		Child(Child(dialog, "button0", typeof(MessageButton)), "label", typeof(UILabel));
 		Resources.Provide("Messages/BetaTesterMessage", dialog);
+		Resources.Provide("Messages/ConnectingToServer", new GameObject("ConnectingToServer"));
 		new GameObject("beta").AddComponent<BetaTesterHandler>();
 		server.AddTester(user);
 		SignIn();

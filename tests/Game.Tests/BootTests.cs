@@ -46,6 +46,18 @@ public partial class BootTests : IDisposable
 	}
 
 	[Fact]
+	public void DownloadsQueuedAtLaunchCompleteBesideTheScenesOwnManager()
+	{
+		DownloadTask first = DownloadManager.Download(server.Url + "on_ramadan.jsp?a" + user, null, null);
+		DownloadTask second = DownloadManager.Download(server.Url + "on_ramadan.jsp?b" + user, null, null);
+		// The instance the static constructor made on first use (a test before may have left it destroyed), then the scene's own.
+		if (DownloadManager.instance == null)
+			DownloadManager.instance = new GameObject("DownloadManager").AddComponent<DownloadManager>();
+		new GameObject("DownloadManager").AddComponent<DownloadManager>();
+		Assert.True(Host.RunUntil(() => first.state == DownloadTaskState.Done && second.state == DownloadTaskState.Done));
+	}
+
+	[Fact]
 	public void HeartbeatFollowsTheServersInterval()
 	{
 		server.HeartbeatInterval = 2;

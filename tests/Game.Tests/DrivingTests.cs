@@ -65,6 +65,7 @@ public class DrivingTests : IDisposable
 		Application.LoadLevel(track);
 		Host.Frame();
 		Resources.Provide("GoalSound", new GameObject("GoalSound"));
+		Resources.Provide("AirBlast", new GameObject("AirBlast"));
 		new GameObject("MinObj");
 		new GameObject("MaxObj");
 		new GameObject("carSpawnPoint").transform.position = new Vector3(0, 1, 0);

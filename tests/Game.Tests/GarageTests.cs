@@ -71,6 +71,8 @@ public class GarageTests : IDisposable
 			c.allBodyTexturesNames = new string[0];
 			c.HideGuiObjectsIfLocked = new GameObject[0];
 			c.unlockAtStart = ids[i] == "free";
+			string model = "InGarage/" + c.carModelHIAsset;
+			if (Resources.Load(model) == null) Resources.Provide(model, new GameObject(c.carModelHIAsset));
 		}
 		Resources.Provide("CarsPrefab", prefab);
 
@@ -295,6 +297,8 @@ public class GarageTests : IDisposable
 		tp.Decals = new System.Collections.Generic.List<TextureDecal>();
 		tp.BodyTypeParameteres = new System.Collections.Generic.List<TextureProjector.BodyTypeParameter> { new(), new() };
 		Resources.Provide("InGarage/free_model", model);
+		Resources.Provide("Messages/SaveDecal", new GameObject("SaveDecal"));
+		Resources.Provide("Messages/DeleteDecal", new GameObject("DeleteDecal"));
 		Garage();
 		Select("free");
 		ProjectorNGUI editor = DecalEditor();

@@ -109,6 +109,22 @@ public class MenusTests : IDisposable
 	}
 
 	[Fact]
+	public void AnUnknownScreenIsNotFoundAndTheShownScreenStays()
+	{
+		GuiManagerInScene();
+		Prefab("main_menu");
+		GuiManager.SetGui("main_menu");
+		string logged = "";
+		Action<string, string> log = (kind, text) => logged += text + ";";
+		Debug.Logged += log;
+		GuiManager.SetGui("no_such_screen");
+		Debug.Logged -= log;
+		Assert.StartsWith("Can not find prefab no_such_screen;", logged);
+		Assert.Equal(("main_menu", 1), (GuiManager.gui_stack.Peek().name, GuiManager.gui_stack.Count));
+		Assert.NotNull(GameObject.Find("main_menu"));
+	}
+
+	[Fact]
 	public void DialogAnswersReachTheSender()
 	{
 		Dialog("Messages/Captcha", 2, true, 2);

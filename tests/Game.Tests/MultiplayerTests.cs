@@ -150,6 +150,7 @@ public class MultiplayerTests : IDisposable
 		PhotonNetwork.CreateRoom("soccer", Race(NetworkLobby.version, true), null);
 		new GameObject("MinObj");
 		new GameObject("MaxObj");
+		Resources.Provide("GoalSound", new GameObject("GoalSound"));
 		var go = new GameObject("MAIN", typeof(CarMain));
 		go.SetActive(false);
 		go.AddComponent<PhotonView>().viewID = 5;
@@ -234,6 +235,8 @@ public class MultiplayerTests : IDisposable
 		var car = new GameObject("Car", typeof(PhotonView), typeof(Rigidbody), typeof(BoxCollider), typeof(CarControl), typeof(CarPhysicsController), typeof(NetworkRigidbody));
 		new GameObject("Startupobjects").transform.parent = car.transform;
 		Resources.Provide("Dodge_Challenger", car);
+		Resources.Provide("PlayerName", new GameObject("PlayerName"));
+		Resources.Provide("GoalExplosion", new GameObject("GoalExplosion"));
 	}
 
 	static PhotonPlayer Join(string name, FootballTeam team)

@@ -214,6 +214,18 @@ public class SocialTests : IDisposable
 	}
 
 	[Fact]
+	public void AFriendsAvatarLookedUpAtGoogleFailsAtOnceWithoutANetwork()
+	{
+		Inbox("bob");
+		var bob = new IMResponeFriend { friendID = "bob", name = "Bob" };
+		Ui<InboxItem>(new GameObject("friends"), "row").Setup(bob, 0);
+		// The server's reply (no avatar url) sends the row to Google in the frame that sets the flag; the next frame has the answer.
+		Assert.True(SpinWait.SpinUntil(() => { Host.Frame(); return bob.flagDownloaded; }, 5000));
+		Host.Frame();
+		Assert.True(bob.imageDownloaded);
+	}
+
+	[Fact]
 	public void MessagesAreListedReadAnsweredAndBlockedPlayersAreCutOff()
 	{
 		Inbox("bob");
@@ -420,5 +432,20 @@ public class SocialTests : IDisposable
 		badge.SetActive(true);
 		Assert.True(Host.RunUntil(() => checker.guiObject.activeSelf));
 		Assert.Equal("1", checker.chatCountLabel.text);
+	}
+
+	[Fact]
+	public void SupportChatBubblesEachShowTheirOwnMessage()
+	{
+		server.Support["alice"] = new[] { "one", "two", "three" }
+			.Select(m => new GameServer.SupportMessage { Message = m, AdminName = "", Time = 1000 }).ToList();
+		GameObject icon = new GameObject("icon");
+		icon.SetActive(false);
+		Fill(icon.AddComponent<SupportChatIcon>(), icon);
+		icon.GetComponent<SupportChatIcon>().backImage.AddComponent<UIWidget>();
+		SupportChatView view = Ui<SupportChatView>(new GameObject("chat"), "support");
+		view.iconPrefab = icon;
+		Assert.True(Host.RunUntil(() => view.realCount == 3));
+		Assert.All(new[] { "one", "two", "three" }, m => Assert.Contains(view.children, c => c.LeftToRight.messageText.text == m));
 	}
 }

@@ -220,8 +220,9 @@ namespace UnityEngine
 			return go;
 		}
 
-		// Like the engine's copy, a clone gets its own arrays and lists, and references into the copied hierarchy point at the copies.
-		static void RemapFields(Component c, Dictionary<Object, Object> map)
+		// Like the engine's copy, a clone gets its own arrays, lists and [Serializable] plain members, and references into the copied
+		// hierarchy point at the copies.
+		static void RemapFields(object c, Dictionary<Object, Object> map)
 		{
 			for (Type t = c.GetType(); t != null && t != typeof(Component); t = t.BaseType)
 				foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
@@ -241,8 +242,18 @@ namespace UnityEngine
 						foreach (object e in list) copy.Add(e is Object eo && map.TryGetValue(eo, out Object m) ? m : e);
 						f.SetValue(c, copy);
 					}
+					else if (v != null && v.GetType().IsClass && v.GetType().IsDefined(typeof(SerializableAttribute), false)
+						&& !(v is Delegate) && !v.GetType().FullName.StartsWith("System."))
+					{
+						object copy = memberwiseClone.Invoke(v, null);
+						RemapFields(copy, map);
+						f.SetValue(c, copy);
+					}
 				}
 		}
+
+		static readonly MethodInfo memberwiseClone =
+			typeof(object).GetMethod("MemberwiseClone", BindingFlags.Instance | BindingFlags.NonPublic);
 
 		internal void MarkAsset()
 		{

@@ -40,6 +40,8 @@ namespace UnityEngine
 			Action[] queued;
 			lock (mainThreadQueue) { queued = mainThreadQueue.ToArray(); mainThreadQueue.Clear(); }
 			foreach (Action a in queued) a();
+			// What was destroyed since the last frame (in its own Awake, say) is gone before this frame starts or updates it.
+			DestroyDue();
 
 			Time.BeginFrame(dt);
 			Behaviour[] live = behaviours.Where(b => !b.destroyed).ToArray();
@@ -58,13 +60,17 @@ namespace UnityEngine
 			foreach (MonoBehaviour b in Running(live).Where(b => b.started)) b.Message("LateUpdate");
 			foreach (MonoBehaviour b in Running(live).Where(b => b.started)) b.Message("OnGUI");
 			foreach (MonoBehaviour b in Active(live)) b.StepCoroutines(Phase.EndOfFrame);
+			DestroyDue();
+			Input.EndFrame();
+		}
 
+		static void DestroyDue()
+		{
 			foreach (var d in pendingDestroy.Where(d => d.at <= Time.time).ToArray())
 			{
 				pendingDestroy.Remove(d);
 				d.obj.DestroyNow();
 			}
-			Input.EndFrame();
 		}
 
 		static IEnumerable<MonoBehaviour> Active(Behaviour[] live)

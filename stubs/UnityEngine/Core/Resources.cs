@@ -1,5 +1,5 @@
 // Stand-in for the engine's Resources: assets the host or a test provides, text and images from a Resources folder on disk,
-// else a blank placeholder of the asked type.
+// else a blank placeholder of the asked type; a game object that is neither provided nor on disk loads as null, as the engine's does.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -62,6 +62,7 @@ namespace UnityEngine
 			Object placeholder;
 			if (systemTypeInstance == typeof(GameObject) || systemTypeInstance == typeof(Object))
 			{
+				if (file == null) return null;
 				var go = new GameObject(Path.GetFileName(path));
 				go.MarkAsset();
 				placeholder = go;

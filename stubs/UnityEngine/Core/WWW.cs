@@ -1,4 +1,5 @@
-// Stand-in for the engine's WWW and WWWForm: real HTTP GET and POST (fields as a form, binary data as multipart) on a background task.
+// Stand-in for the engine's WWW and WWWForm: real HTTP GET and POST (fields as a form, binary data as multipart) on a background
+// task, to this machine only: a request to any other host fails at once, as it would without a network.
 using System;
 using System.Collections.Generic;
 using System.Net.Http;
@@ -73,6 +74,14 @@ namespace UnityEngine
 		void Start(string address, Func<HttpRequestMessage> makeRequest)
 		{
 			url = address;
+			bool thisMachine = Uri.TryCreate(address, UriKind.Absolute, out Uri uri)
+				&& (uri.IsLoopback || string.Equals(uri.Host, System.Net.Dns.GetHostName(), StringComparison.OrdinalIgnoreCase));
+			if (!thisMachine)
+			{
+				errorText = "Cannot resolve destination host";
+				done = true;
+				return;
+			}
 			Interlocked.Increment(ref pending);
 			Task.Run(async () =>
 			{
