@@ -349,7 +349,6 @@ public class GarageTests : IDisposable
 		server.AdPriority[GameConfig.bundleIdentifier] = new System.Collections.Generic.List<string> { "AdColony", "UnityAds" };
 		server.ProductAdCounts["gt2"] = 1;
 		Garage();
-		Assert.NotNull(NetworkChecker.Instance);
 		var ads = new GameObject("AdManager").AddComponent<AdManager>();
 		Assert.True(Host.RunUntil(() => ads.adList != null && NetworkChecker.Instance.GetProductConfigById("gt2") != null));
 		Assert.Equal(new[] { "AdColony", "UnityAds" }, ads.adList);

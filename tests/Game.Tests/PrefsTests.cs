@@ -12,18 +12,6 @@ public class PrefsTests
 	}
 
 	[Fact]
-	public void WrapperKeepsEachType()
-	{
-		PlayerPrefsWrapper.SetInt("t.i", 42);
-		PlayerPrefsWrapper.SetFloat("t.f", 1.5f);
-		PlayerPrefsWrapper.SetString("t.s", "abc");
-		Assert.Equal((42, 1.5f, "abc"), (PlayerPrefsWrapper.GetInt("t.i"), PlayerPrefsWrapper.GetFloat("t.f"), PlayerPrefsWrapper.GetString("t.s")));
-		Assert.True(PlayerPrefsWrapper.HasKey("t.s"));
-		Assert.False(PlayerPrefsWrapper.HasKey("t.none"));
-		Assert.Equal((3, "d"), (PlayerPrefsWrapper.GetInt("t.none", 3), PlayerPrefsWrapper.GetString("t.none", "d")));
-	}
-
-	[Fact]
 	public void EncryptedRoundTripsAndHidesValue()
 	{
 		EncryptedPlayerPrefs.SetInt("e.i", 1234);

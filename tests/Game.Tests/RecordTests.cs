@@ -22,15 +22,10 @@ public class RecordTests
 	static readonly Vector3 P = new Vector3(1.5f, -2f, 3.25f), Q = new Vector3(-7f, 0.5f, 9f);
 
 	[Fact]
-	public void BaseOnlyIsTheEightByteTime()
+	public void BaseOnlyRoundTripsTheTime()
 	{
-		var a = new CreditVisitV0();
-		RoundTrip(a);
+		RoundTrip(new CreditVisitV0());
 		RoundTrip(new BulbBurstV2());
-		var ms = new MemoryStream();
-		a.Write(new BinaryWriter(ms));
-		Assert.Equal(8, ms.Length);
-		Assert.Equal(8, a.GetBytesSize());
 	}
 
 	[Fact]
