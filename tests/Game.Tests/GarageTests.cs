@@ -25,7 +25,7 @@ public class GarageTests : IDisposable
 		ConfigFile.UserId = "p1";
 		foreach (string d in new[] { "OKMessage", "ConnectingToServer", "FetchingData", "PreparingToPurchase", "PurchaseSuccessful",
 			"AntiOfflineHackPurchase", "NoAdAvailable", "CongratulationsYouOwn", "CongratulationsYouUnlocked", "YouGotNosFromVideoAd" })
-			Resources.Provide("Messages/" + d, Dialog(d));
+			Dialog("Messages/" + d, 2, false, 2);
 		Application.LoadLevel("MainmenuGarage");
 		Host.Frame();
 	}
@@ -38,18 +38,6 @@ public class GarageTests : IDisposable
 		ToggleUnlockButton.OnInAppVerificationComplete = null;
 		server.Stop();
 		Environment.SetEnvironmentVariable("GAME_SERVER_URL", null);
-	}
-
-	static GameObject Dialog(string name)
-	{
-		var go = new GameObject(name);
-		for (int i = 0; i < 2; i++)
-		{
-			Child(go, "caption" + i).AddComponent<UILabel>().gameObject.AddComponent<MessageCaption>();
-			Child(go, "button" + i).AddComponent<MessageButton>();
-		}
-		go.AddComponent<Message>();
-		return go;
 	}
 
 	// The garage scene: the car list (InstantiateCars' prefab), its grid, the camera and the unlock hub, once its start-up sync with the

@@ -99,15 +99,6 @@ public class MenusTests : IDisposable
 		Assert.True(!gm.message.enabled && gm.message.transform.root.camera.enabled);
 	}
 
-	static GameObject Dialog(string path, int captions, bool input, int buttons)
-	{
-		GameObject d = Prefab(path, typeof(Message));
-		for (int i = 0; i < captions; i++) Child(d, "caption" + i, typeof(UILabel), typeof(MessageCaption));
-		if (input) Child(d, "input", typeof(UIInput), typeof(MessageInput));
-		for (int i = 0; i < buttons; i++) Child(d, "button" + i, typeof(MessageButton));
-		return d;
-	}
-
 	[Fact]
 	public void AnUnknownScreenIsNotFoundAndTheShownScreenStays()
 	{

@@ -275,10 +275,7 @@ public class SocialTests : IDisposable
 		ui.OpenChat(bob, ui.inbox.gameObject);
 		foreach (var (button, dialog) in new[] { ("OnAddFriend", "AddFriend"), ("OnDeleteFriend", "DeleteFriend"), ("OnMute", "MuteFriend"), ("OnBlock", "BlockFriend") })
 		{
-			var prefab = new GameObject(dialog, typeof(Message));
-			for (int i = 0; i < 2; i++) Child(prefab, "caption" + i, typeof(UILabel), typeof(MessageCaption));
-			Child(prefab, "ok", typeof(MessageButton));
-			Resources.Provide("Messages/" + dialog, prefab);
+			Dialog("Messages/" + dialog, 2, false, 1);
 			Tap(ui.chatRoom, button);
 			Message shown = UnityEngine.Object.FindObjectsOfType<Message>().Single(m => m.name == "Messages/" + dialog);
 			Assert.Equal("Bob", shown.Captions[1].Text);
