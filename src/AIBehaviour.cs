@@ -196,11 +196,26 @@ public class AIBehaviour : MonoBehaviour
         if (Head == null)
             return;
 
-        bool moved = Head.Method.MoveNext();
+        AIBehaviourNode current = Head;
+        bool moved = current.Method.MoveNext();
         if (!moved)
         {
             // The node below becomes head and advances on the next frame.
-            Pop();
+            if (Head == current)
+            {
+                Pop();
+            }
+            else
+            {
+                for (AIBehaviourNode n = Head; n != null; n = n.Next)
+                {
+                    if (n.Next == current)
+                    {
+                        n.Next = current.Next;
+                        break;
+                    }
+                }
+            }
         }
     }
 
