@@ -419,6 +419,8 @@ public class AICar : global::AIBehaviour
         // The behaviour steps before the path is recomputed, so it steers toward the previous
         // frame's curveStep.
         base.Update();
+        if (session.myBall == null)
+            return;
 
         // playerGoal is the goal this car attacks (Blue attacks RedGoal); playerTeamGoal is the
         // one it defends.
