@@ -277,10 +277,11 @@ public class AdManager : MonoBehaviour
 
     /// <summary>
     /// Walks adList in server priority order and stops at the first network with an ad ready;
-    /// throws if adList is still null from the config request.
+    /// false while adList is still null from the config request.
     /// </summary>
     bool _IsVideoAdAvailable()
     {
+        if (adList == null) return false;
         for (int i = 0; i < adList.Length; i++)
         {
             switch (adList[i])
@@ -322,6 +323,7 @@ public class AdManager : MonoBehaviour
     /// </summary>
     bool ShowAd()
     {
+        if (adList == null) return false;
         for(int i = 0; i < adList.Length; i++)
         {
             switch(adList[i])
