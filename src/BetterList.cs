@@ -28,7 +28,7 @@ public class BetterList : MonoBehaviour
         {
             // Whole cells of offset turn into index steps. For example, with cellSize.y 50 and pos
             // 120, index rises by 2 and pos becomes 20.
-            while (Mathf.Abs(pos) > cellSize.y)
+            while (cellSize.y > 0f && Mathf.Abs(pos) > cellSize.y)
             {
                 index += pos > 0f ? 1 : -1;
                 pos = Mathf.MoveTowards(pos, 0, cellSize.y);
