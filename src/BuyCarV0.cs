@@ -11,7 +11,7 @@ public class BuyCarV0 : ActionV0
 
     }
 
-    string car;
+    string car = string.Empty;
 
     public override void Write(BinaryWriter writer)
     {
