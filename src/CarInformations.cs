@@ -524,7 +524,7 @@ public class CarInformations : MonoBehaviour
         {
             first = false;
             // Throws if no ToggleUnlockButton was found.
-            UnlockButton.ShowLock(!unlockAtStart);
+            UnlockButton.ShowLock(!unlockAtStart && !unlocked);
         }
         else
         {
@@ -548,15 +548,15 @@ public class CarInformations : MonoBehaviour
 
     public static string GetSelectedCarID()
     {
-        // Compares against carModelHIAsset, while the saved value comes from GetCarName, which is
-        // the LOW name on mobile.
+        // Compares against carModelHIAsset and against GetCarName, which is the LOW name on
+        // mobile.
         string n = PlayerPrefsWrapper.GetString("car_body_model", CreateCarAction.defaultCar);
         if (!string.IsNullOrEmpty(n))
         {
             CarInformations[] ci = (CarInformations[])GameObject.FindObjectsOfType(typeof(CarInformations));
             foreach (CarInformations c in ci)
             {
-                if (c.carModelHIAsset.Equals(n))
+                if (c.carModelHIAsset.Equals(n) || n.Equals(c.GetCarName()))
                 {
 
                     return c.carID;
@@ -579,7 +579,7 @@ public class CarInformations : MonoBehaviour
             CarInformations[] ci = (CarInformations[])GameObject.FindObjectsOfType(typeof(CarInformations));
             foreach (CarInformations c in ci)
             {
-                if (c.carModelHIAsset.Equals(n))
+                if (c.carModelHIAsset.Equals(n) || n.Equals(c.GetCarName()))
                 {
                     return c;
                 }
