@@ -22,6 +22,8 @@ public class CarInterior : MonoBehaviour {
     /// without a ChangeTarget target, the current target is left as it is.
     /// </summary>
     public void ReTarget() {
+        if (!coneDir)
+            return;
         if (ChangeTarget.instance != null && ChangeTarget.instance.Target != null) {
             coneDir.target = ChangeTarget.instance.Target.transform;
         }
