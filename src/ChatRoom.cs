@@ -403,8 +403,8 @@ public class ChatRoom : MonoBehaviour
             if (ChatManager.Instance != null)
             {
                 bool conActive = true;
-                // chatClient is not null-checked here, unlike in OnEnable.
-                if (conActive && !ChatManager.Instance.chatClient.CanChat)
+                // chatClient is null-checked here, as in OnEnable.
+                if (conActive && ChatManager.Instance.chatClient != null && !ChatManager.Instance.chatClient.CanChat)
                 {
                     ChatManager.Instance.Init();
                     SetState(false);
