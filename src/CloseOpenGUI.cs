@@ -28,6 +28,7 @@ public class CloseOpenGUI : MonoBehaviour
     {
         // Reset on every enable, so the first toggle afterwards moves to closePos.
         openCloseToggle.State = false;
+        moving = false;
     }
 
     public void ToggleOpenClose()
