@@ -21,8 +21,12 @@ public class ConnectingTesting : MonoBehaviour {
       lobby.NextState("InitState");
 
       message.text = "checking connection"; 
-      // Sampled once; the status shown may still be an undetermined value.
+      // Polled until the test reports a determined status.
       ConnectionTesterStatus result = Network.TestConnection ();
+      while (result == ConnectionTesterStatus.Undetermined) {
+          yield return null;
+          result = Network.TestConnection ();
+      }
 
       yield return new  WaitForSeconds(0.1f);
       message.text = result.ToString();
