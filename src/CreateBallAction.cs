@@ -93,8 +93,12 @@ public class CreateBallAction : GameAction
             session.allBalls.Add(ball);
             if (session.IsReplay)
             {
-                football.GetPhotonView().viewID = -1;
-                UnityEngine.Object.DestroyImmediate(football.GetPhotonView());
+                PhotonView replayView = football.GetPhotonView();
+                if (replayView)
+                {
+                    replayView.viewID = -1;
+                    UnityEngine.Object.DestroyImmediate(replayView);
+                }
                 ball.enabled = false;
                 // In replay your own ball is moved only by BallStateAction, so collision and
                 // gravity are turned off; other balls are hidden and lose their rigidbody.
@@ -177,18 +181,25 @@ public class CreateBallAction : GameAction
         {
             yield return session.StartCoroutine(Apply(session));
         }
-        if (this.Mine)
+        else if (this.Mine)
         {
-            PhotonView photonView = CreatedBall.GetPhotonView().photonView;
-            photonView.enableRegister = false;
+            PhotonView photonView = CreatedBall.GetPhotonView();
+            if (photonView)
+            {
+                photonView.enableRegister = false;
+            }
             GameObject ball = UnityEngine.Object.Instantiate(CreatedBall) as GameObject;
             session.myBall = ball.GetComponent<NetworkBall>();
             session.myBall.SetVisible(true);
             session.myBall.enabled = false;
             session.myBall.GetComponent<Collider>().enabled = false;
             session.myBall.GetComponent<Rigidbody>().useGravity = false;
-            session.myBall.photonView.viewID = -1;
-            UnityEngine.Object.DestroyImmediate(session.myBall.photonView);
+            PhotonView cloneView = ball.GetPhotonView();
+            if (cloneView)
+            {
+                cloneView.viewID = -1;
+                UnityEngine.Object.DestroyImmediate(cloneView);
+            }
             session.myBall.GetComponent<Rigidbody>().interpolation = RigidbodyInterpolation.None;
             session.myBall.GetComponent<Rigidbody>().collisionDetectionMode = CollisionDetectionMode.Discrete;
             session.allBalls.Add(session.myBall);
