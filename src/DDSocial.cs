@@ -5,7 +5,7 @@ public class DDSocial
 	public static bool authenticated{
 		get
 		{
-			return authenticated;
+			return Social.localUser.authenticated;
 		}
 	}
 }
