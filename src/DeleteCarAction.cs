@@ -31,6 +31,9 @@ public class DeleteCarAction : GameAction {
 			return x.sessionId == CarId;
 		});
 		
+		if (car == null)
+			yield break;
+		
 		// The car leaves session.cars before its object is destroyed at once rather than at frame
 		// end.
 		session.cars.Remove (car);
