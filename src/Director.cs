@@ -216,7 +216,10 @@ public class Director : MonoBehaviour {
 
     void OnDestroy()
     {
-        Close();
+        if (targetCam != null)
+        {
+            Close();
+        }
         Settings.DirectorTimeScale = 1;
         snapShotMode = false;
         UnregisterInput();
