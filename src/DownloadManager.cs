@@ -42,7 +42,7 @@ public class DownloadManager : MonoBehaviour {
     }
 
     void Awake() {
-        if (instance != null) Destroy(gameObject);
+        if (instance != null && instance != this) Destroy(gameObject);
         DontDestroyOnLoad(gameObject);
     }
 
