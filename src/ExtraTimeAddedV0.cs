@@ -29,6 +29,7 @@ public class ExtraTimeAddedV0 : ActionV0
     public override int GetBytesSize()
     {
         int ret = base.GetBytesSize();
+        ret += sizeof(float);
         return ret;
     }
 
