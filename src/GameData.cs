@@ -36,6 +36,7 @@ public class GameData
     /// </summary>
     private int offsetOfUploaded;
     BinaryWriter writer;
+    private readonly object writerLock = new object();
     BinaryReader reader;
     Thread workerThread;
     private bool stopThread;
@@ -401,6 +402,8 @@ public class GameData
                         // The writer is set to null while an upload holds the file (see
                         // FlushAndClose). The action stays queued until onSuccess or onFailed
                         // opens a new writer.
+                        lock (writerLock)
+                        {
                         if(writer == null)
                         {
                             continue;
@@ -413,6 +416,7 @@ public class GameData
                             continue;
                         }
                         act.Write(writer);
+                        }
 
                         lock (actionsToWrite)
                         {
@@ -431,8 +435,11 @@ public class GameData
                 }
                 try
                 {
-                    if (writer != null)
-                        writer.Flush();
+                    lock (writerLock)
+                    {
+                        if (writer != null)
+                            writer.Flush();
+                    }
 
                     Thread.Sleep(100);
                 }
@@ -500,9 +507,12 @@ public class GameData
     public void Destroy()
     {
         stopThread = true;
-        if (writer != null)
+        lock (writerLock)
         {
-            writer.Close();
+            if (writer != null)
+            {
+                writer.Close();
+            }
         }
         if (reader != null)
         {
@@ -734,12 +744,15 @@ public class GameData
     /// </summary>
     public void FlushAndClose()
     {
-        var writer = this.writer;
-        this.writer = null;
-        if (writer != null)
+        lock (writerLock)
         {
-            writer.Flush();
-            writer.Close();
+            var writer = this.writer;
+            this.writer = null;
+            if (writer != null)
+            {
+                writer.Flush();
+                writer.Close();
+            }
         }
 
     }
@@ -908,9 +921,9 @@ public class GameData
             profileReader = new BinaryReader(stream);
             float fileVersion = profileReader.ReadSingle();
 
-            // The float version is compared with double constants. The 0.7f written today passes
+            // The float version is compared with float constants. The 0.7f written today passes
             // every check.
-            if (fileVersion > 0.6)
+            if (fileVersion > 0.6f)
             {
                 FootballWinCount = profileReader.ReadInt32();
                 FootballLoseCount = profileReader.ReadInt32();
@@ -944,10 +957,10 @@ public class GameData
             wheelie_v1 = profileReader.ReadInt32();
             WheeliePeriod = profileReader.ReadSingle();
 
-            if (fileVersion > 0.6)
+            if (fileVersion > 0.6f)
                 WallWalkPeriod = profileReader.ReadSingle();
 
-            if (fileVersion > 0.4)
+            if (fileVersion > 0.4f)
             {
                 AirTimeBest = profileReader.ReadSingle();
                 AirTimeTotal = profileReader.ReadSingle();
@@ -1657,6 +1670,8 @@ public class GameData
         act.Time = DateTime.UtcNow.ToOADate();
         AddAction(act);
         float period = Time.time - nosOnTime;
+        if (currentSession == null)
+            return;
         if (currentSession.Mode == GameSession.Mode.Multiplayer)
         {
             totalOnlineNosTime += period;
