@@ -262,8 +262,9 @@ public class GameSession : MonoBehaviour {
 						iter=iter.Next;
 					else
 					{
-						// The same action objects are shared, not cloned. A pooled state node can
-						// be reused by live recording while the replay still holds its value.
+						// The same action objects are shared, not cloned. State nodes trimmed
+						// while a replay plays are not returned to the pools, so live recording
+						// does not reuse them.
 						session.actions.AddLast(act);
 					
 						CarStateAction carState = act as CarStateAction;
@@ -526,7 +527,7 @@ public class GameSession : MonoBehaviour {
 		for (int i = 0; i < cars.Count; i++)
 		{
 			NetworkRigidbody car = cars[i];
-			
+			if (car == null) continue;
 			car.setVisible(false);
 		}
 		
@@ -546,7 +547,7 @@ public class GameSession : MonoBehaviour {
 		for (int i = 0; i < cars.Count; i++)
 		{
 			NetworkRigidbody car = cars[i];
-			
+			if (car == null) continue;
 			car.setVisible(true);
 		}
 
@@ -736,14 +737,16 @@ public class GameSession : MonoBehaviour {
 				if (bsa != null)
 				{
 					actions.Remove(cur);
-					freeBallActions.Add(cur);
+					if (!isReplayPlaying)
+						freeBallActions.Add(cur);
 				}
 				
 				CarStateAction csa = cur.Value as CarStateAction;
 				if (csa != null)
 				{
 					actions.Remove(cur);
-					freeCarActions.Add(cur);
+					if (!isReplayPlaying)
+						freeCarActions.Add(cur);
 				}
 				// next is taken before any removal, so unlinking cur does not break the walk. A
 				// node that is neither a car state nor a ball state stops nothing here; the walk
