@@ -96,7 +96,8 @@ public class GotGoalAction : GameAction
 
         if (session.IsReplay)
         {
-            session.replayCamera.target = car.transform;
+            if (car != null)
+                session.replayCamera.target = car.transform;
             session.lastBallHit = null;
         }
 
