@@ -536,6 +536,7 @@ public class GuiManager : MonoBehaviour
         // same step.
         if (gui.name == "select_mode_gui")
         {
+            gui.parent.ClearChilds();
             handle_gui_escape(gui.parent);
         }
 
