@@ -335,6 +335,7 @@ public class InitializeTimeTrialMode : MonoBehaviour
         }
         else
         {
+            isDriftWar = PlayerPrefsWrapper.GetString("gameMode") == "Drift War";
             StartTimetrialMode();
         }
 
