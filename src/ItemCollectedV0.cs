@@ -37,8 +37,8 @@ public class ItemCollectedV0 : ActionV0
     public override int GetBytesSize ()
     {
         int ret = base.GetBytesSize ();
-        // Counts only the 12 bytes of the position.
-        ret += 4 + 4 + 4;
+        // Counts the 12 bytes of the position and the 4 bytes of the item id.
+        ret += 4 + 4 + 4 + 4;
         return ret;
     }
 
