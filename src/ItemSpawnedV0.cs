@@ -39,8 +39,8 @@ public class ItemSpawnedV0 : ActionV0
     public override int GetBytesSize()
     {
         int size = base.GetBytesSize();
-        // Adds the 12 bytes of the position to the base size.
-        return size + 4 + 4 + 4;
+        // Adds the 12 bytes of the position and the 4-byte item id to the base size.
+        return size + 4 + 4 + 4 + 4;
     }
 
     public override void Dump()
