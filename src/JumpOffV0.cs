@@ -34,7 +34,8 @@ public class JumpOffV0 : ActionV0
     public override int GetBytesSize()
     {
         int size = base.GetBytesSize();
-        // Returns the base size alone.
+        // Base size plus three floats for the position.
+        size += sizeof(float) * 3;
         return size;
     }
 
