@@ -34,7 +34,8 @@ public class JumpOnV0 : ActionV0
     public override int GetBytesSize()
     {
         int size = base.GetBytesSize();
-        // Returns the base size alone.
+        // Base size plus the three position floats.
+        size += sizeof(float) * 3;
         return size;
     }
 
