@@ -330,6 +330,7 @@ public class LeaderBoardView2 : MonoBehaviour
         if(friends != null && friends.Count > 0)
         {
             ChatManager.Instance.chatClient.RemoveFriends(friends.ToArray());
+            friends.Clear();
         }
     }
 
@@ -633,6 +634,24 @@ public class LeaderBoardView2 : MonoBehaviour
             updateJoinWatchButton(ld, entry);
         }
 
+        // Rows past the ones filled above are reset so they show no data from an older reply.
+        for(int i = Math.Min(scores.Length, 10); i < gui.Count; i++)
+        {
+            GameObject guiPrefab = gui[i].gameObject;
+            UILabel lab = utiles.findChildByName<UILabel>(guiPrefab, "scoreLabel", false);
+            lab.text = "-";
+            lab.color = notPlayerItemColor;
+            lab = utiles.findChildByName<UILabel>(guiPrefab, "playerlabel", false);
+            lab.text = "-";
+            lab.color = notPlayerItemColor;
+            lab = utiles.findChildByName<UILabel>(guiPrefab, "idLabel", false);
+            lab.text = "-";
+            lab.color = notPlayerItemColor;
+            if(gui[i].flag == null)
+                gui[i].fillFlag();
+            gui[i].flag.material.mainTexture = Resources.Load<Texture2D>("theme1/HD/flags/flag_" + ConfigFile.defaultFlag);
+            gui[i].SetAvatar(Resources.Load<Texture2D>("theme1/HD/Profile"));
+        }
     }
 
     List<string> friends = new List<string>();
