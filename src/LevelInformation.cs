@@ -26,10 +26,11 @@ public class LevelInformation : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Disabled right after waking, but OnEnable has already run once by then.
+	/// Applies the OnEnable logic once, then disables right after waking.
 	/// </summary>
 	void Awake(){
 		Debug.LogError ("prepare to delete. should i keep this ");
+		OnEnable();
 		this.enabled = false;
 	}
 	void Start () {
