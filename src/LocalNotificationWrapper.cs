@@ -85,6 +85,8 @@ public class LocalNotificationWrapper : MonoBehaviour
 					// 3 starts 14 days on.
 					if (week > 1)
 						date = startDate.AddDays((week - 1) * 7);
+					else
+						date = startDate;
 					
 					foreach (var notifDay in notif.Days)
 					{
@@ -109,9 +111,9 @@ public class LocalNotificationWrapper : MonoBehaviour
 					}
 				}
 
-				// Twelve passes, each moved forward one month from the last pass's date.
-				date = date.AddMonths(1);
-				startDate = date;
+				// Twelve passes, each moved forward one month from the last pass's start date.
+				startDate = startDate.AddMonths(1);
+				date = startDate;
 				month++;
 			}
         }
