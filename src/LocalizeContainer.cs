@@ -82,6 +82,7 @@ public class LocalizeContainer : MonoBehaviour {
 											password = defaultLabel.password,
 											encoding = defaultLabel.supportEncoding,
 											fixArabic = defaultLabel.mFixArabic,
+											fixHindi = defaultLabel.mFixHindi,
 											symbols = defaultLabel.symbolStyle,
 											effect = defaultLabel.effectStyle,
 											effectColor = defaultLabel.effectColor,
