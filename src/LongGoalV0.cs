@@ -35,6 +35,7 @@ public class LongGoalV0 : ActionV0
     public override int GetBytesSize()
     {
         int ret = base.GetBytesSize();
+        ret += sizeof(float) * 3;
         return ret;
     }
 
