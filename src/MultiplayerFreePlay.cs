@@ -430,7 +430,7 @@ public class MultiplayerFreePlay : MonoBehaviour
         if (connectionTryCount >= NetworkLobby.FindMatchRangRetryCount)
         {
             GuiManager.ClearGui();
-            StartCoroutine(CreateRoom());
+            StartCoroutine("CreateRoom");
             return;
         }
 
@@ -454,6 +454,7 @@ public class MultiplayerFreePlay : MonoBehaviour
     {
         Debug.LogError("stopQuickPlay");
         StopCoroutine("QuickPlay");
+        StopCoroutine("CreateRoom");
         ProgressLoadingMultiLevel.DoDestroy();
     }
 }
