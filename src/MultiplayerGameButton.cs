@@ -26,7 +26,10 @@ public class MultiplayerGameButton : MonoBehaviour
 
         GuiManager.SetGui("multiplayer_menu", string.Empty);
 
-        CameraRotate.instance.DisableRotating = 1000;
+        if (CameraRotate.instance != null)
+        {
+            CameraRotate.instance.DisableRotating = 1000;
+        }
 
         MultiplayerJoinButton multiplayerJoinButton = FindObjectOfType(typeof(MultiplayerJoinButton)) as MultiplayerJoinButton;
         multiplayerJoinButton.OnPress(true);
