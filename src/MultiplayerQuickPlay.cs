@@ -408,7 +408,7 @@ public class MultiplayerQuickPlay : MonoBehaviour {
 		// retry with a wider filter.
 		if(connectionTryCount >= NetworkLobby.FindMatchRangRetryCount){
 			GuiManager.ClearGui();	
-			StartCoroutine(CreateRoom());
+			StartCoroutine("CreateRoom");
 		} else {
 		addToIgnoreList(quickRoomName);
 			if (connectionTryCount < NetworkLobby.FindMatchRangRetryCount) {
@@ -423,6 +423,7 @@ public class MultiplayerQuickPlay : MonoBehaviour {
 	private void stopQuickPlay(){
 		Debug.LogError ("stopQuickPlay");
 		StopCoroutine ("QuickPlay");
+		StopCoroutine ("CreateRoom");
 		ProgressLoadingMultiLevel.DoDestroy ();
 	}
 }
