@@ -54,7 +54,8 @@ public class PhysicalServerInformation : MonoBehaviour {
 				break;
 			}
 			
-			yield return new WaitForSeconds(1f);
+			float waitStart = Time.realtimeSinceStartup;
+			while((Time.realtimeSinceStartup - waitStart) < 1f) yield return null;
 		}
 		
 		if(m){
