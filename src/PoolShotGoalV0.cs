@@ -31,7 +31,7 @@ public class PoolShotGoalV0 : ActionV0
 
     public override int GetBytesSize()
     {
-        int ret = base.GetBytesSize();
+        int ret = base.GetBytesSize() + sizeof(float) * 2;
         return ret;
     }
 
