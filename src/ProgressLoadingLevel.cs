@@ -221,6 +221,7 @@ public class ProgressLoadingLevel : MonoBehaviour
         if (sync)
         {
             Application.LoadLevel(levelName);
+            ShowHide(false);
 
             return null;
         }
