@@ -1405,16 +1405,15 @@ public class ProjectorNGUI : MonoBehaviour
             if (finger0.Phase == FingerGestures.FingerPhase.Moved)
                 cur = finger0.DeltaPosition;
 
-            // prev is always zero here, so this distance is just the length of finger0's frame
-            // delta. For example, a delta of (3,4) gives 5, times pinchSpeed. The sign then comes
-            // from whether the gap between the two fingers' previous positions shrank against the
-            // last frame.
-            float currentDistance = (prev - cur).magnitude;
+            // This distance is how much the gap between the two fingers changed this frame, times
+            // pinchSpeed. The sign then comes from whether the gap shrank against the previous
+            // positions.
+            float currentDistance = Mathf.Abs((finger1.Position - finger0.Position).magnitude - (finger1.PreviousPosition - finger0.PreviousPosition).magnitude);
             zoom = currentDistance * pinchSpeed;
-            Vector2 newTwoFingerDrag = finger1.PreviousPosition - finger0.PreviousPosition;
-            // twoFingerDrag keeps its value from the last two-finger frame, so the first frame of
-            // a new pinch compares against a stale gap and may pick either sign.
-            if (newTwoFingerDrag.magnitude < twoFingerDrag.magnitude)
+            Vector2 newTwoFingerDrag = finger1.Position - finger0.Position;
+            // The current gap is compared with this frame's previous positions, so a new pinch
+            // gets the right sign from its first frame.
+            if (newTwoFingerDrag.magnitude < (finger1.PreviousPosition - finger0.PreviousPosition).magnitude)
                 zoom = -zoom;
             twoFingerDrag = newTwoFingerDrag;
             // This keeps orbit rotation suppressed briefly while pinching, because

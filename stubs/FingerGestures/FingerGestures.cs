@@ -11,6 +11,7 @@ public class FingerGestures : MonoBehaviour
 	public class Finger
 	{
 		public FingerPhase Phase;
+		public Vector2 Position;
 		public Vector2 PreviousPosition;
 		public Vector2 DeltaPosition;
 	}
