@@ -24,6 +24,7 @@ public class RankItem : MonoBehaviour {
 
     bool avatarImageIsLoaded = false; // if avatar image is loaded
     string avatarPlayerId = string.Empty; // the player ID of the loaded avatar image
+    string shownPlayerId = string.Empty; // the player ID this row currently shows
 
     // Checks if given playerId==avatarPlayerId and if avatarImageIsLoaded=TRUE
     bool IsAvatarLoadedForPlayerId (string playerId) { return (avatarImageIsLoaded && avatarPlayerId == playerId); }
@@ -55,6 +56,7 @@ public class RankItem : MonoBehaviour {
         if (bgTexture_me)
             bgTexture_me.gameObject.SetActive(false);
 
+        shownPlayerId = string.Empty;
         if (avatar) {
             if (defaultAvatar) {
                 avatar.material = (Material)defaultAvatar;
@@ -125,6 +127,7 @@ public class RankItem : MonoBehaviour {
 		string playerId = string.Empty;
 		if( pInfo.customProperties.ContainsKey("ID") )
 			playerId = "" + pInfo.customProperties["ID"];
+		shownPlayerId = playerId;
 
 		if(!string.IsNullOrEmpty(playerId)) {
 			// Skips the download if one is already registered for this user, or if this row
@@ -261,6 +264,7 @@ public class RankItem : MonoBehaviour {
         string playerId = string.Empty;
         if (pInfo.customProperties.ContainsKey("ID"))
             playerId = "" + pInfo.customProperties["ID"];
+        shownPlayerId = playerId;
 		
         // A coroutine cannot start on an inactive object, so the avatar download waits until the
         // row is shown.
@@ -480,7 +484,7 @@ public class RankItem : MonoBehaviour {
 				
 				if(string.IsNullOrEmpty(www.error) == true)
 				{
-					SetAvatar(www.texture);
+					if (id == shownPlayerId) SetAvatar(www.texture);
                     SetAvatarLoadedForPlayerId(id); // this will prevent second reference to google image load
                     DownloadManager.AddTexture(av.image.url, www.texture, id );	
 				}
@@ -502,7 +506,7 @@ public class RankItem : MonoBehaviour {
 			
 			if(string.IsNullOrEmpty(www.error) == true)
 			{
-				SetAvatar(www.texture);
+				if (id == shownPlayerId) SetAvatar(www.texture);
 				DownloadManager.AddTexture(image_url, www.texture, id);
 			}
             // The id is marked as loaded even when the download failed.
