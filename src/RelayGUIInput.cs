@@ -1002,7 +1002,9 @@ public class RelayGUIInput : MonoBehaviour
 		// it.
 		if(autoAccelerate)
 		{
+            bool heldForward = someForwardBool;
             doAccelerate(m_autoAccelerate);
+            someForwardBool = heldForward;
 		}
 		
 		updateCarControl();
@@ -2142,8 +2144,8 @@ public class RelayGUIInput : MonoBehaviour
 	
 	public void NosRelease()
     {
-		// Releasing with an exactly empty tank counts one more charge used.
-		if(readyTimeNos == 0)
+		// Releasing while boost is still active with an exactly empty tank counts one more charge used.
+		if(readyTimeNos == 0 && someBoostBool)
         {
 			consumedNos++;
 			GameData.NosUsed();
