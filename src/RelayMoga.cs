@@ -98,7 +98,7 @@ public class RelayMoga : MonoBehaviour
     }
 
     /// <summary>
-    /// Checks once per second, without end. Any reported joystick name counts as a connection.
+    /// Checks once per second, without end. Any non-empty joystick name counts as a connection.
     /// Settings are updated only when the state changes, not on every poll.
     /// </summary>
     IEnumerator CheckForController()
@@ -106,7 +106,8 @@ public class RelayMoga : MonoBehaviour
         while (true)
         {
             controllers = Input.GetJoystickNames();
-            if (controllers.Length > 0 && !connected)
+            bool anyController = HasNamedController(controllers);
+            if (anyController && !connected)
             {
                 Debug.Log("Moga Connected");
                 GameData.MogaInitialized();
@@ -114,7 +115,7 @@ public class RelayMoga : MonoBehaviour
                 mogaFound = true;
                 rInput.UpdateControlSettings();
             }
-            else if (controllers.Length == 0 && connected)
+            else if (!anyController && connected)
             {
                 Debug.Log("Moga Disconnected");
                 connected = false;
@@ -123,6 +124,15 @@ public class RelayMoga : MonoBehaviour
             }
             yield return new WaitForSeconds(1.0f);
         }
+    }
+
+    private static bool HasNamedController(string[] names)
+    {
+        foreach (string name in names)
+        {
+            if (!string.IsNullOrEmpty(name)) return true;
+        }
+        return false;
     }
 
     void RemoveMogaAndroid()
