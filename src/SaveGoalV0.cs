@@ -49,7 +49,8 @@ public class SaveGoalV0 : ActionV0
     public override int GetBytesSize()
     {
         int size = base.GetBytesSize();
-        // Returns the base size alone.
+        // Returns the base size plus the 28 bytes written above.
+        size += 28;
         return size;
     }
 
