@@ -56,6 +56,7 @@ public class SaveGoalV1 : ActionV0
     public override int GetBytesSize()
     {
         int ret = base.GetBytesSize();
+        ret += sizeof(float) * 6 + sizeof(int) + sizeof(bool);
         return ret;
     }
 
