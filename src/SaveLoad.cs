@@ -33,11 +33,12 @@ public class SaveLoad {
 	{
 		try{
 			SaveData data = new SaveData();
-			Stream stream = File.Open(filePath, FileMode.Open);
-			BinaryFormatter bformatter = new BinaryFormatter();
-			bformatter.Binder = new VersionDeserializationBinder(); 
-			data = (SaveData)bformatter.Deserialize(stream);
-			stream.Close();
+			using (Stream stream = File.Open(filePath, FileMode.Open)) {
+				BinaryFormatter bformatter = new BinaryFormatter();
+				bformatter.Binder = new VersionDeserializationBinder(); 
+				data = (SaveData)bformatter.Deserialize(stream);
+				stream.Close();
+			}
 			return data;
 		}
 		catch{
