@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Text;
 
 using UnityEngine;
 
@@ -40,8 +41,23 @@ public class SessionStartedV1 : ActionV0
     public override int GetBytesSize()
     {
         int size = base.GetBytesSize();
-        // Adds only the two enum bytes to the base size.
-        return size + 1 + 1;
+        // Adds the two enum bytes and the length-prefixed car string to the base size.
+        return size + 1 + 1 + GetStringBytesSize(car);
+    }
+
+    private static int GetStringBytesSize(string value)
+    {
+        if (value == null)
+            return 0;
+        int byteCount = Encoding.UTF8.GetByteCount(value);
+        int prefix = 1;
+        uint v = (uint)byteCount;
+        while (v >= 0x80)
+        {
+            v >>= 7;
+            prefix++;
+        }
+        return prefix + byteCount;
     }
 
     public override void Dump()
