@@ -122,19 +122,19 @@ public class SetTextureFromPlayerPref : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Reads single hex digits at positions 0, 2 and 4 and divides by 16, so "F0A000" gives r
-	/// 15/16, g 10/16, b 0. A digit of F never reaches a full 1.0.
+	/// Reads two hex digits per channel at positions 0, 2 and 4 and divides by 255, so "F0A000"
+	/// gives r 240/255, g 160/255, b 0. FF reaches a full 1.0.
 	/// </summary>
 	Color GetColorFromString(string input)
 	{
-		// Returned as transparent black when parsing fails, for example on input shorter than five
+		// Returned as transparent black when parsing fails, for example on input shorter than six
 		// characters.
 		Color c = new Color( 0f , 0f , 0f , 0f );
 		try
 		{
-			float r = (float)Convert.ToInt32(input.Substring(0,1),16) / 16;
-			float g = (float)Convert.ToInt32(input.Substring(2, 1), 16) / 16;
-			float b = (float)Convert.ToInt32(input.Substring(4, 1), 16) / 16;
+			float r = (float)Convert.ToInt32(input.Substring(0,2),16) / 255;
+			float g = (float)Convert.ToInt32(input.Substring(2, 2), 16) / 255;
+			float b = (float)Convert.ToInt32(input.Substring(4, 2), 16) / 255;
 
 			c = new Color(r , g , b );
 		}
