@@ -34,7 +34,10 @@ public class SinglePlayerButton : MonoBehaviour
 			SinglePlayerGUI.Instance.arenaSelection.SetActive(false);
 		}
 
-		CameraRotate.instance.DisableRotating = 1000;
+		if (CameraRotate.instance != null)
+		{
+			CameraRotate.instance.DisableRotating = 1000;
+		}
 	}
 
 	void goTracksSelection()
