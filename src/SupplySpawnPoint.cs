@@ -22,8 +22,8 @@ public class SupplySpawnPoint : MonoBehaviour {
 	
 	public void Spawn()
 	{
-		// Only the last spawn is kept, so a pending destroy removes the newest object, not the one
-		// it was started for.
+		// Only the last spawn is kept here; each pending destroy remembers the object it was
+		// started for.
 		created = PhotonNetwork.Instantiate(prefab, transform.position, transform.rotation, 0);
 		
 		if(destroyAfter != -1)
@@ -34,8 +34,9 @@ public class SupplySpawnPoint : MonoBehaviour {
 	
 	IEnumerator dodestroy(int delay)
 	{
+		GameObject target = created;
 		yield return new WaitForSeconds(delay);
 		
-		PhotonNetwork.Destroy(created);
+		PhotonNetwork.Destroy(target);
 	}
 }
