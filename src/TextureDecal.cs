@@ -241,6 +241,7 @@ public class TextureDecal {
 		newd.localScale = localScale;
 		newd.paintThrough = paintThrough;
 		newd.colored = colored;
+		newd.groupId = groupId;
 
 		// Clones share owner and image but not the depth render texture, which must be created
 		// again for the copy.
