@@ -264,6 +264,8 @@ public class TextureProjector : MonoBehaviour
 		for (int i = 0; i < decalableTextures.Count; i++) {
 			var dt = decalableTextures[i];
 			dt.baked = null;
+			if (dt.final == null)
+				dt.final = rt_pool.Get((int)(dt.old.width*resolutionFactor), (int)(dt.old.height * resolutionFactor), 0, color_format);
 			for(int j=0;j<dt.meshes.Count;j++){
 				var pm = dt.meshes[j];
 				pm.material.mainTexture = dt.final;
@@ -289,6 +291,10 @@ public class TextureProjector : MonoBehaviour
 			rt_pool.Destroy(dt.rt_before);
 			rt_pool.Destroy(dt.rt);
 			rt_pool.Destroy(dt.rt_after);
+			dt.rt_before = null;
+			dt.rt = null;
+			dt.rt_after = null;
+			dt.lastActiveRenderer = -1;
 		}
 
 		for (int k = 0; k < Decals.Count; k++)
@@ -297,6 +303,7 @@ public class TextureProjector : MonoBehaviour
 			if (decal.db != null)
 			{
 				RenderTexture.ReleaseTemporary(decal.db);
+				decal.db = null;
 			}
 		}
 
@@ -334,13 +341,12 @@ public class TextureProjector : MonoBehaviour
 		for (int i = 0; i < decalableTextures.Count; i++) {
 			var dt = decalableTextures[i];
 			RenderTexture.active = dt.final;
-			// The baked texture matches the original texture's size, not the scaled render target
-			// size.
+			// The baked texture matches the scaled render target size.
 			var genMipMaps = dt.old.mipmapCount > 1;
-			dt.baked = new Texture2D (dt.old.width, dt.old.height , TextureFormat.ARGB32, genMipMaps);
+			dt.baked = new Texture2D (dt.final.width, dt.final.height , TextureFormat.ARGB32, genMipMaps);
 			
 			
-			dt.baked.ReadPixels (new Rect (0, 0, dt.old.width, dt.old.height), 0, 0, genMipMaps);
+			dt.baked.ReadPixels (new Rect (0, 0, dt.final.width, dt.final.height), 0, 0, genMipMaps);
 			dt.baked.Apply ();
 
 			for(int j=0;j<dt.meshes.Count;j++){
@@ -351,8 +357,9 @@ public class TextureProjector : MonoBehaviour
 			RenderTexture.active = old;
 			
 			// The final render target goes back to the pool once it has been baked. StartEditMode
-			// later points materials back at dt.final.
+			// later gets a new one and points materials back at it.
 			rt_pool.Release(dt.final);
+			dt.final = null;
 		}
 	}
 	
@@ -771,6 +778,7 @@ public class TextureProjector : MonoBehaviour
 			
 			
 			pm = new ProjectableMesh();
+			pm.material = mats[n];
 			pm.renderer = renderer;
 			pm.seemsMesh = seemsMesh;
 			pm.ownerMesh = mesh;
