@@ -197,6 +197,7 @@ public class WatcherGui : MonoBehaviour
             }
 
         }
+        targetHelmet = Target != null ? utiles.findChildByName<Transform>(Target.transform, "HelmetLookat", false) : null;
 
         if (TargetCar != null)
         {
@@ -655,7 +656,7 @@ public class WatcherGui : MonoBehaviour
     {
         deltaTime = getRealDeltaTime();
 
-        if (targetCam == null)
+        if (targetCam == null || rig == null)
         {
             return;
         }
