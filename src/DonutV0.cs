@@ -26,6 +26,14 @@ public class DonutV0 : ActionV0
         count = reader.ReadUInt16 ();
     }
 
+    public override int GetBytesSize ()
+    {
+        int ret = base.GetBytesSize ();
+        // The ushort count adds 2 bytes.
+        ret += 2;
+        return ret;
+    }
+
     public override void Dump ()
     {
         Debug.Log ("Donates  , Time = " + DateTime.FromOADate (Time) + " count = " + count);
