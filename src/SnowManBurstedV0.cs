@@ -28,6 +28,14 @@ public class SnowManBurstedV0 : ActionV0
         count = reader.ReadUInt16 ();
     }
 
+    public override int GetBytesSize ()
+    {
+        int ret = base.GetBytesSize ();
+        // The ushort count adds 2 bytes.
+        ret += 2;
+        return ret;
+    }
+
     public override void Dump ()
     {
         Debug.Log ("SnpwMan Burst , Time = " + DateTime.FromOADate (Time) + " count " + count);
