@@ -27,4 +27,12 @@ public class TyreBurstV0 : ActionV0
         count = reader.ReadUInt16 ();
     }
 
+    public override int GetBytesSize ()
+    {
+        int ret = base.GetBytesSize ();
+        // The ushort count adds 2 bytes.
+        ret += 2;
+        return ret;
+    }
+
 }
