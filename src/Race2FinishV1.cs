@@ -66,6 +66,14 @@ public class Race2FinishV1 : ActionV0
 		
     }
 
+    public override int GetBytesSize ()
+    {
+        int ret = base.GetBytesSize ();
+        // The short count, then 12 bytes per position and 12 per velocity (none when the count is negative).
+        ret += 2 + Math.Max (0, (int)recordCount) * 24;
+        return ret;
+    }
+
     public override void Dump ()
     {
         Debug.Log ("Race 2 Finish , Time = " + DateTime.FromOADate (Time)+ " ");
