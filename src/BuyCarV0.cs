@@ -25,4 +25,14 @@ public class BuyCarV0 : ActionV0
         base.Read(reader);
         car = reader.ReadString();
     }
+
+    public override int GetBytesSize()
+    {
+        int size = base.GetBytesSize();
+        // The car name is a 7-bit encoded length prefix followed by its UTF-8 bytes.
+        int len = System.Text.Encoding.UTF8.GetByteCount(car);
+        size += len;
+        do { size++; len >>= 7; } while (len != 0);
+        return size;
+    }
 }
