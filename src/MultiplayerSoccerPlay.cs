@@ -463,7 +463,7 @@ public class MultiplayerSoccerPlay : MonoBehaviour {
 		// At FindMatchRangRetryCount attempts, stop searching and host a room.
 		if(connectionTryCount >= NetworkLobby.FindMatchRangRetryCount){
 			GuiManager.ClearGui();			
-			StartCoroutine(CreateRoom());
+			StartCoroutine("CreateRoom");
 		}else{
 			addToIgnoreList(quickRoomName);
 			if(connectionTryCount<NetworkLobby.FindMatchRangRetryCount){
@@ -478,6 +478,7 @@ public class MultiplayerSoccerPlay : MonoBehaviour {
 	private void stopQuickPlay(){
 		Debug.LogError ("stopQuickPlay");
 		StopCoroutine ("QuickPlay");
+		StopCoroutine ("CreateRoom");
 		ProgressLoadingMultiLevel.DoDestroy ();
 	}
 
