@@ -134,7 +134,10 @@ public class LoadUserProfile : MonoBehaviour
                 yield return www2;
                 if (string.IsNullOrEmpty(www2.error))
                 {
-                    SetAvatar(www2.texture);
+                    if (mem == friend)
+                    {
+                        SetAvatar(www2.texture);
+                    }
                     mem.bigImage = www2.texture;
                 }
 
@@ -149,7 +152,10 @@ public class LoadUserProfile : MonoBehaviour
 
             if (string.IsNullOrEmpty(www.error))
             {
-                SetAvatar(www.texture);
+                if (mem == friend)
+                {
+                    SetAvatar(www.texture);
+                }
                 mem.bigImage = www.texture;
             }
         }
