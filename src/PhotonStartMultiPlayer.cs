@@ -55,7 +55,8 @@ public class PhotonStartMultiPlayer : MonoBehaviour {
 		PlayerPrefsWrapper.SetString("gameType","multiplayer");
 		
 		GuiManager.SetGui("photon_multiplayer_menu",string.Empty);
-		CameraRotate.instance.DisableRotating = 1000;
+		if(CameraRotate.instance != null)
+			CameraRotate.instance.DisableRotating = 1000;
 		var showRooms = FindObjectOfType(typeof(PhotonShowAllRoomsButton)) as PhotonShowAllRoomsButton;
 		showRooms.OnPress(true);
 		showRooms.SendMessage("Activate");
@@ -90,7 +91,8 @@ public class PhotonStartMultiPlayer : MonoBehaviour {
 		PlayerPrefsWrapper.SetString("gameType","multiplayer");
 			
 		GuiManager.SetGui("photon_multiplayer_menu",string.Empty);
-		CameraRotate.instance.DisableRotating = 1000;
+		if(CameraRotate.instance != null)
+			CameraRotate.instance.DisableRotating = 1000;
 		var showRooms = FindObjectOfType(typeof(PhotonShowAllRoomsButton)) as PhotonShowAllRoomsButton;
 		showRooms.OnPress(true);
 		showRooms.SendMessage("Activate");
