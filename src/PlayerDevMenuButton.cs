@@ -17,6 +17,9 @@ public class PlayerDevMenuButton : MonoBehaviour
 			r.DisableGUI();
 		}
 		GuiManager.SetGui("Player Credits ", string.Empty);
-		CameraRotate.instance.DisableRotating = 1000;
+		if (CameraRotate.instance != null)
+		{
+			CameraRotate.instance.DisableRotating = 1000;
+		}
 	}
 }
