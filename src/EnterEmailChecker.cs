@@ -78,7 +78,8 @@ public class EnterEmailChecker : MonoBehaviour {
             GuiManager.SetGui(command, "");
 
             // Large value taken as a pause on camera rotation while the menu is open.
-            CameraRotate.instance.DisableRotating = 1000f;
+            if (CameraRotate.instance != null)
+                CameraRotate.instance.DisableRotating = 1000f;
         }
     }
 
