@@ -223,7 +223,7 @@ using UnityEngine;
 			{
 				// Each whole cell of offset turns into one index step, leaving the remainder as
 				// offset; with cell 40 and offset 90, index rises 2 and 10 remains.
-				while (Mathf.Abs(single) > this.cellSize.y)
+				while (this.cellSize.y > 0f && Mathf.Abs(single) > this.cellSize.y)
 				{
 					this.index += (single > 0f ? 1 : -1);
 					single = Mathf.MoveTowards(single, 0f, this.cellSize.y);
