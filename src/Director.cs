@@ -998,7 +998,7 @@ public class Director : MonoBehaviour {
             }
         }
 
-        if (targetCam == null) return;
+        if (targetCam == null || rig == null) return;
         
         updateMovement();
 
