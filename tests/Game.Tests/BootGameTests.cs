@@ -40,6 +40,22 @@ public partial class BootTests
 		Assert.True(UnityEngine.CrashLog.CrashReporting.initialized && UnityEngine.Cloud.Analytics.UnityAnalytics.started);
 	}
 
+	// Each of the twelve monthly passes starts a month after the one before: week 2 of a pass does not push the next pass on.
+	[Fact]
+	public void MonthlyReminderPassesStartAMonthApart()
+	{
+		var notifications = ScriptableObject.CreateInstance<LocalNotifications>();
+		var messages = new List<NotificationMessages> { new NotificationMessages { LocalizedMsg = new List<NotificationMessage> { new NotificationMessage { language = SystemLanguage.English, text = "Drive" } } } };
+		notifications.AllLocalNotifications = new List<string> { "week_1", "week_2" }.ConvertAll(w => new LocalNotificationData { Week = w,
+			Days = new List<NotificationDay> { new NotificationDay { Day = DateTime.Now.AddDays(1).DayOfWeek, Time = "12:00", Messages = messages } } });
+		Resources.Provide("notifications", notifications);
+		EtceteraAndroid.scheduledNotifications.Clear();
+		new GameObject("LocalNotificationWrapper").AddComponent<LocalNotificationWrapper>();
+		Assert.True(Host.RunUntil(() => EtceteraAndroid.scheduledNotifications.Count == 24));
+		// The last pass's week-1 reminder: eleven months on, on the first such weekday.
+		Assert.InRange(EtceteraAndroid.scheduledNotifications[22].secondsFromNow, 0, (long)(DateTime.Now.AddMonths(11).AddDays(8) - DateTime.Now).TotalSeconds);
+	}
+
 	[Fact]
 	public void RamadanFlagFromTheServerShowsTheLanterns()
 	{
@@ -89,6 +105,25 @@ public partial class BootTests
 		Assert.Equal(10, new FileInfo(LogFile).Length);
 		Assert.False(GameData.Current.Uploading);
 		Assert.Equal(500, GameData.Current.MYXP);
+	}
+
+	[Fact]
+	public void ProfileSavedByVersion06LoadsItsXP()
+	{
+		ConfigFile.UserId = user;
+		GameData saved = GameData.Current;
+		(saved.MYXP, saved.rank) = (503, 7);
+		saved.SaveProfile();
+		string path = Application.persistentDataPath + "/" + user + ".profile";
+		byte[] now = File.ReadAllBytes(path);
+		// A 0.6 profile: the same fields less the 14 football counts after the version and WallWalkPeriod after WheeliePeriod.
+		var old = new MemoryStream();
+		old.Write(BitConverter.GetBytes(0.6f), 0, 4);
+		old.Write(now, 60, 45);
+		old.Write(now, 109, now.Length - 109);
+		File.WriteAllBytes(path, old.ToArray());
+		GameData loaded = GameData.Get(user + "-old");
+		Assert.Equal((503, 7), (loaded.MYXP, loaded.rank));
 	}
 
 	[Fact]

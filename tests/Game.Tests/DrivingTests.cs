@@ -241,6 +241,23 @@ public class DrivingTests : IDisposable
 	}
 
 	[Fact]
+	public void ReleasingBoostAfterTheLastChargeRanOutSpendsItOnce()
+	{
+		TimeTrial(() =>
+		{
+			PlayerPrefsWrapper.SetInt("NOS", 2);
+			PlayerPrefsWrapper.SetInt("ConsumedNos", 1);
+		});
+		Countdown();
+		input.NosOn();
+		Host.Run(5.2f);
+		input.NosRelease();
+		input.AddNos(10);
+		Host.Frame();
+		Assert.Equal("10", input.nosButton.label.TextKey);
+	}
+
+	[Fact]
 	public void AiCarsSpawnForTheDifficultyAndDriveAtTheCone()
 	{
 		var trial = TimeTrial(() => PlayerPrefsWrapper.SetString("gameDifficulty", "Medium"));
@@ -302,6 +319,16 @@ public class DrivingTests : IDisposable
 	{
 		var trial = TimeTrial(() => PlayerPrefsWrapper.SetInt("Desert_time_Easy", 4));
 		Assert.Equal("Highest Score: 4", trial.highScoreLabel.text);
+	}
+
+	[Fact]
+	public void DriftWarStartsOnItsFiveMinuteClock()
+	{
+		var trial = Track<InitializeTimeTrialMode>("Drift War", "Desert");
+		session.mode = GameSession.Mode.SingleBFG;
+		trial.conePrefab = new[] { new GameObject("ConeEasy", typeof(BoxCollider), typeof(pickableObject)) };
+		Assert.True(Host.RunUntil(() => session.carIsReady));
+		Assert.Equal(300f, session.TimeLeft);
 	}
 
 	[Fact]

@@ -170,6 +170,22 @@ public class GarageTests : IDisposable
 		Assert.False(owned.gameObject.activeSelf);
 	}
 
+	// On a phone a chosen car is saved under its LOW model's name; the multiplayer menus find it by that name.
+	[Fact]
+	public void OnAPhoneTheChosenCarIsFoundByTheNameItIsSavedUnder()
+	{
+		Garage();
+		CarInformations.all.Find(c => c.carID == "free").carModelLOWAsset = "free_low";
+		Application.platform = RuntimePlatform.Android;
+		try
+		{
+			Select("free");
+			Assert.Equal("free_low", PlayerPrefsWrapper.GetString("car_body_model"));
+			Assert.Equal("free", CarInformations.GetSelectedCarID());
+		}
+		finally { Application.platform = RuntimePlatform.LinuxPlayer; }
+	}
+
 	[Fact]
 	public void OnlyPaidNosAndSubscriptionCountOnceTheServerVerifiedThem()
 	{
@@ -354,6 +370,29 @@ public class GarageTests : IDisposable
 		Assert.Equal(decal.position, loaded.position);
 	}
 
+	// Two fingers dragged side by side over the paint shop keep their gap, so the view does not zoom.
+	[Fact]
+	public void ATwoFingerDragThatKeepsItsGapDoesNotZoom()
+	{
+		var tp = new GameObject("free_model").AddComponent<TextureProjector>();
+		(tp.Decals, tp.BodyTypeParameteres) = (new(), new() { new(), new() });
+		Resources.Provide("InGarage/free_model", tp.gameObject);
+		Garage();
+		Select("free");
+		ProjectorNGUI editor = DecalEditor();
+		editor.CustomizeClicked();
+		Host.Run(3f);
+		new GameObject("fingers").AddComponent<FingerGestures>();
+		Camera view = GameObject.Find("MainCamera").camera;
+		float fov = view.fieldOfView;
+		for (int i = 0; i < 2; i++)
+			FingerGestures.Touches.Add(new FingerGestures.Finger { Phase = FingerGestures.FingerPhase.Moved, PreviousPosition = new Vector2(100 * i, 100),
+				Position = new Vector2(100 * i + 10, 100), DeltaPosition = new Vector2(10, 0) });
+		try { Host.Run(0.5f); }
+		finally { FingerGestures.Touches.Clear(); }
+		Assert.Equal(fov, view.fieldOfView);
+	}
+
 	// A tap on the watch button plays the first network in the server's order that has an ad: not Unity Ads (off in this build),
 	// AdColony, which reports finished or skipped as told (Chartboost, next, would close at once: a skip). Only a finished ad rewards.
 	[Fact]
@@ -375,6 +414,17 @@ public class GarageTests : IDisposable
 		AdsForTest.SetForTest(true);
 		UICamera.Click(watch.gameObject);
 		Assert.True(Host.RunUntil(() => Unlocked("gt2") && !watch.gameObject.activeSelf));
+	}
+
+	// Before the server's ad order has come back no ad is ready: the player is told so, for a car's ad and for the nos ad alike.
+	[Fact]
+	public void AnAdAskedForBeforeTheServersAdOrderArrivesShowsTheNoAdMessage()
+	{
+		new GameObject("AdManager").AddComponent<AdManager>();
+		AdManager.ShowAdPlaylist("gt2");
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Message>());
+		AdManager.ShowNosRewardAd();
+		Assert.NotEmpty(UnityEngine.Object.FindObjectsOfType<Message>());
 	}
 
 	[Fact]

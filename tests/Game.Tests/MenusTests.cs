@@ -334,6 +334,20 @@ public class MenusTests : IDisposable
 	}
 
 	[Fact]
+	public void EscapeOnTheModeScreenAlsoClosesTheScreenBeneathIt()
+	{
+		Prefab("single_player_gui");
+		Prefab("select_track_gui");
+		Prefab("select_mode_gui");
+		GuiManager.SetGui("single_player_gui");
+		GuiManager.PushGui("select_track_gui", "single_player_gui");
+		GuiManager.PushGui("select_mode_gui", "single_player_gui");
+		GuiManager.OnEscape();
+		Assert.Equal(0, GuiManager.ElementsCount);
+		Assert.Null(GameObject.Find("select_track_gui"));
+	}
+
+	[Fact]
 	public void CommandsOfALeftSceneCanBeDroppedAndCloseNothingOfTheNewScene()
 	{
 		Manager manager = new GameObject("Manager").AddComponent<Manager>();
@@ -406,6 +420,31 @@ public class MenusTests : IDisposable
 		Transform tabs = paging.transform;
 		Assert.Equal((2, true, false), (tabs.childCount, utiles.findChildByName(tabs.GetChild(1).gameObject, "icon_d").activeSelf,
 			utiles.findChildByName(tabs.GetChild(0).gameObject, "icon_d").activeSelf));
+	}
+
+	// A track list: only a track that is unlocked (here from the start) is saved as the chosen arena, and its lock label hides.
+	[Fact]
+	public void OnlyAnUnlockedTrackIsSavedAsTheChosenArena()
+	{
+		GameObject camera = new GameObject("tracks");
+		camera.SetActive(false);
+		UIGridSelected grid = camera.AddComponent<UIGridSelected>();
+		grid.receivers = new[] { new GameObject("arena", typeof(telvabex_arenaSetter)) };
+		LevelInformation canyon = Child(camera, "canyon").AddComponent<LevelInformation>();
+		canyon.name = "Canyon";
+		LevelInformation desert = Child(camera, "desert").AddComponent<LevelInformation>();
+		desert.name = "Desert";
+		desert.unlockAtStart = true;
+		desert.transform.localPosition = new Vector3(1, 0, 0);
+		GameObject label = Child(desert.gameObject, "LockLabel");
+		camera.SetActive(true);
+		Host.Frame();
+		Assert.Equal(canyon.gameObject, grid.Selected);
+		Assert.Equal("", PlayerPrefsWrapper.GetString("scene"));
+
+		grid.Selected = desert.gameObject;
+		Assert.Equal("Desert", PlayerPrefsWrapper.GetString("scene"));
+		Assert.False(label.activeSelf);
 	}
 
 	static GameObject[] PushOptions()

@@ -301,19 +301,40 @@ public class MultiplayerTests : IDisposable
 	[Fact]
 	public void ASupplyPickupIsSpawnedOverTheNetworkAndDestroyedWhenACarTakesIt()
 	{
-		NetworkLobby.Connect();
-		PhotonNetwork.CreateRoom("match", Race(NetworkLobby.version, true), null);
-		var supply = new GameObject("Nos", typeof(PhotonView), typeof(BoxCollider));
-		supply.AddComponent<SupplySupportItem>();
-		Resources.Provide("Supply", supply);
-		new GameObject("point").AddComponent<SupplySpawnPoint>().prefab = "Supply";
-		UnityEngine.Object.FindObjectOfType<SupplySpawnPoint>().Spawn();
+		SupplyPoint().Spawn();
 		var item = UnityEngine.Object.FindObjectOfType<SupplySupportItem>();
 		Assert.True(item.GetComponent<PhotonView>().isMine);
 		var car = new GameObject("car", typeof(Rigidbody), typeof(BoxCollider), typeof(CarControl));
 		item.SendMessage("OnCollisionEnter", new Collision(car.GetComponent<BoxCollider>(), Vector3.zero));
 		Host.Frame();
 		Assert.True(item == null);
+	}
+
+	[Fact]
+	public void EachTimedSupplyPickupIsRemovedWhenItsOwnTimeIsUp()
+	{
+		SupplySpawnPoint point = SupplyPoint();
+		point.destroyAfter = 2;
+		point.Spawn();
+		var first = UnityEngine.Object.FindObjectOfType<SupplySupportItem>();
+		Host.Run(1f);
+		point.Spawn();
+		var second = Array.Find(UnityEngine.Object.FindObjectsOfType<SupplySupportItem>(), s => s != first);
+		Host.Run(1.5f);
+		Assert.True(first == null && second != null);
+	}
+
+	// A room of mine and a spawn point for the network's supply pickup.
+	static SupplySpawnPoint SupplyPoint()
+	{
+		NetworkLobby.Connect();
+		PhotonNetwork.CreateRoom("match", Race(NetworkLobby.version, true), null);
+		var supply = new GameObject("Nos", typeof(PhotonView), typeof(BoxCollider));
+		supply.AddComponent<SupplySupportItem>();
+		Resources.Provide("Supply", supply);
+		var point = new GameObject("point").AddComponent<SupplySpawnPoint>();
+		point.prefab = "Supply";
+		return point;
 	}
 
 	[Fact]
@@ -451,6 +472,36 @@ public class MultiplayerTests : IDisposable
 	}
 
 	[Fact]
+	public void AReplayReachingTwentySecondsBackShowsTheRecordedSteering()
+	{
+		GameSession session = StartMatch();
+		ReplayScene(session);
+		session.replayTimeBeforeGoalMin = session.replayTimeBeforeGoalMax = 30f;
+		NetworkBall ball = UnityEngine.Object.FindObjectOfType<NetworkBall>();
+		Transform car = session.PlayerCar.transform;
+		CarControl control = session.PlayerCar.GetComponent<CarControl>();
+		// My car drives 21 s steering right, into my ball, which then rolls into the blue goal.
+		Vector3 start = car.position;
+		for (int i = 1; i <= 1260; i++)
+		{
+			car.position = start + new Vector3(0, 0, i * 0.01f);
+			control.steerInput = 0.5f;
+			Host.Frame();
+		}
+		ball.SendMessage("OnCollisionEnter", new Collision(session.PlayerCar.collider, new Vector3(0, 0, 10), new ContactPoint()));
+		FootballGoal.BlueGoal.SendMessage("OnTriggerEnter", ball.collider);
+		control.steerInput = 0f;
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectOfType<ReplayShutterAnimationEvent>() != null));
+		UnityEngine.Object.FindObjectOfType<ReplayShutterAnimationEvent>().SendMessage("disableMainCamera");
+		UnityEngine.Object.FindObjectOfType<ReplayShutterAnimationEvent>().SendMessage("enableReplayCamera");
+		Assert.True(Host.RunUntil(() => UnityEngine.Object.FindObjectsOfType<NetworkRigidbody>().Length == 2));
+		NetworkRigidbody copy = Array.Find(UnityEngine.Object.FindObjectsOfType<NetworkRigidbody>(), c => c.transform != car);
+		// The replay copy steers as my car did then, not as it does now.
+		Host.Run(1f);
+		Assert.Equal(0.5f, copy.GetComponent<CarControl>().steerInput);
+	}
+
+	[Fact]
 	public void ConesTakenInATimeTrialRoomCountForTheTakerWhoWinsTheRound()
 	{
 		new GameObject("RedTeamSpawn1");
@@ -477,6 +528,27 @@ public class MultiplayerTests : IDisposable
 		session.TimeLeft = 1;
 		Assert.True(Host.RunUntil(() => mode.winnerLabel.gameObject.activeSelf, 5f));
 		Assert.Equal("Me WINS!!!", mode.winnerLabel.text);
+	}
+
+	[Fact]
+	public void TheSpectatorCameraTurnsToTheNextTargetItCyclesTo()
+	{
+		new GameObject("RedTeamSpawn1");
+		PlayerPrefsWrapper.SetInt("TutorialMulti", 1);
+		GameSession session = StartMatch(false);
+		RelayGUIInput.instance.mainCamera.transform.parent = new GameObject("CameraRig").transform;
+		Scene.Child(session.PlayerCar, "HelmetLookat").transform.position = new Vector3(0, 1, 0);
+		var cone = InitializeMultiplayerTimeTrialMode.instance.nextCone;
+		cone.transform.position = new Vector3(30, 0, 0);
+		var watcher = Wire(new GameObject("Watcher").AddComponent<WatcherGui>());
+		watcher.Target = session.PlayerCar;
+		Host.Frame();
+		// My car is the last in the list, so the next target is the cone.
+		watcher.TogglePlayPause();
+		Host.Run(0.2f);
+		Transform stick = GameObject.Find("SelfieStickObject").transform;
+		Assert.Same(cone, watcher.Target);
+		Assert.True(Vector3.Dot(stick.forward, (cone.transform.position - stick.position).normalized) > 0.99f);
 	}
 
 	class Friend : IChatClientListener
