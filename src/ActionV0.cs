@@ -22,6 +22,16 @@ public class ActionV0
 		return 8;
 	}
 
+	// A string as Write emits it: its UTF-8 length as a 7-bit encoded prefix, then its UTF-8 bytes.
+	protected static int GetStringBytesSize(string value)
+	{
+		int byteCount = System.Text.Encoding.UTF8.GetByteCount(value ?? string.Empty);
+		int prefix = 1;
+		for (int v = byteCount; v >= 0x80; v >>= 7)
+			prefix++;
+		return prefix + byteCount;
+	}
+
 	public virtual void Dump()
 	{
 		Debug.Log("Action , Time = " + DateTime.FromOADate(Time));

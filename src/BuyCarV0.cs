@@ -29,10 +29,7 @@ public class BuyCarV0 : ActionV0
     public override int GetBytesSize()
     {
         int size = base.GetBytesSize();
-        // The car name is a 7-bit encoded length prefix followed by its UTF-8 bytes.
-        int len = System.Text.Encoding.UTF8.GetByteCount(car);
-        size += len;
-        do { size++; len >>= 7; } while (len != 0);
+        size += GetStringBytesSize(car);
         return size;
     }
 }

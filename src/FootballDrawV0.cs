@@ -36,9 +36,7 @@ public class FootballDrawV0 : ActionV0
     public override int GetBytesSize()
     {
         int size = base.GetBytesSize();
-        int idBytes = System.Text.Encoding.UTF8.GetByteCount(myId ?? string.Empty);
-        size += idBytes;
-        do { size++; idBytes >>= 7; } while (idBytes != 0);
+        size += GetStringBytesSize(myId);
         return size;
     }
 

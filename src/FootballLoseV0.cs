@@ -36,14 +36,7 @@ public class FootballLoseV0 : ActionV0
     public override int GetBytesSize()
     {
         int size = base.GetBytesSize();
-        // The id is written as a 7-bit encoded length prefix followed by its UTF-8 bytes.
-        int idBytes = System.Text.Encoding.UTF8.GetByteCount(myId ?? string.Empty);
-        size += idBytes;
-        do
-        {
-            size++;
-            idBytes >>= 7;
-        } while (idBytes != 0);
+        size += GetStringBytesSize(myId);
         return size;
     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 
 using UnityEngine;
 
@@ -41,17 +40,6 @@ public class FootballWinV0 : ActionV0
         int size = base.GetBytesSize();
         size += GetStringBytesSize(myId);
         return size;
-    }
-
-    private static int GetStringBytesSize(string value)
-    {
-        int byteCount = Encoding.UTF8.GetByteCount(value ?? string.Empty);
-        int prefix = 1;
-        for (uint v = (uint)byteCount; v >= 0x80; v >>= 7)
-        {
-            prefix++;
-        }
-        return prefix + byteCount;
     }
 
     public override void Dump()

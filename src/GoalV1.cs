@@ -57,10 +57,7 @@ public class GoalV1 : ActionV0
     {
         int ret = base.GetBytesSize();
         ret += 4 + 4 + 4;
-        int nameBytes = System.Text.Encoding.UTF8.GetByteCount(byPlayer ?? string.Empty);
-        int prefixBytes = 1;
-        for (int n = nameBytes; n >= 0x80; n >>= 7) prefixBytes++;
-        ret += prefixBytes + nameBytes + 4 + 4;
+        ret += GetStringBytesSize(byPlayer) + 4 + 4;
         return ret;
     }
 

@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 using UnityEngine;
  
 /// <summary>
@@ -62,22 +61,9 @@ public class GoalV2 : ActionV0
         // Adds 12 bytes for the three position floats.
         ret += 4 + 4 + 4;
         // Length-prefixed UTF-8 name, then team, goal and the grounded byte.
-        int nameBytes = Encoding.UTF8.GetByteCount(byPlayer ?? string.Empty);
-        ret += Get7BitEncodedSize(nameBytes) + nameBytes;
+        ret += GetStringBytesSize(byPlayer);
         ret += 4 + 4 + 1;
         return ret;
-    }
-
-    private static int Get7BitEncodedSize(int value)
-    {
-        int size = 1;
-        uint v = (uint)value;
-        while (v >= 0x80)
-        {
-            v >>= 7;
-            size++;
-        }
-        return size;
     }
 
     public override void Dump()

@@ -40,18 +40,8 @@ public class LikeUsedV0 : ActionV0
     public override int GetBytesSize ()
     {
         int ret = base.GetBytesSize ();
-        // Each string is a 7-bit encoded length prefix followed by its UTF-8 bytes.
         ret += GetStringBytesSize (id) + GetStringBytesSize (bundle);
         return ret;
-    }
-
-    static int GetStringBytesSize (string value)
-    {
-        int len = System.Text.Encoding.UTF8.GetByteCount (value);
-        int prefix = 1;
-        for (int v = len; v >= 0x80; v >>= 7)
-            prefix++;
-        return prefix + len;
     }
 
     public override void Dump ()

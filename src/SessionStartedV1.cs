@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 
 using UnityEngine;
 
@@ -43,21 +42,6 @@ public class SessionStartedV1 : ActionV0
         int size = base.GetBytesSize();
         // Adds the two enum bytes and the length-prefixed car string to the base size.
         return size + 1 + 1 + GetStringBytesSize(car);
-    }
-
-    private static int GetStringBytesSize(string value)
-    {
-        if (value == null)
-            return 0;
-        int byteCount = Encoding.UTF8.GetByteCount(value);
-        int prefix = 1;
-        uint v = (uint)byteCount;
-        while (v >= 0x80)
-        {
-            v >>= 7;
-            prefix++;
-        }
-        return prefix + byteCount;
     }
 
     public override void Dump()

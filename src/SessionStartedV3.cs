@@ -1,6 +1,5 @@
 using System;
 using System.IO;
-using System.Text;
 
 using UnityEngine;
 
@@ -46,15 +45,6 @@ public class SessionStartedV3 : ActionV0
 	{
 		int size = base.GetBytesSize();
 		return size + 1 + 1 + GetStringBytesSize(car) + GetStringBytesSize(track);
-	}
-
-	private static int GetStringBytesSize(string value)
-	{
-		int byteCount = Encoding.UTF8.GetByteCount(value);
-		int prefix = 1;
-		for (uint v = (uint)byteCount; v >= 0x80; v >>= 7)
-			prefix++;
-		return prefix + byteCount;
 	}
 
 	public override void Dump()

@@ -45,10 +45,8 @@ public class VideoAdWatchedV1 : ActionV0
     public override int GetBytesSize()
     {
         int ret = base.GetBytesSize();
-		// car string: 7-bit encoded length prefix plus UTF-8 bytes, then one byte for nosReward.
-		int len = System.Text.Encoding.UTF8.GetByteCount(car ?? string.Empty);
-		ret += len + 1;
-		do { ret++; len >>= 7; } while (len != 0);
+		// The car string, then one byte for nosReward.
+		ret += GetStringBytesSize(car) + 1;
         return ret;
     }
 

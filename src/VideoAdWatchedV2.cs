@@ -57,17 +57,6 @@ public class VideoAdWatchedV2 : ActionV0
         return ret;
     }
 
-    private static int GetStringBytesSize(string value)
-    {
-        int length = string.IsNullOrEmpty(value) ? 0 : System.Text.Encoding.UTF8.GetByteCount(value);
-        int prefix = 1;
-        for (int v = length; v >= 0x80; v >>= 7)
-        {
-            prefix++;
-        }
-        return prefix + length;
-    }
-
     public override void Dump()
     {
         Debug.Log("VideoAdWatched V2 , Time = " + DateTime.FromOADate(Time) + " ");
