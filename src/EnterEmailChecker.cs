@@ -46,10 +46,9 @@ public class EnterEmailChecker : MonoBehaviour {
 
         
 
-        string String = playerEmail;
-        GameObject messageBoxGuo = GuiManager.ShowEnterEmailMessage(this.gameObject, String);
+        GameObject messageBox = GuiManager.ShowEnterEmailMessage(this.gameObject, playerEmail);
 
-        GuiManager.PushGui(messageBoxGuo, "Credit");
+        GuiManager.PushGui(messageBox, "Credit");
     }
 
     void OnOK(string Email) {

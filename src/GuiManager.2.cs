@@ -844,10 +844,10 @@ public class GuiManager : MonoBehaviour
 
             // The image is shown through a new material using the Unlit/Transparent Colored
             // shader. The prefab needs a child named "image" that carries a UITexture.
-            var imageuf = utiles.findChildByName(go, "image", false).GetComponent<UITexture>();
+            var imageWidget = utiles.findChildByName(go, "image", false).GetComponent<UITexture>();
             var newMat = new Material(Shader.Find("Unlit/Transparent Colored"));
             newMat.mainTexture = image;
-            imageuf.material = newMat;
+            imageWidget.material = newMat;
 
             lastMsg = go;
         return go;

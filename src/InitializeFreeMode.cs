@@ -583,8 +583,8 @@ public class InitializeFreeMode : MonoBehaviour
         {
             // The tutorial is shown only on the very first free-mode run, and a random entry is
             // picked from the array.
-            int bbbb = PlayerPrefsWrapper.GetInt("TutorialFree", 0);
-            if(bbbb != 1){
+            int tutorialFree = PlayerPrefsWrapper.GetInt("TutorialFree", 0);
+            if(tutorialFree != 1){
                 PlayerPrefsWrapper.SetInt("TutorialFree",1);
                 pmp.tutorialObject = freemodeTutorials[Random.Range(0, freemodeTutorials.Length)];
             }

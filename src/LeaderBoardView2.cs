@@ -385,8 +385,8 @@ public class LeaderBoardView2 : MonoBehaviour
         }
 
         // Only the first line of the reply is JSON; any further lines are ignored here.
-        string[] guiFabrechaArray = downloadedScoresText.Split('\n');
-        string JSON = guiFabrechaArray[0];
+        string[] lines = downloadedScoresText.Split('\n');
+        string JSON = lines[0];
         replay = LitJson.JsonMapper.ToObject<ScoreReplay>(JSON);
         guid = ConfigFile.UserId;
         if(replay != null)

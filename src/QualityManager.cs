@@ -75,9 +75,6 @@ public class QualityManager : MonoBehaviour
 		}
 	}
 
-	static Dictionary<string,int> apz;
-	static Dictionary<string,int> aqa;
-
     public static string gui_theme_reselution = "HD";
 
     public static void CalculateQuality()

@@ -45,14 +45,14 @@ public class ScoreConfig : MonoBehaviour {
 	IEnumerator getScoreConfig() 
 	{
 		string url = ConfigFile.SERVER_URL + "get_football_score_config.jsp";					
-	    WWW wwww = new WWW(url);
-	    yield return wwww;
+	    WWW www = new WWW(url);
+	    yield return www;
 		
 	    // A field missing from the reply stays 0 in SConfig and still overwrites the default, and
 	    // the score card divides by these values.
-	    if (wwww.error == null)
+	    if (www.error == null)
 		{
-			SConfig config = JsonMapper.ToObject<SConfig>(wwww.text);
+			SConfig config = JsonMapper.ToObject<SConfig>(www.text);
 
 			Football_Win = config.football_win;
 			Football_Lose = config.football_lose;
@@ -69,7 +69,7 @@ public class ScoreConfig : MonoBehaviour {
 		}
 	    else
 		{
-			Debug.LogError("getScoreConfig : " + wwww.error);
+			Debug.LogError("getScoreConfig : " + www.error);
 	    }
 	}
 

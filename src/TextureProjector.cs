@@ -1347,8 +1347,8 @@ public class TextureProjector : MonoBehaviour
 		{
 			if(!string.IsNullOrEmpty(data))
 			{
-				byte [] ddds = Convert.FromBase64String(data);
-				MemoryStream memoryStream = new MemoryStream ( ddds);
+				byte [] bytes = Convert.FromBase64String(data);
+				MemoryStream memoryStream = new MemoryStream ( bytes);
 				BinaryReader reader = new BinaryReader(memoryStream);
 				TextureProjectorSnapshot snapShot = new TextureProjectorSnapshot();
 				snapShot.Read(reader);
