@@ -90,39 +90,39 @@ using UnityEngine;
 		 
 		private void updateRooms()
 		{
-			int num;
+			int roomCount;
 		    if (!NetworkLobby.UseWebRooms)
-		        num = this.rooms.Count;
+		        roomCount = this.rooms.Count;
 			else
-		        num = webRooms.Count;
+		        roomCount = webRooms.Count;
 			List<string> strs = new List<string>(); 
 			PhotonHostIcon[] componentsInChildren = base.GetComponentsInChildren<PhotonHostIcon>(); 
 			for (int i = 0; i < (int)componentsInChildren.Length; i++)
 			{
 				// Row i shows room index + i - 1; the top row is one before index, so with index 0
 				// it is blank.
-				int num1 = i + this.index;
-				num1--;
+				int roomIndex = i + this.index;
+				roomIndex--;
 				// Rows outside the room list are cleared with a null room rather than hidden.
-				if (num > num1 && num1 >= 0)
+				if (roomCount > roomIndex && roomIndex >= 0)
 				{
                     if (!NetworkLobby.UseWebRooms)
                     {
-					    RoomInfo item = this.rooms[num1];
+					    RoomInfo item = this.rooms[roomIndex];
 					    // Shown numbers are 1-based, one more than the list position.
-					    componentsInChildren[i].setRoom(item, num1 + 1, false);
+					    componentsInChildren[i].setRoom(item, roomIndex + 1, false);
 					    strs.Add(item.name);
                     }
                     else
                     {
-                        WebRoomInfo item = this.webRooms[num1];
-                        componentsInChildren[i].setRoom(item, num1 + 1, false);
+                        WebRoomInfo item = this.webRooms[roomIndex];
+                        componentsInChildren[i].setRoom(item, roomIndex + 1, false);
                         strs.Add(item.GameId);
                     }
 				}
 				else
 				{
-					componentsInChildren[i].setRoom(null, num1 + 1, false);
+					componentsInChildren[i].setRoom(null, roomIndex + 1, false);
 				}
 			}
 			this.serversName.Clear();

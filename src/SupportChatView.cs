@@ -333,27 +333,27 @@ public class SupportChatView : MonoBehaviour
 	public void Drag( Vector2 delta )
 	{
 		Vector2 vector = Vector2.Scale( delta , this.uiScale );
-		float num = this.transform.localPosition.y + vector.y;
+		float offset = this.transform.localPosition.y + vector.y;
 		// Scrolling moves the index one row per cellSize.y of accumulated drag, clamped to
 		// 0..count-rowsCount, and the leftover offset stays on the transform.
 		if ( this.count > this.rowsCount )
 		{
-			while ( Mathf.Abs( num ) > this.cellSize.y )
+			while ( Mathf.Abs( offset ) > this.cellSize.y )
 			{
-				int num2 = this.index;
-				this.index = Mathf.Clamp( this.index + ((num > 0f)
+				int rowIndex = this.index;
+				this.index = Mathf.Clamp( this.index + ((offset > 0f)
 				                                      ? 1
 					: -1) , 0 , this.count - this.rowsCount );
-				int num3 = this.index - num2;
-				if ( num3 != 0 )
+				int step = this.index - rowIndex;
+				if ( step != 0 )
 				{
-					num2 = Mathf.Clamp( this.index , 0 , this.count - this.rowsCount );
-					selectedIsNull =  supportMessages[num2] == null;
+					rowIndex = Mathf.Clamp( this.index , 0 , this.count - this.rowsCount );
+					selectedIsNull =  supportMessages[rowIndex] == null;
 					// Icons are rotated only when the row landed on is a real message, not a line
 					// placeholder.
-					if (supportMessages[num2] != null)
+					if (supportMessages[rowIndex] != null)
 					{
-					if ( num3 > 0 )
+					if ( step > 0 )
 					{
 						SupportChatIcon item = this.children[ 0 ];
 						this.children.Remove( item );
@@ -368,26 +368,26 @@ public class SupportChatView : MonoBehaviour
 					}
 				}
 				
-				num = Mathf.MoveTowards( num , 0f , this.cellSize.y );
+				offset = Mathf.MoveTowards( offset , 0f , this.cellSize.y );
 			}
 			
 			// At either end the offset may not move further past the edge.
 			if ( this.index == 0 )
 			{
-				num = Mathf.Max( num , 0f );
+				offset = Mathf.Max( offset , 0f );
 			}
 			
 			if ( this.index >= this.count - this.rowsCount )
 			{
-				num = Mathf.Min( num , 0f );
+				offset = Mathf.Min( offset , 0f );
 			}
 		}
 		else
 		{
 			this.index = 0;
-			num = 0f;
+			offset = 0f;
 		}
-		this.transform.localPosition = new Vector3( this.transform.localPosition.x , num , this.transform.localPosition.z );
+		this.transform.localPosition = new Vector3( this.transform.localPosition.x , offset , this.transform.localPosition.z );
 		updateMessagesList();
 	}
 

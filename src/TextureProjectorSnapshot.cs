@@ -284,27 +284,27 @@ public class TextureProjectorSnapshot
 	{
 		try {
 			   string save;
-			   int num = 0;
+			   int aiIndex = 0;
 
 			if(car == "Jetfire")
 			{
 				// This gives 1 or 2. The other cars only ever get preset 1.
-				num = UnityEngine.Random.Range (1, 3);
+				aiIndex = UnityEngine.Random.Range (1, 3);
 				
 			}else if(car == "Lunchbox")
 			{
-				num = UnityEngine.Random.Range (1, 2);
+				aiIndex = UnityEngine.Random.Range (1, 2);
 				
 			}else if(car == "SpeedBack")
 			{
-				num = UnityEngine.Random.Range (1, 2);
+				aiIndex = UnityEngine.Random.Range (1, 2);
 			}else 
 			{
 				Debug.LogError("Unable to find car "+car);
 				return null;
 			}
 			
-			string name = car+"_AI"+num;
+			string name = car+"_AI"+aiIndex;
 			
 			TextAsset text = (TextAsset)Resources.Load ("SavedDecals/"+name);
 			

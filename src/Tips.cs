@@ -10,16 +10,16 @@ public class Tips : MonoBehaviour
 	{
 		// The default of -1 makes the first tip index 0. The index is saved, so each enable shows
 		// the next tip and wraps to the start.
-		int num = PlayerPrefs.GetInt("currentTip", -1);
-		num++;
-		if (num >= tips.Count)
+		int tipIndex = PlayerPrefs.GetInt("currentTip", -1);
+		tipIndex++;
+		if (tipIndex >= tips.Count)
 		{
-			num = 0;
+			tipIndex = 0;
 		}
-		PlayerPrefs.SetInt("currentTip", num);
+		PlayerPrefs.SetInt("currentTip", tipIndex);
 		for (int i = 0; i < tips.Count; i++)
 		{
-			if (i == num)
+			if (i == tipIndex)
 			{
 				tips[i].enabled = true;
 			}
