@@ -424,7 +424,7 @@ public class AdManager : MonoBehaviour
             else
             {
                 GameData.VideoAdWatched(string.Empty, nos_reward, ad_network);
-                BuyNos[] bno = UnityEngine.Object.FindObjectsOfType<BuyNos>() as BuyNos[];
+                BuyNos[] bno = UnityEngine.Object.FindObjectsOfType<BuyNos>();
                 foreach (BuyNos bn in bno)
                 {
                     bn.UpdateLabel();

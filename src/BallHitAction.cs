@@ -17,7 +17,7 @@ public class BallHitAction : GameAction
         base.Write(w);
         // Only CarId is serialized; Vel is not written or read, so on the receiving side it holds
         // whatever was assigned locally.
-        w.Write((Int32)CarId);
+        w.Write(CarId);
     }
     public override void Read(BinaryReader r)
     {

@@ -359,7 +359,7 @@ public class GameSession : MonoBehaviour {
 		if(replayGui!=null)
 		{
 			replayGui.skipButton.SetActive(false);
-			replayGui.skipReplayTime = PhotonNetwork.TimeInMilliSeconds+(int)(extra*(float)1000);
+			replayGui.skipReplayTime = PhotonNetwork.TimeInMilliSeconds+(int)(extra*1000f);
 		}
 		
 	}

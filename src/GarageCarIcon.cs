@@ -22,7 +22,7 @@ public class GarageCarIcon : MonoBehaviour
     void Start ()
 	{
 		// Free icons write the unlock flag before it is read back, so they always start enabled.
-		if (isFree) PlayerPrefsWrapper.SetInt(prefs, (int)1);
+		if (isFree) PlayerPrefsWrapper.SetInt(prefs, 1);
 
         unlocked = PlayerPrefsWrapper.GetInt(prefs, 0);
         if (unlocked == 0) DisableButton();

@@ -467,7 +467,7 @@ public class InitializeFreeMode : MonoBehaviour
             PlayerPrefsWrapper.SetInt("ConsumedEffect", finalEffect);
         }
 
-        int donuts = (int)( session.detectDonut.getFinalScore() );
+        int donuts = session.detectDonut.getFinalScore();
         float wheelies = (float)( session.wheelieTime.getFinalScore() );
         int bulbs = bulbCount;
         float airs = (float)( session.airTime.getFinalScore() );

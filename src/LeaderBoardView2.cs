@@ -679,7 +679,7 @@ public class LeaderBoardView2 : MonoBehaviour
         {
             if(m.status == (int)GameWorldController.ConnectionState.PLAYING)
             {
-                string rmName = ((string)m.message);
+                string rmName = m.message;
 
                 if(NetworkLobby.UseWebRooms)
                 {

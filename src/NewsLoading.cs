@@ -26,7 +26,7 @@ public class NewsLoading : MonoBehaviour
 		{
 			// Each child covers an equal share of 0..100; with 4 children, progress 60 gives
 			// alphas 1, 1, 0.4, 0.
-			float l = (float)100/(float)children.Length;
+			float l = 100f/children.Length;
 			for (int i = 0; i < children.Length; i++){
 				Transform child = children[i];
 				UILabel sp = child.GetComponent<UILabel>();

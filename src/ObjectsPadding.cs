@@ -64,8 +64,8 @@ public class ObjectsPadding : MonoBehaviour {
 		{
 			// With colums 5, index 7 lands at row 1, col 2, which is position (2 * padding.x,
 			// padding.y).
-			int row=(int)(i/colums);
-			int col=(int)(i%colums);
+			int row=i/colums;
+			int col=i%colums;
 			transformList[i].localPosition=new Vector3 (col * padding.x,row * padding.y, 0);
 		}
 	}

@@ -91,7 +91,7 @@ public class OnBodyTextureChanged : MonoBehaviour
 			// all.
 			if ((renderers[i]).name.Contains(name))
 			{ 
-				l.Add(renderers[i] as MeshRenderer);
+				l.Add(renderers[i]);
 			}
 		}
 		return l;

@@ -17,7 +17,7 @@ using UnityEngine;
 		{
 			GameObject obj = (GameObject)Resources.Load("PhotonMultiplayerGui", typeof(GameObject) );
 			GameObject i = (GameObject)Instantiate(obj);
-			PhotonMultiplayerGui selfobj = i.GetComponent<PhotonMultiplayerGui>() as PhotonMultiplayerGui;
+			PhotonMultiplayerGui selfobj = i.GetComponent<PhotonMultiplayerGui>();
 			selfobj.findAllRooms();
 		}
 		

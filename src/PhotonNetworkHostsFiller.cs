@@ -97,7 +97,7 @@ using UnityEngine;
 		        roomCount = webRooms.Count;
 			List<string> strs = new List<string>(); 
 			PhotonHostIcon[] componentsInChildren = base.GetComponentsInChildren<PhotonHostIcon>(); 
-			for (int i = 0; i < (int)componentsInChildren.Length; i++)
+			for (int i = 0; i < componentsInChildren.Length; i++)
 			{
 				// Row i shows room index + i - 1; the top row is one before index, so with index 0
 				// it is blank.

@@ -72,9 +72,9 @@ using UnityEngine;
 							label = (GameObject)GameObject.Instantiate(playerPref, pos, Quaternion.identity);
 						}
 
-						PhotonPlayerInformation playerInfo = label.GetComponent<PhotonPlayerInformation>() as PhotonPlayerInformation;
+						PhotonPlayerInformation playerInfo = label.GetComponent<PhotonPlayerInformation>();
 						
-						PhotonUpdatePlayerIcon playerIcon = label.GetComponent<PhotonUpdatePlayerIcon>() as PhotonUpdatePlayerIcon;
+						PhotonUpdatePlayerIcon playerIcon = label.GetComponent<PhotonUpdatePlayerIcon>();
 
 						playerInfo.Set(pInfo);
 						

@@ -80,7 +80,7 @@ public class ProgressLoadingMultiLevel : MonoBehaviour
         if (Time.time - startingTime > 20)
         {
             GuiManager.ShowTimeLimitExceeded();
-            loadLevel((string)NetworkChecker.sceneToLoad);
+            loadLevel(NetworkChecker.sceneToLoad);
         }
 
         if (!enableUpdate)

@@ -202,7 +202,7 @@ public class RacingSystem : MonoBehaviour
 			// later lap always ranks higher. Example: lap 2 at 0.3 gives 2.3.
 			orderList.Add((float)ai.trackPercentage + (float)ai.lapNumber);
 		}
-		orderList.Add((float) trackPercentage + (float)lapNumber);
+		orderList.Add(trackPercentage + lapNumber);
 		orderList.Sort();
 
 		for (int i = 0; i < orderList.Count; i++)

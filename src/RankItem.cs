@@ -59,7 +59,7 @@ public class RankItem : MonoBehaviour {
         shownPlayerId = string.Empty;
         if (avatar) {
             if (defaultAvatar) {
-                avatar.material = (Material)defaultAvatar;
+                avatar.material = defaultAvatar;
                 // The loaded-state reset sits inside the default-material check, so it only
                 // happens once a default has been captured.
                 avatarImageIsLoaded = false; // reset downloading, coz if not size is default
@@ -491,11 +491,11 @@ public class RankItem : MonoBehaviour {
 				else{
 					// On any failure the default material is restored and the id is still marked
 					// as loaded, so this row does not retry.
-					if (avatar) avatar.material = (Material)defaultAvatar;
+					if (avatar) avatar.material = defaultAvatar;
                     SetAvatarLoadedForPlayerId(id);
                 }
             } else {
-                if (avatar) avatar.material = (Material)defaultAvatar;
+                if (avatar) avatar.material = defaultAvatar;
                 SetAvatarLoadedForPlayerId(id);
             }
 		}
@@ -524,7 +524,7 @@ public class RankItem : MonoBehaviour {
 		}
 		else
 		{
-			if (avatar) avatar.material = (Material)defaultAvatar;
+			if (avatar) avatar.material = defaultAvatar;
 		}			
 	}
 }

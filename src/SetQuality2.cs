@@ -40,7 +40,7 @@ public class SetQuality2 : MonoBehaviour
     {
         for (int i = 0; i < Ranges.Count; i++)
         {
-            if ((object)Ranges[i] == (object)range)
+            if (Ranges[i] == range)
             {
                 continue;
             }

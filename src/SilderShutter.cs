@@ -117,7 +117,7 @@ public class SilderShutter : MonoBehaviour
 			Vector2 screenPos = cam.WorldToScreenPoint(dragObject.transform.position);
 			// Maps screen x across the full width to clip time 0 to 3. For example, x of 540 on a
 			// 1080-wide screen gives 1.5.
-			sc.position = (float)screenPos.x / (float)Screen.width * 3;
+			sc.position = screenPos.x / Screen.width * 3;
 		}
 
 		if(dragFingerIndex == -1)

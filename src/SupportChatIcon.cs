@@ -121,7 +121,7 @@ public class SupportChatIcon : MonoBehaviour
 			Currect.messageText.text = "W";
 			float singleLineText = Currect.messageText.relativeSize.y;
 			Currect.messageText.text = Supportmessage.Message.Replace("\r", "\n");
-			linesCount = ((float)Currect.messageText.relativeSize.y) / ((float)singleLineText);
+			linesCount = Currect.messageText.relativeSize.y / singleLineText;
 
 			// SetTime
 

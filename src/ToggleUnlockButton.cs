@@ -1025,7 +1025,7 @@ public class ToggleUnlockButton : MonoBehaviour
 		nos += nosValue;
 		PlayerPrefsWrapper.SetInt ("NOS", nos);
 		
-		BuyNos[] nosbtn = (BuyNos[])FindObjectsOfType<BuyNos>();
+		BuyNos[] nosbtn = FindObjectsOfType<BuyNos>();
 		foreach (BuyNos n in nosbtn) {
 			n.UpdateLabel ();
 		}
@@ -1116,7 +1116,7 @@ public class ToggleUnlockButton : MonoBehaviour
 		}
 		
 		if (si == null) {
-			si = (UIButtonSendMessageToGridSelected)UIButtonSendMessageToGridSelected.Instance;
+			si = UIButtonSendMessageToGridSelected.Instance;
 		}
 		
 		if (si != null && currentCar != null) {

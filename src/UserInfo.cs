@@ -75,7 +75,7 @@ public class UserInfo : MonoBehaviour
 		Vector2 size = EtceteraAndroid.getImageSizeAtPath (imagePath);
 		Debug.Log ("image size: " + size);
 		// Scales the picked file by 256 / x. A 1024-wide image is scaled by 0.25.
-		EtceteraAndroid.scaleImageAtPath (imagePath, imageSize.x / (float)size.x);
+		EtceteraAndroid.scaleImageAtPath (imagePath, imageSize.x / size.x);
 		Texture2D tex = EtceteraAndroid.textureFromFileAtPath (imagePath);
 		if (tex != null) {
 			// Kept until the message box answers. OK uploads it and Cancel drops it.
