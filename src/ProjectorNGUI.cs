@@ -1005,7 +1005,6 @@ public class ProjectorNGUI : MonoBehaviour
     public UIToggle MattCubeButton;
 
     float zoom;
-    Vector2 twoFingerDrag;
 
     bool gestureEnable = true;
     public float pinchSpeed = 1.0f;
@@ -1390,32 +1389,15 @@ public class ProjectorNGUI : MonoBehaviour
             finger1 = FingerGestures.Touches[1];
         }
         //------------------------------------------------------
-        Vector2 cur = Vector2.zero;
-        Vector2 prev = Vector2.zero;
-
 
         zoom = 0;
-        if (FingerGestures.Touches.Count == 1)
+        if (FingerGestures.Touches.Count == 2)
         {
-            if (finger0.Phase == FingerGestures.FingerPhase.Moved)
-                cur = finger0.DeltaPosition;
-        }
-        else if (FingerGestures.Touches.Count == 2)
-        {
-            if (finger0.Phase == FingerGestures.FingerPhase.Moved)
-                cur = finger0.DeltaPosition;
-
-            // This distance is how much the gap between the two fingers changed this frame, times
-            // pinchSpeed. The sign then comes from whether the gap shrank against the previous
-            // positions.
-            float currentDistance = Mathf.Abs((finger1.Position - finger0.Position).magnitude - (finger1.PreviousPosition - finger0.PreviousPosition).magnitude);
-            zoom = currentDistance * pinchSpeed;
-            Vector2 newTwoFingerDrag = finger1.Position - finger0.Position;
-            // The current gap is compared with this frame's previous positions, so a new pinch
-            // gets the right sign from its first frame.
-            if (newTwoFingerDrag.magnitude < (finger1.PreviousPosition - finger0.PreviousPosition).magnitude)
-                zoom = -zoom;
-            twoFingerDrag = newTwoFingerDrag;
+            // Zoom is how much the gap between the two fingers changed this frame, times
+            // pinchSpeed: negative when the gap shrank against their previous positions.
+            float gap = (finger1.Position - finger0.Position).magnitude;
+            float previousGap = (finger1.PreviousPosition - finger0.PreviousPosition).magnitude;
+            zoom = (gap - previousGap) * pinchSpeed;
             // This keeps orbit rotation suppressed briefly while pinching, because
             // FingerGestures_OnFingerMove returns early while DisableRotating is above zero.
             CameraRotate.instance.DisableRotating = 0.2f;
