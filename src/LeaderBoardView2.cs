@@ -637,20 +637,7 @@ public class LeaderBoardView2 : MonoBehaviour
         // Rows past the ones filled above are reset so they show no data from an older reply.
         for(int i = Math.Min(scores.Length, 10); i < gui.Count; i++)
         {
-            GameObject guiPrefab = gui[i].gameObject;
-            UILabel lab = utiles.findChildByName<UILabel>(guiPrefab, "scoreLabel", false);
-            lab.text = "-";
-            lab.color = notPlayerItemColor;
-            lab = utiles.findChildByName<UILabel>(guiPrefab, "playerlabel", false);
-            lab.text = "-";
-            lab.color = notPlayerItemColor;
-            lab = utiles.findChildByName<UILabel>(guiPrefab, "idLabel", false);
-            lab.text = "-";
-            lab.color = notPlayerItemColor;
-            if(gui[i].flag == null)
-                gui[i].fillFlag();
-            gui[i].flag.material.mainTexture = Resources.Load<Texture2D>("theme1/HD/flags/flag_" + ConfigFile.defaultFlag);
-            gui[i].SetAvatar(Resources.Load<Texture2D>("theme1/HD/Profile"));
+            clearRow(gui[i]);
         }
     }
 
@@ -780,21 +767,29 @@ public class LeaderBoardView2 : MonoBehaviour
         List<LeaderBoardItemIcon> gui = new List<LeaderBoardItemIcon>(off.GetComponentsInChildren<LeaderBoardItemIcon>());
         foreach(LeaderBoardItemIcon g in gui)
         {
-            GameObject guiPrefab = g.gameObject;
-            UILabel lab = utiles.findChildByName<UILabel>(guiPrefab, "scoreLabel", false);
-            lab.text = "-";                                      // Score.
-            lab.color = notPlayerItemColor;
-            lab = utiles.findChildByName<UILabel>(guiPrefab, "playerlabel", false);
-            lab.text = "-";                                                  // Name of one of score's records.
-            lab.color = notPlayerItemColor;
-            lab = utiles.findChildByName<UILabel>(guiPrefab, "idLabel", false);
-            lab.text = "-";                                          // Position of score's record in sorted array of scores.
-            lab.color = notPlayerItemColor;
-            if(g.flag == null)
-                g.fillFlag();
-            g.flag.material.mainTexture = Resources.Load<Texture2D>("theme1/HD/flags/flag_" + ConfigFile.defaultFlag);
-            g.SetAvatar(Resources.Load<Texture2D>("theme1/HD/Profile"));
+            clearRow(g);
         }
+    }
+
+    /// <summary>
+    /// Resets one row to "-" with the default flag and profile picture.
+    /// </summary>
+    void clearRow(LeaderBoardItemIcon g)
+    {
+        GameObject guiPrefab = g.gameObject;
+        UILabel lab = utiles.findChildByName<UILabel>(guiPrefab, "scoreLabel", false);
+        lab.text = "-";                                      // Score.
+        lab.color = notPlayerItemColor;
+        lab = utiles.findChildByName<UILabel>(guiPrefab, "playerlabel", false);
+        lab.text = "-";                                                  // Name of one of score's records.
+        lab.color = notPlayerItemColor;
+        lab = utiles.findChildByName<UILabel>(guiPrefab, "idLabel", false);
+        lab.text = "-";                                          // Position of score's record in sorted array of scores.
+        lab.color = notPlayerItemColor;
+        if(g.flag == null)
+            g.fillFlag();
+        g.flag.material.mainTexture = Resources.Load<Texture2D>("theme1/HD/flags/flag_" + ConfigFile.defaultFlag);
+        g.SetAvatar(Resources.Load<Texture2D>("theme1/HD/Profile"));
     }
 
     /// <summary>
