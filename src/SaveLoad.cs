@@ -37,7 +37,6 @@ public class SaveLoad {
 				BinaryFormatter bformatter = new BinaryFormatter();
 				bformatter.Binder = new VersionDeserializationBinder(); 
 				data = (SaveData)bformatter.Deserialize(stream);
-				stream.Close();
 			}
 			return data;
 		}
