@@ -182,19 +182,19 @@ public static class Translations
 				if( tranlations.Count > 1 )
 				{
 					tranlation.translations[0] = tranlations[1];
-					keys[tranlations[0]] = key;
+					keys[tranlations[1]] = key;
 				}
 
 				if( tranlations.Count > 2 )
 				{
 					tranlation.translations[1] = tranlations[2];
-					keys[tranlations[1]]  = key;
+					keys[tranlations[2]]  = key;
 				}
 
 				if( tranlations.Count > 3 )
 				{
 					tranlation.translations[2] = tranlations[3];
-					keys[tranlations[2]]  = key;
+					keys[tranlations[3]]  = key;
 				}
 			}
 		}
@@ -487,7 +487,7 @@ public static class Translations
 		{
 			if( !string.IsNullOrEmpty( subT.text ) )
 			{
-				subTranslation.Add( new SubTranslate() { text = subT.text.Trim(new char[]{' '}), translate = true } );
+				subTranslation.Insert( i, new SubTranslate() { text = subT.text.Trim(new char[]{' '}), translate = true } );
 			}
 		}
 
@@ -509,7 +509,7 @@ public static class Translations
 
 	public static string Get( string key )
 	{
-		return Get( key, currentLanguage );
+		return Get( key, CurrentLanguage );
 	}
 
 	public static string Get( string key, LanguageCode code )
@@ -574,7 +574,7 @@ public static class Translations
 
 	public static string Translate( string sentece )
 	{
-		return Translate (sentece, currentLanguage);
+		return Translate (sentece, CurrentLanguage);
 	}
 
 	public static string Translate( string sentence, LanguageCode code )

@@ -215,6 +215,21 @@ public class MenusTests : IDisposable
 		Assert.Equal("Igrat", label.text);
 	}
 
+	[Fact]
+	public void TheSavedLanguageTranslatesKeysAndSentencesInOrder()
+	{
+		Resources.Provide("Translations", new TextAsset("Play_,_Play_,_Yalla_,_Igrat_n_Back_,_Back_,_Rujoo_,_Nazad"));
+		Translations.Initialize();
+		// A launch that has not read the language yet, with Russian saved.
+		Translations.CurrentLanguage = LanguageCode.N;
+		PlayerPrefs.SetInt("Language", (int)LanguageCode.RU);
+		Assert.Equal("Igrat", Translations.Get("Play"));
+		Assert.Equal("Back", Translations.Translate("Nazad", LanguageCode.EN));
+		// The text after a no-translate block keeps its place before the next block.
+		Assert.Equal("Play 7 Back Play", Translations.Get("_t Play _s 7 s_ Back t_ Play", LanguageCode.EN));
+		Translations.CurrentLanguage = LanguageCode.EN;
+	}
+
 	static T Control<T>(GameObject screen, string fn) where T : Component
 	{
 		T c = Child(screen, fn, typeof(T)).GetComponent<T>();
