@@ -130,9 +130,14 @@ public class RankItem : MonoBehaviour {
 		shownPlayerId = playerId;
 
 		if(!string.IsNullOrEmpty(playerId)) {
-			// Skips the download if one is already registered for this user, or if this row
-			// already finished one for the same id.
+			// A download already registered for this user is shown, not fetched again, once for
+			// each player the row shows; an id this row already finished is not fetched again.
 			DownloadTask downloadTask = DownloadManager.GetByUserId(playerId);			
+			if(downloadTask != null && !IsAvatarLoadedForPlayerId(playerId))
+			{
+				SetAvatar(downloadTask.texture);
+				SetAvatarLoadedForPlayerId(playerId);
+			}
 			if(downloadTask == null && !IsAvatarLoadedForPlayerId(playerId))
 			{
 				StartCoroutine(LoadImageUrl(playerId));
@@ -271,6 +276,10 @@ public class RankItem : MonoBehaviour {
         if (!string.IsNullOrEmpty(playerId) && gameObject.activeInHierarchy) {
 
             DownloadTask downloadTask = DownloadManager.GetByUserId(playerId);
+            if (downloadTask != null && !IsAvatarLoadedForPlayerId(playerId)) {
+                SetAvatar(downloadTask.texture);
+                SetAvatarLoadedForPlayerId(playerId);
+            }
 
             if (downloadTask == null && !IsAvatarLoadedForPlayerId(playerId)) {
                 StartCoroutine(LoadImageUrl(playerId));

@@ -267,6 +267,26 @@ public class MultiplayerTests : IDisposable
 	}
 
 	[Fact]
+	public void AScoreRowClearedAndSetUpAgainShowsTheAvatarItFetched()
+	{
+		string id = "racer" + Guid.NewGuid().ToString("N");
+		server.AccountOf(id).Avatar = new Texture2D(4, 4).EncodeToPNG();
+		server.PlayerOf(id).Avatar = server.Url + "avatar?id=" + id;
+		RankItem row = new GameObject("row").AddComponent<RankItem>();
+		(row.rankLabel, row.nameLabel, row.countLabel) = (row.gameObject.AddComponent<UILabel>(), new GameObject("name").AddComponent<UILabel>(), new GameObject("count").AddComponent<UILabel>());
+		row.avatar = new GameObject("avatar").AddComponent<UITexture>();
+		row.avatar.material = new Material(Shader.Find("Unlit/Transparent Colored"));
+		Host.Frame();
+		var racer = new PhotonPlayer(false, 2, "racer");
+		racer.customProperties["ID"] = id;
+		row.Setup(racer, 1);
+		Assert.True(Host.RunUntil(() => row.avatar.material.mainTexture != null));
+		row.Clear();
+		row.Setup(racer, 1);
+		Assert.Equal(4, row.avatar.material.mainTexture?.width);
+	}
+
+	[Fact]
 	public void TheTeamPickerOffersOnlyTeamsWithASeatAndShowsTheTeams()
 	{
 		GameSession session = Soccer();
