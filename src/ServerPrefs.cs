@@ -56,7 +56,7 @@ public class ServerPrefs : MonoBehaviour
 		Download();
 	}
 
-	public void Destroy()
+	void OnDestroy()
 	{
 		stopThread = true;
 
@@ -87,7 +87,7 @@ public class ServerPrefs : MonoBehaviour
 			{
 				// Writes pause while an upload holds the file, so the upload's truncation can't
 				// drop a record in the middle of a write.
-				while (toWrite.Count > 0 && uploading == false)
+				while (toWrite.Count > 0 && uploading == false && !stopThread)
 				{
 					try
 					{

@@ -101,11 +101,11 @@ public class ThreadTasks : MonoBehaviour
                     while (toDo.Count > 0)
                     {
                     	IThreadTask job = toDo[0];
+				        toDo.RemoveAt(0);
 						lock( job )
 						{
 	                        job.DoThreadJob();
 						}
-				        toDo.RemoveAt(0);
 					 }
 				}
             }

@@ -178,6 +178,27 @@ public partial class BootTests
 		ServerPrefs.Set("car1_projector", "mine");
 		Assert.True(Host.RunUntil(() => server.Players[user].Stores["Decals"].ContainsKey("car1_projector") && PlayerPrefsWrapper.GetString("car2_projector") == "theirs"));
 		Assert.Equal(("mine", "local"), (server.Players[user].Stores["Decals"]["car1_projector"], PlayerPrefsWrapper.GetString("car3_projector")));
+		// Destroyed, it lets go of its profile file.
+		UnityEngine.Object.Destroy(UnityEngine.Object.FindObjectOfType<ServerPrefs>().gameObject);
+		Host.Frame();
+		new FileStream(Application.persistentDataPath + "/" + user + "_profile.data", FileMode.Open, FileAccess.ReadWrite, FileShare.None).Dispose();
+	}
+
+	class Job : IThreadTask
+	{
+		public Action work;
+		public override void DoThreadJob() { work(); }
+	}
+
+	[Fact]
+	public void AThreadTaskThatThrowsDoesNotHoldUpTheOnesAfterIt()
+	{
+		ThreadTasks.instance = null;
+		(ThreadTasks.instance = new GameObject("ThreadTasks").AddComponent<ThreadTasks>()).Init();
+		var done = new System.Threading.ManualResetEventSlim();
+		ThreadTasks.ScheduleTask(new Job { work = () => throw new InvalidOperationException("job failed") });
+		ThreadTasks.ScheduleTask(new Job { work = done.Set });
+		Assert.True(done.Wait(2000));
 	}
 
 	[Fact]
